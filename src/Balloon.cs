@@ -1,5 +1,4 @@
 using UnityEngine;
-using KGFUtils.Settings;
 
 /// <summary>
 /// State machine: Idle, then BlowingUp, then Normal, then PutAway. Explode returns it to Idle from

@@ -53,7 +53,11 @@ public enum StunType
     STOP_INPUT_ONLY,
     STOP_INPUT_AND_X_MOVEMENT,
     STOP_INPUT_AND_Y_MOVEMENT,
-    STOP_INPUT_AND_ALL_MOVEMENT
+    STOP_INPUT_AND_ALL_MOVEMENT,
+    /// <summary>
+    /// No movement stopped beyond the input: the same value as STOP_INPUT_ONLY, the default.
+    /// </summary>
+    NONE = STOP_INPUT_ONLY
 }
 
 public enum ZeroHealthAction

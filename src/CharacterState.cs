@@ -7,6 +7,7 @@ public enum CharacterState
     NONE = -1,
     IDLE = 0,
     WALKING = 10,
+    WALKING_INVINCIBLE = 11,
     RUNNING = 20,
     SLIDING = 30,
     IDLE_EDGE = 40,

@@ -1,6 +1,4 @@
 using UnityEngine;
-using KGFCharacterController;
-using KGFUtils;
 
 /// <summary>
 /// Owns the active movement mode and the character state, and ticks the hero's status timers.

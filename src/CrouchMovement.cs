@@ -1,5 +1,4 @@
 using UnityEngine;
-using KGFUtils;
 
 /// <summary>
 /// Ground crouch mode with three variants: plain crouch, crouch slide carried over from run speed,

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Reflection;
-using GameDataEditor;
 
 /// <summary>
 /// Audio source to be added to gameobject to manage its sfx

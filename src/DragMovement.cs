@@ -1,5 +1,4 @@
 using UnityEngine;
-using KGFUtils;
 
 /// <summary>
 /// Push/pull mode: the character is first lerped to a fixed offset from the draggable, then moves

@@ -14,7 +14,7 @@ public class EnemyDeathEventData : GameEventData
 /// Exposes the enemy to collisions and kills. It hides the renderers and deactivates the root
 /// object on death, and OnEnable restores it for respawn.
 /// </summary>
-public class EnemyBounceAndFall : MonoBehaviour 
+public class EnemyBounceAndFall : MonoBehaviour, IEnemy
 {
 	public GameObject m_RootGameObject;					// The root object for this enemy.
     public bool m_PlayerDetectionEnabled = true;        // Can this enemy detect the player?

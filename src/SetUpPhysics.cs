@@ -1,5 +1,4 @@
 using UnityEngine;
-using KGFUtils.Settings;
 
 public class SetUpPhysics : MonoBehaviour {
 

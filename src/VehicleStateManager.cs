@@ -1,18 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Vehicle state.
-/// </summary>
-public enum VehicleState
-{
-	e_Idle,
-	e_Moving,
-	e_Shooting,
-	e_Spinning,
-	e_Sleeping,
-	e_Stunned,
-	e_None
-}
 
 public class VehicleStateManager : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ObjectPool = KGFUtils.ObjectPool;
 
 /// <summary>
 /// Player trigger for entering a vehicle

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Settings = KGFUtils.Settings;
-using ObjectPool = KGFUtils.ObjectPool;
 
 public class VehicleWeapon : MonoBehaviour
 {

@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine: AudioClip, a sound asset that knows its length and keeps its samples.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        int m_Samples = 44100;
+        int m_Channels = 1;
+        int m_Frequency = 44100;
+        float[] m_Data;
+
+        AudioClip() { }
+
+        public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
+        public int samples { get { return m_Samples; } }
+        public int channels { get { return m_Channels; } }
+        public int frequency { get { return m_Frequency; } }
+        public bool isReadyToPlay { get { return true; } }
+
+        // 3D and streaming change nothing here.
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
+        {
+            if (lengthSamples <= 0) throw new ArgumentException("Length of created clip must be larger than 0");
+            if (channels <= 0) throw new ArgumentException("Number of channels in created clip must be greater than 0");
+            if (frequency <= 0) throw new ArgumentException("Frequency in created clip must be greater than 0");
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+        }
+
+        // Interleaved samples, offset in sample frames, as Unity counts them.
+        public bool GetData(float[] data, int offsetSamples)
+        {
+            int start = offsetSamples * m_Channels;
+            for (int i = 0; i < data.Length; i++)
+            {
+                int at = start + i;
+                data[i] = m_Data != null && at < m_Data.Length ? m_Data[at] : 0f;
+            }
+            return true;
+        }
+
+        public bool SetData(float[] data, int offsetSamples)
+        {
+            if (m_Data == null) m_Data = new float[m_Samples * m_Channels];
+            int start = offsetSamples * m_Channels;
+            for (int i = 0; i < data.Length && start + i < m_Data.Length; i++) m_Data[start + i] = data[i];
+            return true;
+        }
+    }
+}

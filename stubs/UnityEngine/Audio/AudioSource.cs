@@ -1,0 +1,146 @@
+// Stand-in for the Unity engine: AudioSource, which plays nothing but keeps its settings and the
+// position of the clip it plays, so isPlaying turns false when a clip that does not loop is over.
+namespace UnityEngine
+{
+    public sealed class AudioSource : Behaviour
+    {
+        AudioClip m_Clip;
+        float m_Volume = 1f;
+        float m_Pitch = 1f;
+        bool m_Loop;
+        bool m_Mute;
+        bool m_PlayOnAwake = true;
+        bool m_BypassEffects;
+        bool m_IgnoreListenerVolume;
+        bool m_IgnoreListenerPause;
+        float m_MinDistance = 1f;
+        float m_MaxDistance = 500f;
+        float m_Spread;
+        float m_DopplerLevel = 1f;
+        float m_PanLevel = 1f;
+        float m_Pan;
+        int m_Priority = 128;
+        AudioRolloffMode m_RolloffMode = AudioRolloffMode.Logarithmic;
+        float m_Time;
+        float m_Delay;
+        bool m_Playing;
+        bool m_Paused;
+        bool m_AwakeHandled;
+
+        public AudioClip clip
+        {
+            get { return m_Clip; }
+            set
+            {
+                if (m_Clip == value) return;
+                m_Clip = value;
+                m_Playing = false; m_Paused = false; m_Time = 0f;
+            }
+        }
+        public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
+        public float pitch { get { return m_Pitch; } set { m_Pitch = Mathf.Clamp(value, -3f, 3f); } }
+        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
+        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
+        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
+        public bool bypassEffects { get { return m_BypassEffects; } set { m_BypassEffects = value; } }
+        public bool ignoreListenerVolume { get { return m_IgnoreListenerVolume; } set { m_IgnoreListenerVolume = value; } }
+        public bool ignoreListenerPause { get { return m_IgnoreListenerPause; } set { m_IgnoreListenerPause = value; } }
+        public float minDistance { get { return m_MinDistance; } set { m_MinDistance = Mathf.Max(0f, value); } }
+        public float maxDistance { get { return m_MaxDistance; } set { m_MaxDistance = Mathf.Max(m_MinDistance, value); } }
+        public float spread { get { return m_Spread; } set { m_Spread = Mathf.Clamp(value, 0f, 360f); } }
+        public float dopplerLevel { get { return m_DopplerLevel; } set { m_DopplerLevel = Mathf.Clamp(value, 0f, 5f); } }
+        public float panLevel { get { return m_PanLevel; } set { m_PanLevel = Mathf.Clamp01(value); } }
+        public float pan { get { return m_Pan; } set { m_Pan = Mathf.Clamp(value, -1f, 1f); } }
+        public int priority { get { return m_Priority; } set { m_Priority = Mathf.Clamp(value, 0, 256); } }
+        public AudioRolloffMode rolloffMode { get { return m_RolloffMode; } set { m_RolloffMode = value; } }
+
+        public bool isPlaying { get { return m_Playing && !m_Paused; } }
+        public float time
+        {
+            get { return m_Time; }
+            set { m_Time = m_Clip != null ? Mathf.Clamp(value, 0f, m_Clip.length) : 0f; }
+        }
+        public int timeSamples
+        {
+            get { return m_Clip != null ? (int)(m_Time * m_Clip.frequency) : 0; }
+            set { time = m_Clip != null ? (float)value / m_Clip.frequency : 0f; }
+        }
+
+        // Play resumes a paused source; otherwise it starts the clip from the beginning.
+        public void Play()
+        {
+            m_AwakeHandled = true;
+            if (m_Paused) { m_Paused = false; return; }
+            m_Delay = 0f;
+            Begin();
+        }
+        // The delay is counted in samples at 44.1 kHz, as Unity 4 does.
+        public void Play(ulong delay)
+        {
+            m_AwakeHandled = true;
+            m_Paused = false;
+            Begin();
+            m_Delay = delay / 44100f;
+        }
+        public void PlayDelayed(float delay)
+        {
+            m_AwakeHandled = true;
+            m_Paused = false;
+            Begin();
+            m_Delay = Mathf.Max(0f, delay);
+        }
+        public void Stop() { m_AwakeHandled = true; m_Playing = false; m_Paused = false; m_Time = 0f; m_Delay = 0f; }
+        public void Pause() { if (m_Playing) m_Paused = true; }
+
+        // One-shots overlap whatever the source plays and leave its clip, time and isPlaying alone.
+        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+        {
+            if (clip == null) return;
+            var go = new GameObject("One shot audio");
+            go.transform.position = position;
+            AudioSource source = go.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.volume = volume;
+            source.Play();
+            Destroy(go, clip.length * Mathf.Max(Time.timeScale, 0.01f));
+        }
+
+        void Begin()
+        {
+            m_Time = 0f;
+            m_Playing = m_Clip != null;
+        }
+
+        // Sound runs on real time, untouched by Time.timeScale.
+        internal override void EngineUpdate(float deltaTime)
+        {
+            // Play On Awake, taken as the first frame the source lives through, unless a script
+            // already started or stopped it.
+            if (!m_AwakeHandled)
+            {
+                m_AwakeHandled = true;
+                if (m_PlayOnAwake && m_Clip != null && !m_Playing && enabled) Play();
+            }
+            if (!enabled || !m_Playing || m_Paused || m_Clip == null) return;
+            if (AudioListener.pause && !m_IgnoreListenerPause) return;
+            float step = Time.unscaledDeltaTime;
+            if (m_Delay > 0f)
+            {
+                float wait = Mathf.Min(m_Delay, step);
+                m_Delay -= wait;
+                step -= wait;
+            }
+            m_Time += step * Mathf.Abs(m_Pitch);
+            float length = m_Clip.length;
+            if (m_Time < length) return;
+            if (m_Loop && length > 0f) m_Time %= length;
+            else Stop();
+        }
+    }
+
+    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+}

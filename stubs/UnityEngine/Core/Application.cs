@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine: Application (scenes loaded from the host's builders, data path) and AsyncOperation.
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+    public static class Application
+    {
+        internal static string s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn");
+
+        public static string persistentDataPath { get { Directory.CreateDirectory(s_PersistentDataPath); return s_PersistentDataPath; } }
+        public static string dataPath { get { return persistentDataPath; } }
+        public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isLoadingLevel { get { return EngineHost.s_PendingLoad != null; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        public static int loadedLevel { get { return EngineHost.s_LoadedLevel; } }
+        public static string loadedLevelName { get { return EngineHost.s_LoadedLevelName; } }
+        public static int levelCount { get { return EngineHost.SceneCount; } }
+
+        public static void LoadLevel(string name) { LoadLevelAsync(name); }
+        public static void LoadLevel(int index) { LoadLevelAsync(index); }
+        public static AsyncOperation LoadLevelAsync(string name) { return Request(name, EngineHost.SceneIndex(name)); }
+        public static AsyncOperation LoadLevelAsync(int index) { return Request(null, index); }
+        static AsyncOperation Request(string name, int index)
+        {
+            var op = new AsyncOperation { m_SceneName = name, m_SceneIndex = index };
+            EngineHost.RequestLoad(op);
+            return op;
+        }
+        public static void Quit() { EngineHost.Quit(); }
+        public static void OpenURL(string url) { }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal string m_SceneName;
+        internal int m_SceneIndex;
+        internal float m_Progress;
+        internal bool m_IsDone;
+
+        public bool isDone { get { return m_IsDone; } }
+        public float progress { get { return m_Progress; } }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for the Unity engine: BoxCollider, an oriented box.
+namespace UnityEngine
+{
+    public class BoxCollider : Collider
+    {
+        Vector3 m_Center = Vector3.zero;
+        Vector3 m_Size = Vector3.one;
+
+        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+        public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+
+        void World(out Vector3 c, out Quaternion q, out Vector3 h)
+        {
+            Vector3 scale;
+            Geometry.Pose(transform, m_Center, out c, out q, out scale);
+            Vector3 s = Vector3.Scale(m_Size, scale) * 0.5f;
+            h = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+        }
+
+        internal override void GetAabb(out Vector3 min, out Vector3 max)
+        {
+            Vector3 c, h; Quaternion q;
+            World(out c, out q, out h);
+            Geometry.BoxAabb(c, q, h, out min, out max);
+        }
+
+        internal override bool Cast(Vector3 origin, Vector3 dir, float inflate, out float distance, out Vector3 normal)
+        {
+            Vector3 c, h; Quaternion q;
+            World(out c, out q, out h);
+            return Geometry.BoxCast(c, q, h, origin, dir, inflate, out distance, out normal);
+        }
+
+        internal override Vector3 ClosestPoint(Vector3 position)
+        {
+            Vector3 c, h; Quaternion q;
+            World(out c, out q, out h);
+            return Geometry.BoxClosest(c, q, h, position);
+        }
+    }
+}

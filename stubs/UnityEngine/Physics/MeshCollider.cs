@@ -1,0 +1,57 @@
+// Stand-in for the Unity engine: MeshCollider, taken as the oriented box of its mesh's bounds.
+namespace UnityEngine
+{
+    public class MeshCollider : Collider
+    {
+        Mesh m_SharedMesh;
+        bool m_Convex;
+        bool m_SmoothSphereCollisions;
+
+        public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
+        public bool convex { get { return m_Convex; } set { m_Convex = value; } }
+        public bool smoothSphereCollisions { get { return m_SmoothSphereCollisions; } set { m_SmoothSphereCollisions = value; } }
+
+        // The bounds of its mesh (else of the object's MeshFilter mesh), or a unit box when there is none.
+        void World(out Vector3 c, out Quaternion q, out Vector3 h)
+        {
+            Transform t = transform;
+            Vector3 center = Vector3.zero, size = Vector3.one;
+            Mesh mesh = m_SharedMesh;
+            if (mesh == null)
+            {
+                MeshFilter filter = GetComponent<MeshFilter>();
+                if (filter != null) mesh = filter.sharedMesh;
+            }
+            if (mesh != null)
+            {
+                Bounds b = mesh.bounds;
+                center = b.center; size = b.size;
+            }
+            Vector3 scale;
+            Geometry.Pose(t, center, out c, out q, out scale);
+            Vector3 s = Vector3.Scale(size, scale) * 0.5f;
+            h = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+        }
+
+        internal override void GetAabb(out Vector3 min, out Vector3 max)
+        {
+            Vector3 c, h; Quaternion q;
+            World(out c, out q, out h);
+            Geometry.BoxAabb(c, q, h, out min, out max);
+        }
+
+        internal override bool Cast(Vector3 origin, Vector3 dir, float inflate, out float distance, out Vector3 normal)
+        {
+            Vector3 c, h; Quaternion q;
+            World(out c, out q, out h);
+            return Geometry.BoxCast(c, q, h, origin, dir, inflate, out distance, out normal);
+        }
+
+        internal override Vector3 ClosestPoint(Vector3 position)
+        {
+            Vector3 c, h; Quaternion q;
+            World(out c, out q, out h);
+            return Geometry.BoxClosest(c, q, h, position);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine: PhysicMaterial, the friction and bounciness of a collider.
+namespace UnityEngine
+{
+    public class PhysicMaterial : Object
+    {
+        internal static readonly PhysicMaterial s_Default = new PhysicMaterial("Default");
+
+        public float dynamicFriction = 0.6f;
+        public float staticFriction = 0.6f;
+        public float bounciness;
+
+        public PhysicMaterial() { }
+        public PhysicMaterial(string name) { this.name = name; }
+
+        internal static PhysicMaterial Copy(PhysicMaterial source)
+        {
+            return new PhysicMaterial(source.name + " (Instance)") { dynamicFriction = source.dynamicFriction, staticFriction = source.staticFriction, bounciness = source.bounciness };
+        }
+    }
+}

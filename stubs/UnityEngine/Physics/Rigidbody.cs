@@ -1,0 +1,175 @@
+// Stand-in for the Unity engine: Rigidbody, a body that Physics.Simulate moves by velocity, gravity and forces.
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        internal Vector3 m_Velocity;
+        internal Vector3 m_AngularVelocity;
+        internal Vector3 m_Force, m_Torque, m_VelocityChange, m_AngularVelocityChange;
+        internal Vector3 m_ImpactVelocity;
+        internal bool m_Sleeping;
+        float m_Mass = 1f;
+        float m_Drag;
+        float m_AngularDrag = 0.05f;
+        float m_MaxAngularVelocity = 7f;
+        bool m_UseGravity = true;
+        bool m_IsKinematic;
+        bool m_DetectCollisions = true;
+        RigidbodyConstraints m_Constraints;
+        RigidbodyInterpolation m_Interpolation;
+        CollisionDetectionMode m_CollisionDetectionMode;
+        Vector3 m_CenterOfMass;
+        bool m_CenterOfMassSet;
+
+        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; m_Sleeping = false; } }
+        public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; m_Sleeping = false; } }
+        public float mass { get { return m_Mass; } set { m_Mass = Mathf.Max(value, 1e-7f); } }
+        public float drag { get { return m_Drag; } set { m_Drag = Mathf.Max(value, 0f); } }
+        public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = Mathf.Max(value, 0f); } }
+        public float maxAngularVelocity { get { return m_MaxAngularVelocity; } set { m_MaxAngularVelocity = value; } }
+        public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
+        public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
+        public bool detectCollisions { get { return m_DetectCollisions; } set { m_DetectCollisions = value; } }
+        public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
+        public bool freezeRotation
+        {
+            get { return (m_Constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
+            set
+            {
+                if (value) m_Constraints |= RigidbodyConstraints.FreezeRotation;
+                else m_Constraints &= ~RigidbodyConstraints.FreezeRotation;
+            }
+        }
+        public RigidbodyInterpolation interpolation { get { return m_Interpolation; } set { m_Interpolation = value; } }
+        public CollisionDetectionMode collisionDetectionMode { get { return m_CollisionDetectionMode; } set { m_CollisionDetectionMode = value; } }
+
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+        // Local; unless set, the centre of the body's colliders.
+        public Vector3 centerOfMass
+        {
+            get { return m_CenterOfMassSet ? m_CenterOfMass : transform.InverseTransformPoint(ColliderCenter()); }
+            set { m_CenterOfMass = value; m_CenterOfMassSet = true; }
+        }
+        public Vector3 worldCenterOfMass { get { return m_CenterOfMassSet ? transform.TransformPoint(m_CenterOfMass) : ColliderCenter(); } }
+
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: m_Force += force; break;
+                case ForceMode.Acceleration: m_Force += force * m_Mass; break;
+                case ForceMode.Impulse: m_VelocityChange += force / m_Mass; break;
+                case ForceMode.VelocityChange: m_VelocityChange += force; break;
+            }
+            m_Sleeping = false;
+        }
+        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
+        public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
+        public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
+        public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
+
+        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+        public void AddTorque(Vector3 torque, ForceMode mode)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: m_Torque += torque; break;
+                case ForceMode.Acceleration: m_Torque += torque * (m_Mass * Inertia()); break;
+                case ForceMode.Impulse: m_AngularVelocityChange += torque / (m_Mass * Inertia()); break;
+                case ForceMode.VelocityChange: m_AngularVelocityChange += torque; break;
+            }
+            m_Sleeping = false;
+        }
+        public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z), ForceMode.Force); }
+        public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.TransformDirection(torque), ForceMode.Force); }
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
+
+        public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
+        {
+            AddForce(force, mode);
+            AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+        }
+
+        // Falls off linearly to zero at explosionRadius (no falloff when the radius is 0).
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
+        {
+            Vector3 center = worldCenterOfMass;
+            Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
+            float distance = (center - explosionPosition).magnitude;
+            if (explosionRadius > 0f && distance > explosionRadius) return;
+            float scale = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
+            Vector3 dir = (center - from).normalized;
+            if (dir == Vector3.zero) dir = Vector3.up;
+            AddForce(dir * explosionForce * scale, mode);
+        }
+
+        public void MovePosition(Vector3 position) { transform.position = position; }
+        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+
+        public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }
+        public void WakeUp() { m_Sleeping = false; }
+        public bool IsSleeping() { return m_Sleeping; }
+
+        public Vector3 GetPointVelocity(Vector3 worldPoint) { return m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass); }
+        public Vector3 GetRelativePointVelocity(Vector3 relativePoint) { return GetPointVelocity(transform.TransformPoint(relativePoint)); }
+
+        internal bool IsLive { get { return !m_Destroyed && m_GameObject != null && m_GameObject.activeInHierarchy; } }
+
+        // The world box around the body's own solid colliders, or a point at its position.
+        internal bool ColliderBox(out Vector3 min, out Vector3 max)
+        {
+            min = max = transform.position;
+            bool any = false;
+            foreach (Collider c in GetComponentsInChildren<Collider>())
+            {
+                if (!c.IsLive || c.isTrigger || c.attachedRigidbody != this) continue;
+                Vector3 cmin, cmax;
+                c.GetAabb(out cmin, out cmax);
+                if (any) { min = Vector3.Min(min, cmin); max = Vector3.Max(max, cmax); }
+                else { min = cmin; max = cmax; any = true; }
+            }
+            return any;
+        }
+
+        Vector3 ColliderCenter()
+        {
+            Vector3 min, max;
+            ColliderBox(out min, out max);
+            return (min + max) * 0.5f;
+        }
+
+        // Rotational inertia per unit mass, from the size of the body's colliders (a box's).
+        internal float Inertia()
+        {
+            Vector3 min, max;
+            ColliderBox(out min, out max);
+            return Mathf.Max((max - min).sqrMagnitude / 12f, 1e-3f);
+        }
+    }
+
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezePositionX = 2,
+        FreezePositionY = 4,
+        FreezePositionZ = 8,
+        FreezeRotationX = 16,
+        FreezeRotationY = 32,
+        FreezeRotationZ = 64,
+        FreezePosition = 14,
+        FreezeRotation = 112,
+        FreezeAll = 126
+    }
+
+    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
+
+    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
+}

@@ -1,0 +1,167 @@
+// Stand-in for the Unity engine: Material and Shader. A material keeps its shader and its property
+// values by name; nothing is drawn with them.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace UnityEngine
+{
+    public sealed class Shader : Object
+    {
+        static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
+        static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
+        int m_MaximumLOD = -1;
+
+        Shader() { }
+
+        // Every name is found, as one asset per name.
+        public static Shader Find(string name)
+        {
+            if (name == null) return null;
+            if (!s_Shaders.TryGetValue(name, out Shader shader)) s_Shaders[name] = shader = new Shader { name = name };
+            return shader;
+        }
+
+        public bool isSupported { get { return true; } }
+        public int maximumLOD { get { return m_MaximumLOD; } set { m_MaximumLOD = value; } }
+        public static int globalMaximumLOD { get; set; } = -1;
+        // Transparent and particle shaders draw in the Transparent queue, the rest in Geometry.
+        public int renderQueue
+        {
+            get { return name.Contains("Transparent") || name.StartsWith("Particles/") ? 3000 : 2000; }
+        }
+
+        public static int PropertyToID(string name)
+        {
+            if (!s_PropertyIds.TryGetValue(name, out int id)) s_PropertyIds[name] = id = s_PropertyIds.Count + 1;
+            return id;
+        }
+        internal static string IDToProperty(int id) { return s_PropertyIds.FirstOrDefault(p => p.Value == id).Key ?? ""; }
+
+        public static void SetGlobalColor(string propertyName, Color color) { }
+        public static void SetGlobalVector(string propertyName, Vector4 vec) { }
+        public static void SetGlobalFloat(string propertyName, float value) { }
+        public static void SetGlobalTexture(string propertyName, Texture tex) { }
+        public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { }
+        public static void WarmupAllShaders() { }
+    }
+
+    public class Material : Object
+    {
+        Shader m_Shader;
+        int m_RenderQueue = -1;
+        Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+        Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
+        Dictionary<string, Matrix4x4> m_Matrices = new Dictionary<string, Matrix4x4>();
+        Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+        Dictionary<string, Vector2> m_TextureOffsets = new Dictionary<string, Vector2>();
+        Dictionary<string, Vector2> m_TextureScales = new Dictionary<string, Vector2>();
+        List<string> m_Keywords = new List<string>();
+
+        Material() : this(Shader.Find("Diffuse")) { }
+        public Material(Shader shader) { m_Shader = shader; }
+        public Material(Material source)
+        {
+            m_Shader = source.m_Shader;
+            name = source.name;
+            CopyPropertiesFromMaterial(source);
+        }
+        // Unity 4 builds a shader from its source text; here the text only gives the shader's name.
+        public Material(string contents)
+        {
+            Match m = Regex.Match(contents ?? "", "Shader\\s*\"([^\"]*)\"");
+            m_Shader = Shader.Find(m.Success ? m.Groups[1].Value : "Custom");
+        }
+
+        public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
+        public int renderQueue
+        {
+            get { return m_RenderQueue >= 0 ? m_RenderQueue : (m_Shader != null ? m_Shader.renderQueue : 2000); }
+            set { m_RenderQueue = value; }
+        }
+        public int passCount { get { return 1; } }
+        public string[] shaderKeywords { get { return m_Keywords.ToArray(); } set { m_Keywords = value != null ? value.ToList() : new List<string>(); } }
+
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+
+        public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
+        public void SetColor(int nameID, Color color) { SetColor(Shader.IDToProperty(nameID), color); }
+        // A colour never set reads as the shader's default: white for _Color, half grey for _TintColor.
+        public Color GetColor(string propertyName)
+        {
+            if (m_Colors.TryGetValue(propertyName, out Color c)) return c;
+            if (m_Vectors.TryGetValue(propertyName, out Vector4 v)) return v;
+            if (propertyName == "_Color") return Color.white;
+            if (propertyName == "_TintColor") return new Color(0.5f, 0.5f, 0.5f, 0.5f);
+            return new Color(0f, 0f, 0f, 0f);
+        }
+        public Color GetColor(int nameID) { return GetColor(Shader.IDToProperty(nameID)); }
+        public void SetVector(string propertyName, Vector4 vector) { m_Vectors[propertyName] = vector; m_Colors.Remove(propertyName); }
+        public void SetVector(int nameID, Vector4 vector) { SetVector(Shader.IDToProperty(nameID), vector); }
+        public Vector4 GetVector(string propertyName)
+        {
+            if (m_Vectors.TryGetValue(propertyName, out Vector4 v)) return v;
+            return GetColor(propertyName);
+        }
+        public Vector4 GetVector(int nameID) { return GetVector(Shader.IDToProperty(nameID)); }
+        public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
+        public void SetFloat(int nameID, float value) { SetFloat(Shader.IDToProperty(nameID), value); }
+        public float GetFloat(string propertyName) { return m_Floats.TryGetValue(propertyName, out float f) ? f : 0f; }
+        public float GetFloat(int nameID) { return GetFloat(Shader.IDToProperty(nameID)); }
+        public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
+        public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
+        public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_Matrices[propertyName] = matrix; }
+        public void SetMatrix(int nameID, Matrix4x4 matrix) { SetMatrix(Shader.IDToProperty(nameID), matrix); }
+        public Matrix4x4 GetMatrix(string propertyName) { return m_Matrices.TryGetValue(propertyName, out Matrix4x4 m) ? m : Matrix4x4.identity; }
+        public Matrix4x4 GetMatrix(int nameID) { return GetMatrix(Shader.IDToProperty(nameID)); }
+        public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
+        public void SetTexture(int nameID, Texture texture) { SetTexture(Shader.IDToProperty(nameID), texture); }
+        public Texture GetTexture(string propertyName) { return m_Textures.TryGetValue(propertyName, out Texture t) ? t : null; }
+        public Texture GetTexture(int nameID) { return GetTexture(Shader.IDToProperty(nameID)); }
+        public void SetTextureOffset(string propertyName, Vector2 offset) { m_TextureOffsets[propertyName] = offset; }
+        public Vector2 GetTextureOffset(string propertyName) { return m_TextureOffsets.TryGetValue(propertyName, out Vector2 o) ? o : Vector2.zero; }
+        public void SetTextureScale(string propertyName, Vector2 scale) { m_TextureScales[propertyName] = scale; }
+        public Vector2 GetTextureScale(string propertyName) { return m_TextureScales.TryGetValue(propertyName, out Vector2 s) ? s : Vector2.one; }
+
+        // Without the shader's property list: what has been set, and the main colour and texture.
+        public bool HasProperty(string propertyName)
+        {
+            return propertyName == "_Color" || propertyName == "_MainTex" || m_Colors.ContainsKey(propertyName)
+                || m_Floats.ContainsKey(propertyName) || m_Vectors.ContainsKey(propertyName) || m_Matrices.ContainsKey(propertyName)
+                || m_Textures.ContainsKey(propertyName) || m_TextureOffsets.ContainsKey(propertyName) || m_TextureScales.ContainsKey(propertyName);
+        }
+        public bool HasProperty(int nameID) { return HasProperty(Shader.IDToProperty(nameID)); }
+        public string GetTag(string tag, bool searchFallbacks) { return GetTag(tag, searchFallbacks, ""); }
+        public string GetTag(string tag, bool searchFallbacks, string defaultValue) { return defaultValue; }
+
+        public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) m_Keywords.Add(keyword); }
+        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
+        public bool SetPass(int pass) { return true; }
+
+        public void CopyPropertiesFromMaterial(Material mat)
+        {
+            m_RenderQueue = mat.m_RenderQueue;
+            m_Colors = new Dictionary<string, Color>(mat.m_Colors);
+            m_Floats = new Dictionary<string, float>(mat.m_Floats);
+            m_Vectors = new Dictionary<string, Vector4>(mat.m_Vectors);
+            m_Matrices = new Dictionary<string, Matrix4x4>(mat.m_Matrices);
+            m_Textures = new Dictionary<string, Texture>(mat.m_Textures);
+            m_TextureOffsets = new Dictionary<string, Vector2>(mat.m_TextureOffsets);
+            m_TextureScales = new Dictionary<string, Vector2>(mat.m_TextureScales);
+            m_Keywords = new List<string>(mat.m_Keywords);
+        }
+
+        // Colours and floats the two share are interpolated.
+        public void Lerp(Material start, Material end, float t)
+        {
+            foreach (string key in start.m_Colors.Keys.Intersect(end.m_Colors.Keys).ToList())
+                m_Colors[key] = Color.Lerp(start.m_Colors[key], end.m_Colors[key], t);
+            foreach (string key in start.m_Floats.Keys.Intersect(end.m_Floats.Keys).ToList())
+                m_Floats[key] = Mathf.Lerp(start.m_Floats[key], end.m_Floats[key], t);
+        }
+    }
+}
