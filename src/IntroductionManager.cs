@@ -3,7 +3,7 @@ using UnityEngine;
 public class IntroductionManager : MonoBehaviour
 {
 	private float m_Timer = 0.0f;
-	public DialoguerDialogues m_IntroductionDialogue = null;
+	public DialoguerDialogues m_IntroductionDialogue = DialoguerDialogues.None;
 	private bool m_DialogueIsFinished = false;
 	public float m_TimeBeforeStart = 2.0f;
 

@@ -36,6 +36,7 @@ namespace UnityEngine
             Input.ResetInput();
             Physics.ResetPhysics();
             PlayerPrefs.Forget();
+            OutputState.Reset();
         }
 
         // The folder behind Application.persistentDataPath and PlayerPrefs.

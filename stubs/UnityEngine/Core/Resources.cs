@@ -11,7 +11,7 @@ namespace UnityEngine
         {
             Object asset;
             if (systemTypeInstance == typeof(GameObject)) asset = new GameObject(path, false);
-            else if (systemTypeInstance == typeof(Object) || systemTypeInstance.IsAbstract) asset = new Texture2D(1, 1);
+            else if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(Texture) || systemTypeInstance.IsAbstract) asset = new Texture2D(1, 1);
             else if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance)) asset = ScriptableObject.CreateInstance(systemTypeInstance);
             else if (typeof(Component).IsAssignableFrom(systemTypeInstance)) asset = new GameObject(path, false).AddComponent(systemTypeInstance);
             else asset = (Object)Activator.CreateInstance(systemTypeInstance, true);

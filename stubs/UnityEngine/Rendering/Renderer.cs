@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: renderers, which draw nothing but keep their materials (with
 // Unity's per-renderer material instances), their switches and their world bounds.
-
 namespace UnityEngine
 {
     public class Renderer : Component

@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine: the immediate-mode GUI, GUI and GUILayout. Nothing is drawn and
 // no control is ever clicked: buttons give false and fields give back what they were given; the
 // GUI's state (matrix, colours, depth, skin) is kept.
-using System;
-
 namespace UnityEngine
 {
     public class GUI

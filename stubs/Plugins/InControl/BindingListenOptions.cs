@@ -1,0 +1,12 @@
+// Stand-in for the InControl plugin: BindingListenOptions, what a BindingSourceListener may take
+// as a new binding while it listens.
+namespace InControl
+{
+    public class BindingListenOptions
+    {
+        public bool IncludeControllers = true;
+        public bool IncludeKeys = true;
+        public bool IncludeMouseButtons;
+        public uint MaxAllowedBindings;
+    }
+}
