@@ -953,9 +953,9 @@ public class GameData
     //Method that deletes save game data
     public void DeleteData(string profileName)
     {
-        // Unlike Save and Load, the name passed here has no leading "/". Deleting also resets all
-        // in-memory progress to defaults.
-        SaveLoadGameData.Delete(profileName + "GameData.bin");
+        // The same file SaveData and LoadData use. Deleting also resets all in-memory progress to
+        // defaults.
+        SaveLoadGameData.Delete(Application.persistentDataPath + "/" + profileName + "GameData.bin");
         ResetData();
     }
 

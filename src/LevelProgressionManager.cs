@@ -134,7 +134,11 @@ public class LevelProgressionManager : MonoBehaviour
             case Collectable.CollectableType.e_HealthBoost:
                 m_TemporaryHealthBoosts++;
                 m_TemporaryItems.Add(info);
-                m_HeroHealth = (MonoBehaviour)hero.GetComponent<NewSimpleHealth>() ?? hero.GetComponent<SimpleHealth>();
+                m_HeroHealth = hero.GetComponent<NewSimpleHealth>();
+                if (m_HeroHealth == null)
+                {
+                    m_HeroHealth = hero.GetComponent<SimpleHealth>();
+                }
                 break;
             case Collectable.CollectableType.e_Ability:
                 GameData.Instance.UnlockAbility(info.m_AbilityType, hero);

@@ -29,7 +29,7 @@ public class PrefabInstantiationSwitch : Switch
 		
 		if (m_SwitchControlsRateOfInstantiation)
 		{
-			m_PrefabInstantiator.StartInstanciation();
+			m_PrefabInstantiator.StartInstantiation();
 		}
 		
 		if (m_SwitchControlsInstantiation)
