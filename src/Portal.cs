@@ -2,13 +2,12 @@ using UnityEngine;
 
 public class Portal : MapNode
 {
-	private Portal m_OtherSideOfPortal;
+	public Portal m_OtherSideOfPortal;
 
 	private bool m_IsOpen = false;
 
 	protected override void StartVirtual ()
 	{
-		// m_OtherSideOfPortal is private and never assigned here, so this reads a null reference.
 		if ( GameData.Instance.IsWorldUnlocked( m_OtherSideOfPortal.m_WorldNumber ) )
 		{
 			m_IsOpen = true;
