@@ -42,14 +42,15 @@ public class ComicPage : MonoBehaviour
 		m_BackRenderer.material.mainTexture = backTexture;
 	}
 
+	// The flips run on real time (AnimateInPause2), as the comic book is read with the game paused.
 	public void Flip()
 	{
-		animation.Play( "Flip" );
+		m_Animator.PlayAnimation( "Flip" );
 	}
 	
 	public void FlipBack()
 	{
-		animation.Play( "FlipBack" );
+		m_Animator.PlayAnimation( "FlipBack" );
 	}
 	
 	public void SetOpen()

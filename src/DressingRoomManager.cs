@@ -44,7 +44,6 @@ public class DressingRoomManager : MonoBehaviour
 				clothingButtonObj.GetComponent< Button >().m_ButtonAction = Button.ButtonAction.e_Accessory;
 				clothingButtonObj.GetComponent< Button >().m_AccessoryType = accessoryType;
 				clothingButtonObj.GetComponent< Button >().m_AccessoryName = accessory;
-				clothingButtonObj.GetComponent< Button >().UpdateButton();
 				
 				scrollableObj.GetComponent< ScrollableList >().AddButton( clothingButtonObj.GetComponent< Button >() );
 				
@@ -89,7 +88,6 @@ public class DressingRoomManager : MonoBehaviour
 			clothingButtonObj.transform.localScale = Vector3.one;
 			clothingButtonObj.GetComponent< Button >().m_ButtonAction = Button.ButtonAction.e_ClothingScheme;
 			clothingButtonObj.GetComponent< Button >().m_ClothingSchemeName = clothingScheme;
-			clothingButtonObj.GetComponent< Button >().UpdateButton();
 			
 			scrollableObj.GetComponent< ScrollableList >().AddButton( clothingButtonObj.GetComponent< Button >() );
 			

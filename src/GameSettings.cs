@@ -11,19 +11,25 @@ public class GameSettings
 {
     private static GameSettings s_Instance = null;
 
-    // The settings as saved, and the copy the options menu edits.
+    // The settings as saved, the copy the options menu edits, and the defaults the menus' default
+    // buttons bring back.
     private SaveGameSettings m_Settings;
     private SaveGameSettings m_TempSettings;
+    private SaveGameSettings m_DefaultSettings;
 
     private GameSettings()
     {
+        // The defaults are taken from the screen and quality level the game starts with, before
+        // any saved setting changes them.
+        m_DefaultSettings = CreateDefaultSettings();
+
         SaveLoadGameSettings.Load(out m_Settings);
 
         // No file leaves the resolution at -1, so every setting takes its default until the menu
         // saves them.
         if(m_Settings.m_ScreenResolution == -1)
         {
-            m_Settings = CreateDefaultSettings();
+            m_Settings = CopySettings(m_DefaultSettings);
         }
 
         // The list of resolutions depends on the display, so an index saved on another one is
@@ -50,15 +56,10 @@ public class GameSettings
         }
     }
 
-    // Saved values, from 0 to 1.
+    // Saved value, from 0 to 1.
     public float SFXVolume
     {
         get { return m_Settings.m_SFXVolume; }
-    }
-
-    public float MusicVolume
-    {
-        get { return m_Settings.m_MusicVolume; }
     }
 
     // Values being edited in the options menu.
@@ -171,11 +172,10 @@ public class GameSettings
     /// </summary>
     public void SetDefaultSettings()
     {
-        SaveGameSettings defaultSettings = CreateDefaultSettings();
-        m_TempSettings.m_MusicVolume = defaultSettings.m_MusicVolume;
-        m_TempSettings.m_SFXVolume = defaultSettings.m_SFXVolume;
-        m_TempSettings.m_ScreenResolution = defaultSettings.m_ScreenResolution;
-        m_TempSettings.m_FullScreen = defaultSettings.m_FullScreen;
+        m_TempSettings.m_MusicVolume = m_DefaultSettings.m_MusicVolume;
+        m_TempSettings.m_SFXVolume = m_DefaultSettings.m_SFXVolume;
+        m_TempSettings.m_ScreenResolution = m_DefaultSettings.m_ScreenResolution;
+        m_TempSettings.m_FullScreen = m_DefaultSettings.m_FullScreen;
     }
 
     /// <summary>
@@ -184,10 +184,9 @@ public class GameSettings
     /// </summary>
     public void SetDefaultAdvancedVideoSettings()
     {
-        SaveGameSettings defaultSettings = CreateDefaultSettings();
-        m_TempSettings.m_Quality = defaultSettings.m_Quality;
-        m_TempSettings.m_BackgroundDepthOfField = defaultSettings.m_BackgroundDepthOfField;
-        m_TempSettings.m_ForegroundDepthOfField = defaultSettings.m_ForegroundDepthOfField;
+        m_TempSettings.m_Quality = m_DefaultSettings.m_Quality;
+        m_TempSettings.m_BackgroundDepthOfField = m_DefaultSettings.m_BackgroundDepthOfField;
+        m_TempSettings.m_ForegroundDepthOfField = m_DefaultSettings.m_ForegroundDepthOfField;
     }
 
     // Full volumes, the display's current resolution and mode, the project's quality level, and

@@ -5,7 +5,8 @@ using UnityEngine;
 /// The game's input, by action name (see InputConstants). Each action is bound to one keyboard key,
 /// read through Unity's Input, and to one control of InControl's active device; either of them
 /// works the action. The bindings are the ones the key mapping menu saved (SaveLoadInputManager),
-/// with the defaults below for every action the save does not bind. Created on first use.
+/// with the defaults below for every action the save does not bind; the menu changes them here, so
+/// a new binding works at once. Created on first use.
 /// </summary>
 public class InputManager
 {
@@ -63,26 +64,7 @@ public class InputManager
 
     public InputManager()
     {
-        m_KeyMappings = new Dictionary<string, KeyCode>(s_DefaultKeyMappings);
-        m_ControllerMappings = new Dictionary<string, InControl.InputControlType>(s_DefaultControllerMappings);
-
-        // Saved bindings replace the defaults action by action; with no file both stay null.
-        SaveInputManager savedMappings;
-        SaveLoadInputManager.Load(out savedMappings);
-        if(savedMappings.m_Axes != null)
-        {
-            foreach(KeyValuePair<string, KeyCode> mapping in savedMappings.m_Axes)
-            {
-                m_KeyMappings[mapping.Key] = mapping.Value;
-            }
-        }
-        if(savedMappings.m_ControllerAxes != null)
-        {
-            foreach(KeyValuePair<string, InControl.InputControlType> mapping in savedMappings.m_ControllerAxes)
-            {
-                m_ControllerMappings[mapping.Key] = mapping.Value;
-            }
-        }
+        LoadBindings();
     }
 
     // Whether the action's key or pad control is held.
@@ -147,6 +129,74 @@ public class InputManager
             return control;
         }
         return InControl.InputControlType.None;
+    }
+
+    /// <summary>
+    /// Binds the action to the key, for the game at once; SaveBindings keeps it for the next start.
+    /// </summary>
+    public void SetKeyMapping(string action, KeyCode key)
+    {
+        m_KeyMappings[action] = key;
+    }
+
+    /// <summary>
+    /// Binds the action to the pad control, for the game at once; SaveBindings keeps it for the next
+    /// start.
+    /// </summary>
+    public void SetControllerMapping(string action, InControl.InputControlType control)
+    {
+        m_ControllerMappings[action] = control;
+    }
+
+    // Every keyboard binding back to its default.
+    public void ResetKeyMappings()
+    {
+        m_KeyMappings = new Dictionary<string, KeyCode>(s_DefaultKeyMappings);
+    }
+
+    // Every pad binding back to its default.
+    public void ResetControllerMappings()
+    {
+        m_ControllerMappings = new Dictionary<string, InControl.InputControlType>(s_DefaultControllerMappings);
+    }
+
+    /// <summary>
+    /// Writes every binding to the bindings file, which the next InputManager reads.
+    /// </summary>
+    public void SaveBindings()
+    {
+        SaveInputManager data = new SaveInputManager();
+        data.m_Axes = new Dictionary<string, KeyCode>(m_KeyMappings);
+        data.m_ControllerAxes = new Dictionary<string, InControl.InputControlType>(m_ControllerMappings);
+
+        SaveLoadInputManager.Save(data);
+    }
+
+    /// <summary>
+    /// Goes back to the bindings as saved, dropping any change made since.
+    /// </summary>
+    public void LoadBindings()
+    {
+        ResetKeyMappings();
+        ResetControllerMappings();
+
+        // Saved bindings replace the defaults action by action; with no file both stay null.
+        SaveInputManager savedMappings;
+        SaveLoadInputManager.Load(out savedMappings);
+        if(savedMappings.m_Axes != null)
+        {
+            foreach(KeyValuePair<string, KeyCode> mapping in savedMappings.m_Axes)
+            {
+                m_KeyMappings[mapping.Key] = mapping.Value;
+            }
+        }
+        if(savedMappings.m_ControllerAxes != null)
+        {
+            foreach(KeyValuePair<string, InControl.InputControlType> mapping in savedMappings.m_ControllerAxes)
+            {
+                m_ControllerMappings[mapping.Key] = mapping.Value;
+            }
+        }
     }
 
     private InControl.InputControl GetControl(string action)

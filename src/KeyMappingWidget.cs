@@ -23,6 +23,10 @@ public class KeyMappingWidget : MonoBehaviour
         m_AxisLabel = transform.GetChild(1).GetComponent<UILabel>();
         m_BindingLabel = transform.GetChild(0).GetComponentInChildren<UILabel>();
 
+        // If no label is set, set it to the axis name
+        if(m_LabelName.Equals(string.Empty))
+            m_LabelName = m_AxisName;
+
         // Reset those labels
         ResetWidgets(false);
 
@@ -31,10 +35,6 @@ public class KeyMappingWidget : MonoBehaviour
 
         // Tell the UIManager this widget is being created
         m_UIManager.AddKeyMappingWidget(this);
-
-        // If no label is set, set it to the axis name
-        if(m_LabelName.Equals(string.Empty))
-            m_LabelName = m_AxisName;
     }
 
     // Resets the binding label and axis label text to its proper values

@@ -4,7 +4,8 @@ using UnityEngine;
 /// Plays the music on the main camera's AudioSource. A new clip fades the current music out, then
 /// fades itself in; a null clip only fades the music out. While the player is inside a music zone
 /// (MusicChangeTriggerManager on the player) the zone's clip plays, and outside every zone the clip
-/// the AudioSource started with.
+/// the AudioSource started with. The music plays at the AudioSource's own volume times the options
+/// menu's music volume (GameSettings.TempMusicVolume), so the music slider is heard at once.
 /// </summary>
 public class MusicManager : MonoBehaviour
 {
@@ -23,8 +24,11 @@ public class MusicManager : MonoBehaviour
     // The clip that should be playing once the fades are done; null for silence.
     private AudioClip m_TargetClip;
 
-    // The volume the music plays at, faded down from and back up to.
+    // The AudioSource's own volume, before the fades and the music volume of the options.
     private float m_Volume;
+
+    // How far the current clip is faded in, from 0 (silent) to 1.
+    private float m_Fade = 1f;
 
     private bool m_FadingIn = false;
 
@@ -58,13 +62,13 @@ public class MusicManager : MonoBehaviour
             }
         }
 
-        float fadeStep = m_Volume * FrameTimeManager.FrameTimeIgnoreTimeScale / m_FadeTime;
+        float fadeStep = FrameTimeManager.FrameTimeIgnoreTimeScale / m_FadeTime;
 
         if (m_AudioSource.clip != m_TargetClip)
         {
             // Fade the current clip out; once silent, swap to the target clip and fade it in.
-            m_AudioSource.volume = m_AudioSource.volume - fadeStep;
-            if (m_AudioSource.volume <= 0f)
+            m_Fade = Mathf.Max(m_Fade - fadeStep, 0f);
+            if (m_Fade <= 0f)
             {
                 m_AudioSource.Stop();
                 m_AudioSource.clip = m_TargetClip;
@@ -77,12 +81,14 @@ public class MusicManager : MonoBehaviour
         }
         else if (m_FadingIn)
         {
-            m_AudioSource.volume = Mathf.Min(m_AudioSource.volume + fadeStep, m_Volume);
-            if (m_AudioSource.volume >= m_Volume)
+            m_Fade = Mathf.Min(m_Fade + fadeStep, 1f);
+            if (m_Fade >= 1f)
             {
                 m_FadingIn = false;
             }
         }
+
+        m_AudioSource.volume = m_Volume * m_Fade * GameSettings.Instance.TempMusicVolume;
     }
 
     /// <summary>
@@ -91,13 +97,6 @@ public class MusicManager : MonoBehaviour
     /// </summary>
     public void FadeInToAudioClip(AudioClip clip)
     {
-        // The volume is taken while the music plays steadily, so a volume set from the options
-        // (ControlVolume) is the one faded back to.
-        if (!m_FadingIn && m_AudioSource.clip == m_TargetClip && m_AudioSource.isPlaying)
-        {
-            m_Volume = m_AudioSource.volume;
-        }
-
         m_TargetClip = clip;
 
         if (m_AudioSource.clip == m_TargetClip && m_TargetClip != null)

@@ -29,8 +29,7 @@ public class ProfileWidgetsManager : MonoBehaviour
 			{
 				if( i < ProfileManager.Instance.ProfileNames.Count )
 				{
-					// Loads each profile into the shared GameData so its widget can read it; the
-					// last loaded profile stays active afterwards.
+					// Loads each profile into the shared GameData so its widget can read it.
 					GameData.Instance.LoadData( ProfileManager.Instance.ProfileNames[ i ] );
 
 					newProfile = Instantiate( m_ExistingProfilePrefab ) as GameObject;
@@ -62,6 +61,13 @@ public class ProfileWidgetsManager : MonoBehaviour
 				newProfile.transform.localRotation = Quaternion.identity;
 				newProfile.transform.localPosition = new Vector3( m_StartX, m_StartY + i * m_OffsetY, 0.0f );
 				newProfile.transform.localScale = Vector3.one * m_Scale;
+			}
+
+			// The profile being played is loaded back, so selecting or leaving it keeps its own
+			// progress.
+			if( ProfileManager.Instance.CurrentProfile != string.Empty )
+			{
+				GameData.Instance.LoadData( ProfileManager.Instance.CurrentProfile );
 			}
 		}
 	}

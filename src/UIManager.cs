@@ -63,11 +63,8 @@ public class UIManager : MonoBehaviour
     private bool m_IsDeletingProfile = false;
     private float m_TimeScaleBeforePause = 1.0f;
 
-    // The key mapping row waiting for a key or pad button, and the bindings the controls menus
-    // edit, as they will be saved.
+    // The key mapping row waiting for a key or pad button.
     private KeyMappingWidget m_ListeningWidget = null;
-    private Dictionary<string, KeyCode> m_KeyMappings = new Dictionary<string, KeyCode>();
-    private Dictionary<string, InControl.InputControlType> m_ControllerMappings = new Dictionary<string, InControl.InputControlType>();
 
     public bool IsComicBookEnlarged
     {
@@ -100,19 +97,9 @@ public class UIManager : MonoBehaviour
 
         if(m_CurrentMenu == MenuState.e_Game || m_CurrentMenu == MenuState.e_WorldMap)
         {
-            if(input.GetButtonDown(InputConstants.PAUSE) || input.GetButtonDown(InputConstants.BACK))
+            if(input.GetButtonDown(InputConstants.BACK))
             {
                 OpenMenu(MenuState.e_Pause);
-            }
-            else if(m_CurrentMenu == MenuState.e_WorldMap && input.GetButtonDown(InputConstants.COMIC))
-            {
-                m_PreviousMenu = m_CurrentMenu;
-                OpenMenu(MenuState.e_Comic);
-            }
-            else if(m_CurrentMenu == MenuState.e_WorldMap && input.GetButtonDown(InputConstants.DRESSING))
-            {
-                m_PreviousMenu = m_CurrentMenu;
-                OpenMenu(MenuState.e_DressingRoom);
             }
             return;
         }
@@ -428,32 +415,33 @@ public class UIManager : MonoBehaviour
 
             // Controls menus
             case Button.ButtonAction.e_KeyboardControls:
-                OpenControlsMenu(MenuState.e_KeyboardControls);
+                OpenMenu(MenuState.e_KeyboardControls);
                 break;
             case Button.ButtonAction.e_GamepadControls:
-                OpenControlsMenu(MenuState.e_GamepadControls);
+                OpenMenu(MenuState.e_GamepadControls);
                 break;
             case Button.ButtonAction.e_KeyMappingButton:
                 ListenForBinding(button.GetComponentInParent<KeyMappingWidget>());
                 break;
             case Button.ButtonAction.e_ControlsOK:
-                SaveBindings();
+                InputManager.Instance.SaveBindings();
                 OpenMenu(MenuState.e_Settings);
                 break;
             case Button.ButtonAction.e_ControlsBack:
-                // The edits are dropped; the menu reads the saved bindings again when it opens.
+                // The edits are dropped: the bindings go back to the saved ones.
+                InputManager.Instance.LoadBindings();
+                UpdateKeyMappingWidgets();
                 OpenMenu(MenuState.e_Settings);
                 break;
             case Button.ButtonAction.e_ControlsDefault:
-                // Actions with no saved binding take InputManager's defaults, so the menu's
-                // bindings are emptied.
+                // Only the menu's own device goes back to the defaults; nothing is saved until OK.
                 if(m_CurrentMenu == MenuState.e_KeyboardControls)
                 {
-                    m_KeyMappings.Clear();
+                    InputManager.Instance.ResetKeyMappings();
                 }
                 else
                 {
-                    m_ControllerMappings.Clear();
+                    InputManager.Instance.ResetControllerMappings();
                 }
                 UpdateKeyMappingWidgets();
                 break;
@@ -753,9 +741,9 @@ public class UIManager : MonoBehaviour
             ProfileManager.Instance.SaveData();
             ProfileManager.Instance.SelectProfile(profileName);
 
-            // With no file to load, the selection keeps whatever profile the slots loaded last.
-            // DeleteData is the way GameData offers back to fresh progress, which is then saved
-            // under the new name.
+            // With no file to load, the selection keeps whatever profile was loaded. DeleteData is
+            // the way GameData offers back to fresh progress, which is then saved under the new
+            // name.
             GameData.Instance.DeleteData(profileName);
             GameData.Instance.m_ProfileName = profileName;
             GameData.Instance.SaveData(profileName);
@@ -768,43 +756,6 @@ public class UIManager : MonoBehaviour
 
             LoadingLevelManager.Instance.LoadLevel(SceneConstants.WORLD_MAP);
         }
-    }
-
-    /// <summary>
-    /// Opens a controls menu with the bindings as saved. Actions the file does not bind use
-    /// InputManager's defaults.
-    /// </summary>
-    private void OpenControlsMenu(MenuState menu)
-    {
-        SaveInputManager data;
-        SaveLoadInputManager.Load(out data);
-
-        // With no file both dictionaries come back null.
-        m_KeyMappings = new Dictionary<string, KeyCode>();
-        if(data.m_Axes != null)
-        {
-            m_KeyMappings = data.m_Axes;
-        }
-        m_ControllerMappings = new Dictionary<string, InControl.InputControlType>();
-        if(data.m_ControllerAxes != null)
-        {
-            m_ControllerMappings = data.m_ControllerAxes;
-        }
-
-        OpenMenu(menu);
-    }
-
-    /// <summary>
-    /// Writes the controls menus' bindings to the bindings file. InputManager reads that file when
-    /// it is created, so they take effect the next time the game starts.
-    /// </summary>
-    private void SaveBindings()
-    {
-        SaveInputManager data = new SaveInputManager();
-        data.m_Axes = m_KeyMappings;
-        data.m_ControllerAxes = m_ControllerMappings;
-
-        SaveLoadInputManager.Save(data);
     }
 
     // The row shows "Key ?" or "Button ?" until the next key or pad button, which becomes its
@@ -832,7 +783,7 @@ public class UIManager : MonoBehaviour
             {
                 if(key != KeyCode.None && key < KeyCode.Mouse0 && Input.GetKeyDown(key))
                 {
-                    m_KeyMappings[m_ListeningWidget.m_AxisName] = key;
+                    InputManager.Instance.SetKeyMapping(m_ListeningWidget.m_AxisName, key);
                     isBound = true;
                     break;
                 }
@@ -845,7 +796,7 @@ public class UIManager : MonoBehaviour
             {
                 if(control != InControl.InputControlType.None && device.GetControl(control).WasPressed)
                 {
-                    m_ControllerMappings[m_ListeningWidget.m_AxisName] = control;
+                    InputManager.Instance.SetControllerMapping(m_ListeningWidget.m_AxisName, control);
                     isBound = true;
                     break;
                 }

@@ -20,6 +20,7 @@ namespace UnityEngine
         internal static AsyncOperation s_PendingLoad;
         internal static int s_LoadedLevel;
         internal static string s_LoadedLevelName = "";
+        static GameObject s_MouseOver, s_MouseDown;
 
         class Invocation { public MonoBehaviour target; public string method; public float time; public float repeat; }
 
@@ -32,6 +33,7 @@ namespace UnityEngine
             foreach (GameObject go in s_Objects.ToList()) if (!go.m_Destroyed && go.transform.parent == null) DestroyNow(go);
             s_Objects.Clear(); s_PendingDestroy.Clear(); s_Invokes.Clear(); s_Coroutines.Clear(); s_Scenes.Clear();
             s_FixedAccumulator = 0f; s_PendingLoad = null; s_LoadedLevel = 0; s_LoadedLevelName = ""; QuitRequested = false;
+            s_MouseOver = null; s_MouseDown = null;
             Time.ResetTime();
             Input.ResetInput();
             Physics.ResetPhysics();
@@ -60,6 +62,8 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool pressed) { Input.s_Keys[key] = pressed; }
         public static void SetMouseButton(int button, bool pressed) { Input.s_Keys[KeyCode.Mouse0 + button] = pressed; }
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
+        // The names Input.GetJoystickNames gives, one a connected pad.
+        public static void SetJoystickNames(params string[] names) { Input.s_JoystickNames = names ?? new string[0]; }
         public static void ReleaseAllInput() { Input.s_Axes.Clear(); Input.s_Buttons.Clear(); Input.s_Keys.Clear(); }
 
         public static void Run(int frames, float deltaTime = 1f / 60f) { for (int i = 0; i < frames; i++) Step(deltaTime); }
@@ -82,6 +86,7 @@ namespace UnityEngine
                 ResumeCoroutines(c => c.m_Wait is WaitForFixedUpdate);
             }
             Time.deltaTime = frameDelta;
+            SendMouseEvents();
             CallAll("Update");
             RunInvokes();
             foreach (GameObject go in s_Objects.ToArray())
@@ -89,10 +94,63 @@ namespace UnityEngine
                     foreach (Component c in go.m_Components.ToArray()) if (!(c is MonoBehaviour) && !c.m_Destroyed) c.EngineUpdate(Time.deltaTime);
             ResumeCoroutines(c => !(c.m_Wait is WaitForEndOfFrame) && !(c.m_Wait is WaitForFixedUpdate));
             CallAll("LateUpdate");
+            CallAll("OnGUI");
             ResumeCoroutines(c => c.m_Wait is WaitForEndOfFrame);
             DestroyPending();
             Input.EndFrame();
             if (s_PendingLoad != null) FinishLoad();
+        }
+
+        // Unity's mouse messages, before Update: the collider under the pointer gets OnMouseEnter,
+        // OnMouseOver and OnMouseExit; the one the left button went down on gets OnMouseDown,
+        // OnMouseDrag while held, and on release OnMouseUpAsButton (if still under the pointer)
+        // and OnMouseUp.
+        static void SendMouseEvents()
+        {
+            GameObject hit = MouseHit();
+            if (Input.GetMouseButtonDown(0))
+            {
+                s_MouseDown = hit;
+                if (hit != null) Messages.Send(hit, "OnMouseDown", null);
+            }
+            else if (!Input.GetMouseButton(0))
+            {
+                GameObject down = s_MouseDown;
+                s_MouseDown = null;
+                if (down != null)
+                {
+                    if (down == hit) Messages.Send(down, "OnMouseUpAsButton", null);
+                    Messages.Send(down, "OnMouseUp", null);
+                }
+            }
+            else if (s_MouseDown != null) Messages.Send(s_MouseDown, "OnMouseDrag", null);
+
+            if (hit == s_MouseOver)
+            {
+                if (hit != null) Messages.Send(hit, "OnMouseOver", null);
+            }
+            else
+            {
+                if (s_MouseOver != null) Messages.Send(s_MouseOver, "OnMouseExit", null);
+                if (hit != null) { Messages.Send(hit, "OnMouseEnter", null); Messages.Send(hit, "OnMouseOver", null); }
+            }
+            s_MouseOver = hit;
+        }
+
+        // The nearest collider a camera sees under the pointer, cameras taken from the lowest depth
+        // up: a later camera's hit wins, and one that clears the screen hides the hits behind it.
+        static GameObject MouseHit()
+        {
+            GameObject hit = null;
+            foreach (Camera camera in Camera.allCameras)
+            {
+                if (!camera.isActiveAndEnabled || !camera.pixelRect.Contains(new Vector2(Input.mousePosition.x, Input.mousePosition.y))) continue;
+                RaycastHit info;
+                int mask = camera.cullingMask & camera.eventMask & Physics.DefaultRaycastLayers;
+                if (Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out info, camera.farClipPlane - camera.nearClipPlane, mask)) hit = info.collider.gameObject;
+                else if (camera.clearFlags == CameraClearFlags.Skybox || camera.clearFlags == CameraClearFlags.SolidColor) hit = null;
+            }
+            return hit;
         }
 
         static IEnumerable<MonoBehaviour> Behaviours()

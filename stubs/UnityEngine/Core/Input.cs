@@ -11,6 +11,7 @@ namespace UnityEngine
         internal static readonly Dictionary<KeyCode, bool> s_Keys = new Dictionary<KeyCode, bool>();
         static readonly HashSet<string> s_PrevButtons = new HashSet<string>();
         static readonly HashSet<KeyCode> s_PrevKeys = new HashSet<KeyCode>();
+        internal static string[] s_JoystickNames = new string[0];
 
         public static Vector3 mousePosition { get; internal set; }
         public static bool anyKey { get { return s_Keys.Any(k => k.Value) || s_Buttons.Any(b => b.Value); } }
@@ -33,7 +34,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static string[] GetJoystickNames() { return new string[0]; }
+        public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
         public static void ResetInputAxes() { s_Axes.Clear(); }
 
         static KeyCode KeyFromName(string name)
@@ -61,6 +62,7 @@ namespace UnityEngine
         {
             s_Axes.Clear(); s_Buttons.Clear(); s_Keys.Clear(); s_PrevButtons.Clear(); s_PrevKeys.Clear();
             mousePosition = Vector3.zero;
+            s_JoystickNames = new string[0];
         }
     }
 
