@@ -90,6 +90,14 @@ public static class Dialoguer
         s_GlobalBooleans[booleanId] = value;
     }
 
+    // A global never set reads false.
+    public static bool GetGlobalBoolean(int booleanId)
+    {
+        bool value;
+        s_GlobalBooleans.TryGetValue(booleanId, out value);
+        return value;
+    }
+
     // Shows the node at s_NodeIndex of nodes, or ends the dialogue when there is none, unless a
     // handler already ended or replaced the dialogue.
     static void ShowNode(List<DialoguerTextData> nodes)
