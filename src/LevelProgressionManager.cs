@@ -65,6 +65,8 @@ public class LevelProgressionManager : MonoBehaviour
     void Update()
     {
         m_TimeSpentInLevel += FrameTimeManager.FrameTime;
+        // The profile's play time counts the time spent in levels.
+        GameData.Instance.AddTimeSpent(FrameTimeManager.FrameTime);
     }
 
     public void IncrementItemNumberInLevel()
@@ -134,8 +136,16 @@ public class LevelProgressionManager : MonoBehaviour
             case Collectable.CollectableType.e_HealthBoost:
                 m_TemporaryHealthBoosts++;
                 m_TemporaryItems.Add(info);
-                m_HeroHealth = hero.GetComponent<NewSimpleHealth>();
-                if (m_HeroHealth == null)
+                NewSimpleHealth boostedHealth = hero.GetComponent<NewSimpleHealth>();
+                if (boostedHealth != null)
+                {
+                    // The extra heart counts at once, within the cap PlayerHealth applies on
+                    // respawn, and comes filled.
+                    boostedHealth.m_MaxHealth = Mathf.Min(GameData.Instance.PlayerMaxHealth + m_TemporaryHealthBoosts, GameData.Instance.m_MaxHealth);
+                    boostedHealth.ResetHealth();
+                    m_HeroHealth = boostedHealth;
+                }
+                else
                 {
                     m_HeroHealth = hero.GetComponent<SimpleHealth>();
                 }
@@ -161,7 +171,8 @@ public class LevelProgressionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Commits the attempt into GameData: coins, items, puzzle pieces, best time and extra hearts.
+    /// Commits the attempt into GameData: coins, items, puzzle pieces (and their comic pages),
+    /// best time and extra hearts.
     /// </summary>
     public void SaveLevelProgression()
     {
@@ -175,11 +186,14 @@ public class LevelProgressionManager : MonoBehaviour
                 progression.m_ItemsCollected.Add(item);
             }
         }
+        // A piece counts towards the player's completion once: each piece first brought home
+        // unlocks the next page of the comic book.
         foreach (int piece in m_TemporaryPuzzlePieces)
         {
             if (!progression.m_ComicBookPagePieces.Contains(piece))
             {
                 progression.m_ComicBookPagePieces.Add(piece);
+                GameData.Instance.UnlockNewComicPage();
             }
         }
         if (progression.m_BestTime <= 0f || m_TimeSpentInLevel < progression.m_BestTime)

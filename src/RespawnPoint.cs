@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// A checkpoint: a trigger the player passes through. The one passed last is where PlayerHealth
-/// puts the player back after a death. A level starts the player inside its first RespawnPoint,
-/// so that one is reached on the first frame and a death before the next one goes back to the
-/// start.
+/// puts the player back after a death, and reaching a new one sends e_CheckpointReached (which
+/// PrefabInstantiator listens to). A level starts the player inside its first RespawnPoint, so
+/// that one is reached on the first frame and a death before the next one goes back to the start.
 /// </summary>
 public class RespawnPoint : MonoBehaviour
 {
@@ -15,10 +15,15 @@ public class RespawnPoint : MonoBehaviour
     private static RespawnPoint s_CurrentRespawnPoint = null;
 
     private ColliderObjectsManager m_ColliderObjectsManager;
+    private GameEvent m_CheckpointEvent;
 
     private void Start()
     {
         m_ColliderObjectsManager = ColliderObjectsManager.Instance;
+
+        m_CheckpointEvent = new GameEvent();
+        m_CheckpointEvent.m_Type = GameEventType.e_CheckpointReached;
+        m_CheckpointEvent.m_Data = new GameEventData();
     }
 
     private void OnTriggerEnter(Collider other)
@@ -28,9 +33,10 @@ public class RespawnPoint : MonoBehaviour
             // Only a player hit box counts, so other colliders tagged Player do not move the
             // checkpoint. Going back through an earlier point makes it the current one again.
             HitBox playerHitBox = m_ColliderObjectsManager.GetColliderComponent<HitBox>(other);
-            if (playerHitBox != null)
+            if (playerHitBox != null && s_CurrentRespawnPoint != this)
             {
                 s_CurrentRespawnPoint = this;
+                EventManager.Instance.SendEvent(m_CheckpointEvent);
             }
         }
     }

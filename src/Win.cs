@@ -43,18 +43,30 @@ public class Win : MonoBehaviour
 			EventManager.Instance.SendEvent(gameEvent);
 			
 			RaycastCharacterController player = other.GetComponent<RaycastCharacterController>();
+			// The component player reaches the line with its hit box, a child of its controller.
+			NewRaycastCharacterController newPlayer = other.GetComponentInParent<NewRaycastCharacterController>();
 			// Fireworks, sound and the event happen for any player-tagged collider. Saving and the
-			// return to the map need a RaycastCharacterController on it.
-			if(player)
+			// return to the map need one of the two controllers.
+			if(player || newPlayer)
 			{
-				Animation[] animations = player.GetComponentsInChildren<Animation>();
-				foreach(Animation anim in animations)
+				if(player)
 				{
-					anim.CrossFade("fall");
+					Animation[] animations = player.GetComponentsInChildren<Animation>();
+					foreach(Animation anim in animations)
+					{
+						anim.CrossFade("fall");
+					}
+					other.GetComponent<SimpleCharacterInput>().isAllowtoRun = false;
+					player.hasWon = true;
+					player.Velocity = Vector2.zero;
 				}
-				other.GetComponent<SimpleCharacterInput>().isAllowtoRun = false;
-				player.hasWon = true;
-				player.Velocity = Vector2.zero;
+				else
+				{
+					// Its input keeps the last values read while isAllowtoRun is off, so the
+					// movement is switched off instead, as a dialogue does.
+					newPlayer.ComponentCache.RetrieveComponent<NewSimpleCharacterInput>().EnableMovement(false);
+					newPlayer.StopMovement();
+				}
 				
 				GameData.Instance.UnlockLevel(m_WorldUnlocked, m_LevelUnlocked);
 				GameData.Instance.BeatCurrentLevel();
