@@ -13,6 +13,8 @@ public class GravityFieldManager : MonoBehaviour
 	private GravityField m_GravityField = null;
 	
 	private Transform m_Transform;
+	
+	private RaycastCharacterInput m_Input;
 
 	public float SpecialGravityModifier
 	{
@@ -59,6 +61,30 @@ public class GravityFieldManager : MonoBehaviour
 	private void Start()
 	{
 		m_Transform = transform;
+		m_Input = GetComponent<RaycastCharacterInput>();
+	}
+	
+	/// <summary>
+	/// As in the older controller: the controls invert once the character's up points mostly
+	/// downwards inside a field that inverts them, and revert once it points back up. The 0.1 dead
+	/// zone avoids flicker near horizontal. A character without input has nothing to invert.
+	/// </summary>
+	private void Update()
+	{
+		if(m_Input == null)
+		{
+			return;
+		}
+		
+		bool fieldInvertsControls = m_AlteredGravity && m_GravityField.m_InvertsControls;
+		if(fieldInvertsControls && !m_Input.m_IsInverted && Vector3.Dot(m_Transform.up, Vector3.down) > 0.1f)
+		{
+			m_Input.m_IsInverted = true;
+		}
+		else if(m_Input.m_IsInverted && Vector3.Dot(m_Transform.up, Vector3.up) > 0.1f)
+		{
+			m_Input.m_IsInverted = false;
+		}
 	}
 	
 	private void OnDisable()

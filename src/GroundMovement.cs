@@ -134,7 +134,9 @@ public class GroundMovement : BaseMovement
 
 	protected override bool DoCanExitMovement()
 	{
-		bool l_Return = !m_Controller.Grounded || m_Input.Y < 0f || m_CollisionManager.ForceCrouch || m_Input.jumpButtonDown || m_StateManager.IsBurning || m_StateManager.IsStunned || m_StateManager.IsInsideVehicleTrigger || m_Input is NewSimpleCharacterInput && ((NewSimpleCharacterInput)m_Input).m_PushPull && (m_Controller.CurrentDirection == -1 && m_CollisionManager.LeftDraggable != null || m_Controller.CurrentDirection == 1 && m_CollisionManager.RightDraggable != null);
+		// Up as well as down lets another movement take over (a ladder or rope climbed from the
+		// ground); with none able to, the character stays on the ground.
+		bool l_Return = !m_Controller.Grounded || m_Input.Y != 0f || m_CollisionManager.ForceCrouch || m_Input.jumpButtonDown || m_StateManager.IsBurning || m_StateManager.IsStunned || m_StateManager.IsInsideVehicleTrigger || m_Input is NewSimpleCharacterInput && ((NewSimpleCharacterInput)m_Input).m_PushPull && (m_Controller.CurrentDirection == -1 && m_CollisionManager.LeftDraggable != null || m_Controller.CurrentDirection == 1 && m_CollisionManager.RightDraggable != null);
 		
 		return l_Return;
 	}

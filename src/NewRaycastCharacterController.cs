@@ -753,10 +753,10 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		float num = Vector3.Angle(m_Transform.up, m_TargetUp);
 		if (num > 0f)
 		{
-			// rhs is the body's right in the XY plane; its dot with the target up gives the turn
-			// direction, and 0 defaults to positive.
+			// rhs is the body's right in the XY plane; the sign of its dot with the target up gives
+			// the turn direction, and 0 defaults to positive.
 			Vector3 rhs = Vector3.Cross(Vector3.forward, m_Transform.up);
-			float num2 = Vector3.Dot(m_TargetUp, rhs);
+			float num2 = Mathf.Sign(Vector3.Dot(m_TargetUp, rhs));
 			if (num2 == 0f)
 			{
 				num2 = 1f;
