@@ -229,6 +229,11 @@ namespace UnityEngine
         {
             if (obj is GameObject go)
             {
+                // As in Unity, the whole hierarchy's scripts get OnDisable before any of its
+                // components goes, so they still find their object's other components.
+                foreach (Transform t in go.transform.SelfAndDescendants().Reverse().ToList())
+                    foreach (Component c in t.gameObject.m_Components.ToArray())
+                        if (c is MonoBehaviour b && !b.m_Destroyed && b.m_OnEnableCalled) { b.m_OnEnableCalled = false; Call(b, "OnDisable"); }
                 foreach (Transform t in go.transform.SelfAndDescendants().Reverse().ToList())
                 {
                     foreach (Component c in t.gameObject.m_Components.ToArray()) DestroyComponent(c);
