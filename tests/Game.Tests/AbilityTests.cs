@@ -452,20 +452,6 @@ public class AbilityTests
     // ---------------------------------------------------------------------------------------
     // Pushing
 
-    // One ray per offset along the side the ray does not point to, all of one length.
-    static RaycastCollider[] Rays(RC_Direction direction, float distance, params float[] offsets)
-    {
-        bool vertical = direction == RC_Direction.UP || direction == RC_Direction.DOWN;
-        RaycastCollider[] rays = new RaycastCollider[offsets.Length];
-        for (int i = 0; i < offsets.Length; i++)
-        {
-            rays[i] = new RaycastCollider();
-            rays[i].direction = direction;
-            rays[i].distance = distance;
-            rays[i].offset = vertical ? new Vector3(offsets[i], 0f, 0f) : new Vector3(0f, offsets[i], 0f);
-        }
-        return rays;
-    }
 
     // A crate of side 1 standing on the ground at x, tagged Draggable, moved by its own
     // controller at the velocity its Draggable is given; build adds components before it wakes.
@@ -477,10 +463,10 @@ public class AbilityTests
         crate.transform.position = new Vector3(x, 0.5f, 0f);
         crate.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 2f);
         NewRaycastCharacterController controller = crate.AddComponent<NewRaycastCharacterController>();
-        controller.m_FeetColliders = Rays(RC_Direction.DOWN, 0.5f, -0.4f, 0f, 0.4f);
-        controller.m_HeadColliders = Rays(RC_Direction.UP, 0.5f, -0.4f, 0f, 0.4f);
-        RaycastCollider[] right = Rays(RC_Direction.RIGHT, 0.5f, -0.4f, 0f, 0.4f);
-        RaycastCollider[] left = Rays(RC_Direction.LEFT, 0.5f, -0.4f, 0f, 0.4f);
+        controller.m_FeetColliders = Stage.Rays(RC_Direction.DOWN, 0.5f, -0.4f, 0f, 0.4f);
+        controller.m_HeadColliders = Stage.Rays(RC_Direction.UP, 0.5f, -0.4f, 0f, 0.4f);
+        RaycastCollider[] right = Stage.Rays(RC_Direction.RIGHT, 0.5f, -0.4f, 0f, 0.4f);
+        RaycastCollider[] left = Stage.Rays(RC_Direction.LEFT, 0.5f, -0.4f, 0f, 0.4f);
         controller.m_SideColliders = new[] { right[0], right[1], right[2], left[0], left[1], left[2] };
         controller.m_Slope = new NewRaycastCharacterController.SlopeDetails();
         controller.m_ClimableLayer = LayerMask.NameToLayer(LayerConstants.CLIMBABLE);

@@ -212,9 +212,9 @@ public class EnemyTests
         enemy.AddComponent<BoxCollider>().size = new Vector3(0.8f, HalfHeight * 2f, 1f);
 
         NewRaycastCharacterController controller = enemy.AddComponent<NewRaycastCharacterController>();
-        controller.m_FeetColliders = Rays(RC_Direction.DOWN, HalfHeight, -0.3f, 0f, 0.3f);
-        controller.m_HeadColliders = Rays(RC_Direction.UP, HalfHeight, -0.3f, 0f, 0.3f);
-        controller.m_SideColliders = Concat(Rays(RC_Direction.RIGHT, SideReach, -0.3f, 0f, 0.3f), Rays(RC_Direction.LEFT, SideReach, -0.3f, 0f, 0.3f));
+        controller.m_FeetColliders = Stage.Rays(RC_Direction.DOWN, HalfHeight, -0.3f, 0f, 0.3f);
+        controller.m_HeadColliders = Stage.Rays(RC_Direction.UP, HalfHeight, -0.3f, 0f, 0.3f);
+        controller.m_SideColliders = Stage.Concat(Stage.Rays(RC_Direction.RIGHT, SideReach, -0.3f, 0f, 0.3f), Stage.Rays(RC_Direction.LEFT, SideReach, -0.3f, 0f, 0.3f));
         controller.m_Slope = new NewRaycastCharacterController.SlopeDetails();
         controller.m_BackgroundLayer = LayerMask.NameToLayer(LayerConstants.DEFAULT);
         controller.m_ClimableLayer = LayerMask.NameToLayer(LayerConstants.CLIMBABLE);
@@ -245,28 +245,5 @@ public class EnemyTests
         build(enemy);
         enemy.SetActive(true);
         return enemy;
-    }
-
-    // One ray per offset along the side the ray does not point to, all of one length.
-    static RaycastCollider[] Rays(RC_Direction direction, float distance, params float[] offsets)
-    {
-        bool vertical = direction == RC_Direction.UP || direction == RC_Direction.DOWN;
-        RaycastCollider[] rays = new RaycastCollider[offsets.Length];
-        for (int i = 0; i < offsets.Length; i++)
-        {
-            rays[i] = new RaycastCollider();
-            rays[i].direction = direction;
-            rays[i].distance = distance;
-            rays[i].offset = vertical ? new Vector3(offsets[i], 0f, 0f) : new Vector3(0f, offsets[i], 0f);
-        }
-        return rays;
-    }
-
-    static RaycastCollider[] Concat(RaycastCollider[] a, RaycastCollider[] b)
-    {
-        RaycastCollider[] all = new RaycastCollider[a.Length + b.Length];
-        a.CopyTo(all, 0);
-        b.CopyTo(all, a.Length);
-        return all;
     }
 }

@@ -266,7 +266,7 @@ public static class Stage
     }
 
     // One ray per offset along the side the ray does not point to, all of one length.
-    static RaycastCollider[] Rays(RC_Direction direction, float distance, params float[] offsets)
+    public static RaycastCollider[] Rays(RC_Direction direction, float distance, params float[] offsets)
     {
         bool vertical = direction == RC_Direction.UP || direction == RC_Direction.DOWN;
         RaycastCollider[] rays = new RaycastCollider[offsets.Length];
@@ -280,7 +280,7 @@ public static class Stage
         return rays;
     }
 
-    static RaycastCollider[] Concat(RaycastCollider[] a, RaycastCollider[] b)
+    public static RaycastCollider[] Concat(RaycastCollider[] a, RaycastCollider[] b)
     {
         RaycastCollider[] all = new RaycastCollider[a.Length + b.Length];
         a.CopyTo(all, 0);
