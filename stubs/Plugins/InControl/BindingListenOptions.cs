@@ -4,9 +4,5 @@ namespace InControl
 {
     public class BindingListenOptions
     {
-        public bool IncludeControllers = true;
-        public bool IncludeKeys = true;
-        public bool IncludeMouseButtons;
-        public uint MaxAllowedBindings;
     }
 }

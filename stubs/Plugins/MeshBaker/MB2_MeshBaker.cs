@@ -171,7 +171,7 @@ public class MB2_MeshBaker : MonoBehaviour
     }
 
     // The combined mesh, made with resultSceneObject when first asked for.
-    public Mesh GetMesh()
+    Mesh GetMesh()
     {
         if (resultSceneObject == null)
         {

@@ -44,7 +44,7 @@ public abstract class UITweener : MonoBehaviour
         Sample(m_Factor);
     }
 
-    public void Sample(float factor)
+    void Sample(float factor)
     {
         OnUpdate(Mathf.Clamp01(factor));
     }

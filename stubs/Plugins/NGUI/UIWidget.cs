@@ -13,7 +13,7 @@ public class UIWidget : MonoBehaviour
     }
 
     // Puts the widget on whole pixels: position and size rounded, depth scale 1.
-    public virtual void MakePixelPerfect()
+    public void MakePixelPerfect()
     {
         Vector3 position = transform.localPosition;
         transform.localPosition = new Vector3(Mathf.Round(position.x), Mathf.Round(position.y), Mathf.Round(position.z));
