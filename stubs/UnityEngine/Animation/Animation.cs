@@ -10,9 +10,7 @@ namespace UnityEngine
     {
         AnimationClip m_Clip;
         bool m_PlayAutomatically = true;
-        bool m_AnimatePhysics;
         WrapMode m_WrapMode = WrapMode.Default;
-        AnimationCullingType m_CullingType = AnimationCullingType.AlwaysAnimate;
         List<AnimationState> m_States = new List<AnimationState>();
         bool m_AutoPlayDone;
 
@@ -36,8 +34,6 @@ namespace UnityEngine
                 foreach (AnimationState s in m_States) s.m_WrapMode = value;
             }
         }
-        public bool animatePhysics { get { return m_AnimatePhysics; } set { m_AnimatePhysics = value; } }
-        public AnimationCullingType cullingType { get { return m_CullingType; } set { m_CullingType = value; } }
         public bool isPlaying { get { return m_States.Any(s => s.IsPlaying); } }
 
         public AnimationState this[string name] { get { return Find(name); } }
@@ -78,10 +74,6 @@ namespace UnityEngine
         public AnimationState PlayQueued(string animation) { return Queue(animation, 0f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
         public AnimationState PlayQueued(string animation, QueueMode queue) { return Queue(animation, 0f, queue, PlayMode.StopSameLayer); }
         public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Queue(animation, 0f, queue, mode); }
-        public AnimationState CrossFadeQueued(string animation) { return Queue(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength) { return Queue(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return Queue(animation, fadeLength, queue, PlayMode.StopSameLayer); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return Queue(animation, fadeLength, queue, mode); }
 
         // Stopping rewinds, and drops the queued clones.
         public void Stop()
@@ -95,11 +87,8 @@ namespace UnityEngine
             foreach (AnimationState s in m_States) if (s.Answers(name)) s.Stop();
             m_States.RemoveAll(s => s.m_QueuedFrom != null && s.Answers(name));
         }
-        public void Rewind() { foreach (AnimationState s in m_States) s.m_Time = 0f; }
-        public void Rewind(string name) { foreach (AnimationState s in m_States) if (s.Answers(name)) s.m_Time = 0f; }
         public bool IsPlaying(string name) { return m_States.Any(s => s.IsPlaying && s.Answers(name)); }
         public void Sample() { }
-        public void SyncLayer(int layer) { }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -116,9 +105,6 @@ namespace UnityEngine
             part.length = (lastFrame - firstFrame + (addLoopFrame ? 1 : 0)) / clip.frameRate;
             AddClip(part, newName);
         }
-        public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.m_Clip == clip); }
-        public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.Answers(clipName)); }
-        public int GetClipCount() { return m_States.Count(s => s.m_QueuedFrom == null); }
         public AnimationClip GetClip(string name) { AnimationState s = Find(name); return s != null ? s.m_Clip : null; }
 
         public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
@@ -202,5 +188,4 @@ namespace UnityEngine
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
     public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-    public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
 }

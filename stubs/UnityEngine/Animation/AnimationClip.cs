@@ -12,14 +12,12 @@ namespace UnityEngine
         float m_Length = 1f;
         float m_FrameRate = 60f;
         WrapMode m_WrapMode = WrapMode.Default;
-        Bounds m_LocalBounds;
 
         public AnimationClip() { }
 
         public float length { get { return m_Length; } set { m_Length = Mathf.Max(0f, value); } }
         public float frameRate { get { return m_FrameRate; } set { m_FrameRate = value; } }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-        public Bounds localBounds { get { return m_LocalBounds; } set { m_LocalBounds = value; } }
     }
 
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 
     public sealed class AnimationState : TrackedReference
     {
-        internal Animation m_Animation;
         internal AnimationClip m_Clip;
         internal string m_Name;
         internal bool m_Enabled;
@@ -22,7 +21,6 @@ namespace UnityEngine
         internal int m_Layer;
         internal WrapMode m_WrapMode;
         internal AnimationBlendMode m_BlendMode;
-        internal List<Transform> m_MixingTransforms = new List<Transform>();
         // Weight fading, for CrossFade and Blend.
         internal bool m_Fading;
         internal float m_FadeTarget;
@@ -38,7 +36,6 @@ namespace UnityEngine
 
         internal AnimationState(Animation animation, AnimationClip clip, string name)
         {
-            m_Animation = animation;
             m_Clip = clip;
             m_Name = name;
             m_WrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : animation.wrapMode;
@@ -64,10 +61,6 @@ namespace UnityEngine
         public AnimationClip clip { get { return m_Clip; } }
         public string name { get { return m_Name; } set { m_Name = value; } }
         public AnimationBlendMode blendMode { get { return m_BlendMode; } set { m_BlendMode = value; } }
-
-        public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
-        public void AddMixingTransform(Transform mix, bool recursive) { if (!m_MixingTransforms.Contains(mix)) m_MixingTransforms.Add(mix); }
-        public void RemoveMixingTransform(Transform mix) { m_MixingTransforms.Remove(mix); }
 
         internal bool IsPlaying { get { return m_Enabled && !m_QueuePending; } }
         internal bool Answers(string name) { return m_Name == name || m_QueuedFrom == name; }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioClip, a sound asset that knows its length and keeps its samples.
+// Stand-in for the Unity engine: AudioClip, a sound asset that knows its length.
 using System;
 
 namespace UnityEngine
@@ -8,7 +8,6 @@ namespace UnityEngine
         int m_Samples = 44100;
         int m_Channels = 1;
         int m_Frequency = 44100;
-        float[] m_Data;
 
         AudioClip() { }
 
@@ -16,7 +15,6 @@ namespace UnityEngine
         public int samples { get { return m_Samples; } }
         public int channels { get { return m_Channels; } }
         public int frequency { get { return m_Frequency; } }
-        public bool isReadyToPlay { get { return true; } }
 
         // 3D and streaming change nothing here.
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
@@ -25,26 +23,6 @@ namespace UnityEngine
             if (channels <= 0) throw new ArgumentException("Number of channels in created clip must be greater than 0");
             if (frequency <= 0) throw new ArgumentException("Frequency in created clip must be greater than 0");
             return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
-        }
-
-        // Interleaved samples, offset in sample frames, as Unity counts them.
-        public bool GetData(float[] data, int offsetSamples)
-        {
-            int start = offsetSamples * m_Channels;
-            for (int i = 0; i < data.Length; i++)
-            {
-                int at = start + i;
-                data[i] = m_Data != null && at < m_Data.Length ? m_Data[at] : 0f;
-            }
-            return true;
-        }
-
-        public bool SetData(float[] data, int offsetSamples)
-        {
-            if (m_Data == null) m_Data = new float[m_Samples * m_Channels];
-            int start = offsetSamples * m_Channels;
-            for (int i = 0; i < data.Length && start + i < m_Data.Length; i++) m_Data[start + i] = data[i];
-            return true;
         }
     }
 }

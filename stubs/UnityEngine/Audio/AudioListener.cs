@@ -7,12 +7,7 @@ namespace UnityEngine
 
         public static float volume { get { return s_Volume; } set { s_Volume = Mathf.Clamp01(value); } }
         public static bool pause { get; set; }
-        public AudioVelocityUpdateMode velocityUpdateMode { get; set; }
-
-        public static void GetOutputData(float[] samples, int channel) { System.Array.Clear(samples, 0, samples.Length); }
 
         internal static void ResetListener() { s_Volume = 1f; pause = false; }
     }
-
-    public enum AudioVelocityUpdateMode { Auto = 0, Fixed = 1, Dynamic = 2 }
 }

@@ -8,19 +8,13 @@ namespace UnityEngine
         float m_Volume = 1f;
         float m_Pitch = 1f;
         bool m_Loop;
-        bool m_Mute;
         bool m_PlayOnAwake = true;
-        bool m_BypassEffects;
-        bool m_IgnoreListenerVolume;
         bool m_IgnoreListenerPause;
         float m_MinDistance = 1f;
         float m_MaxDistance = 500f;
         float m_Spread;
-        float m_DopplerLevel = 1f;
-        float m_PanLevel = 1f;
         float m_Pan;
         int m_Priority = 128;
-        AudioRolloffMode m_RolloffMode = AudioRolloffMode.Logarithmic;
         float m_Time;
         float m_Delay;
         bool m_Playing;
@@ -40,19 +34,12 @@ namespace UnityEngine
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get { return m_Pitch; } set { m_Pitch = Mathf.Clamp(value, -3f, 3f); } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public bool bypassEffects { get { return m_BypassEffects; } set { m_BypassEffects = value; } }
-        public bool ignoreListenerVolume { get { return m_IgnoreListenerVolume; } set { m_IgnoreListenerVolume = value; } }
-        public bool ignoreListenerPause { get { return m_IgnoreListenerPause; } set { m_IgnoreListenerPause = value; } }
         public float minDistance { get { return m_MinDistance; } set { m_MinDistance = Mathf.Max(0f, value); } }
         public float maxDistance { get { return m_MaxDistance; } set { m_MaxDistance = Mathf.Max(m_MinDistance, value); } }
         public float spread { get { return m_Spread; } set { m_Spread = Mathf.Clamp(value, 0f, 360f); } }
-        public float dopplerLevel { get { return m_DopplerLevel; } set { m_DopplerLevel = Mathf.Clamp(value, 0f, 5f); } }
-        public float panLevel { get { return m_PanLevel; } set { m_PanLevel = Mathf.Clamp01(value); } }
         public float pan { get { return m_Pan; } set { m_Pan = Mathf.Clamp(value, -1f, 1f); } }
         public int priority { get { return m_Priority; } set { m_Priority = Mathf.Clamp(value, 0, 256); } }
-        public AudioRolloffMode rolloffMode { get { return m_RolloffMode; } set { m_RolloffMode = value; } }
 
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
         public float time
@@ -82,32 +69,12 @@ namespace UnityEngine
             Begin();
             m_Delay = delay / 44100f;
         }
-        public void PlayDelayed(float delay)
-        {
-            m_AwakeHandled = true;
-            m_Paused = false;
-            Begin();
-            m_Delay = Mathf.Max(0f, delay);
-        }
         public void Stop() { m_AwakeHandled = true; m_Playing = false; m_Paused = false; m_Time = 0f; m_Delay = 0f; }
         public void Pause() { if (m_Playing) m_Paused = true; }
 
         // One-shots overlap whatever the source plays and leave its clip, time and isPlaying alone.
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-        {
-            if (clip == null) return;
-            var go = new GameObject("One shot audio");
-            go.transform.position = position;
-            AudioSource source = go.AddComponent<AudioSource>();
-            source.clip = clip;
-            source.volume = volume;
-            source.Play();
-            Destroy(go, clip.length * Mathf.Max(Time.timeScale, 0.01f));
-        }
 
         void Begin()
         {
@@ -141,6 +108,4 @@ namespace UnityEngine
             else Stop();
         }
     }
-
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
 }

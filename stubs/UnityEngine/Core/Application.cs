@@ -10,13 +10,8 @@ namespace UnityEngine
         internal static string s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn");
 
         public static string persistentDataPath { get { Directory.CreateDirectory(s_PersistentDataPath); return s_PersistentDataPath; } }
-        public static string dataPath { get { return persistentDataPath; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isLoadingLevel { get { return EngineHost.s_PendingLoad != null; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static int loadedLevel { get { return EngineHost.s_LoadedLevel; } }
         public static string loadedLevelName { get { return EngineHost.s_LoadedLevelName; } }
         public static int levelCount { get { return EngineHost.SceneCount; } }
@@ -32,7 +27,6 @@ namespace UnityEngine
             return op;
         }
         public static void Quit() { EngineHost.Quit(); }
-        public static void OpenURL(string url) { }
     }
 
     public class AsyncOperation : YieldInstruction

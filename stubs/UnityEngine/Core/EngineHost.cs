@@ -269,10 +269,6 @@ namespace UnityEngine
         {
             s_Invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
         }
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_Invokes.Any(i => i.target == (object)target && (method == null || i.method == method));
-        }
         static void RunInvokes()
         {
             foreach (Invocation i in s_Invokes.OrderBy(i => i.time).ToList())

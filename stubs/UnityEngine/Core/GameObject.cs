@@ -49,10 +49,6 @@ namespace UnityEngine
             if (value) EngineHost.Activate(this);
             else foreach (GameObject go in before) EngineHost.Deactivate(go);
         }
-        public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform t in transform.SelfAndDescendants().ToList()) t.gameObject.SetActive(state);
-        }
         public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public Component AddComponent(Type type)
@@ -162,16 +158,6 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return EngineHost.Objects.FirstOrDefault(g => g.m_Tag == tag && g.activeInHierarchy); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineHost.Objects.Where(g => g.m_Tag == tag && g.activeInHierarchy).ToArray(); }
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-            else if (type == PrimitiveType.Capsule) go.AddComponent<CapsuleCollider>();
-            else go.AddComponent<BoxCollider>();
-            return go;
-        }
 
         // Unity 4 shortcuts
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -187,5 +173,4 @@ namespace UnityEngine
     }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
         }
 
         public static float GetAxis(string axisName) { return s_Axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { float v = GetAxis(axisName); return v > 0f ? 1f : v < 0f ? -1f : 0f; }
         public static bool GetButton(string buttonName) { return s_Buttons.TryGetValue(buttonName, out bool b) && b; }
         public static bool GetButtonDown(string buttonName) { return GetButton(buttonName) && !s_PrevButtons.Contains(buttonName); }
         public static bool GetButtonUp(string buttonName) { return !GetButton(buttonName) && s_PrevButtons.Contains(buttonName); }
@@ -35,7 +34,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
-        public static void ResetInputAxes() { s_Axes.Clear(); }
 
         static KeyCode KeyFromName(string name)
         {

@@ -18,7 +18,6 @@ namespace UnityEngine
             asset.name = path.Substring(path.LastIndexOf('/') + 1);
             return asset;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public class ScriptableObject : Object

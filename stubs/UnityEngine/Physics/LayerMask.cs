@@ -15,27 +15,10 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask mask; mask.m_Mask = intVal; return mask; }
 
-        public static string LayerToName(int layer)
-        {
-            string name;
-            return Names.TryGetValue(layer, out name) ? name : "";
-        }
-
         public static int NameToLayer(string layerName)
         {
             foreach (KeyValuePair<int, string> entry in Names) if (entry.Value == layerName) return entry.Key;
             return -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer >= 0) mask |= 1 << layer;
-            }
-            return mask;
         }
 
         static Dictionary<int, string> Names

@@ -4,12 +4,8 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         Mesh m_SharedMesh;
-        bool m_Convex;
-        bool m_SmoothSphereCollisions;
 
         public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
-        public bool convex { get { return m_Convex; } set { m_Convex = value; } }
-        public bool smoothSphereCollisions { get { return m_SmoothSphereCollisions; } set { m_SmoothSphereCollisions = value; } }
 
         // The bounds of its mesh (else of the object's MeshFilter mesh), or a unit box when there is none.
         void World(out Vector3 c, out Quaternion q, out Vector3 h)

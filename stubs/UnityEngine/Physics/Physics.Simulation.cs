@@ -289,16 +289,16 @@ namespace UnityEngine
             object toA = pair.b, toB = pair.a;
             if (collision)
             {
-                toA = Describe(pair.b, pair.bodyB, pair.velocityB - pair.velocityA, pair.point, pair.normal, pair.a);
-                toB = Describe(pair.a, pair.bodyA, pair.velocityA - pair.velocityB, pair.point, -pair.normal, pair.b);
+                toA = Describe(pair.b, pair.bodyB, pair.velocityB - pair.velocityA, pair.point, pair.normal);
+                toB = Describe(pair.a, pair.bodyA, pair.velocityA - pair.velocityB, pair.point, -pair.normal);
             }
             Send(pair.a, pair.bodyA, message, toA);
             Send(pair.b, pair.bodyB, message, toB);
         }
 
-        static Collision Describe(Collider other, Rigidbody otherBody, Vector3 relativeVelocity, Vector3 point, Vector3 normal, Collider self)
+        static Collision Describe(Collider other, Rigidbody otherBody, Vector3 relativeVelocity, Vector3 point, Vector3 normal)
         {
-            var contact = new ContactPoint { m_Point = point, m_Normal = normal, m_ThisCollider = self, m_OtherCollider = other };
+            var contact = new ContactPoint { m_Point = point, m_Normal = normal, m_OtherCollider = other };
             return new Collision { m_Collider = other, m_Rigidbody = otherBody, m_RelativeVelocity = relativeVelocity, m_Contacts = new[] { contact } };
         }
 

@@ -10,9 +10,6 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = ~0;
-        public const int kIgnoreRaycastLayer = IgnoreRaycastLayer;
-        public const int kDefaultRaycastLayers = DefaultRaycastLayers;
-        public const int kAllLayers = AllLayers;
 
         static readonly Vector3 s_DefaultGravity = new Vector3(0f, -9.81f, 0f);
         static Vector3 s_Gravity = s_DefaultGravity;
@@ -21,7 +18,6 @@ namespace UnityEngine
         static readonly HashSet<(int, int)> s_IgnoredPairs = new HashSet<(int, int)>();
 
         public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
-        public static float bounceThreshold { get { return s_BounceThreshold; } set { s_BounceThreshold = value; } }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
@@ -96,10 +92,6 @@ namespace UnityEngine
                 if ((Geometry.AabbClosest(min, max, position) - position).sqrMagnitude <= radius * radius) found.Add(c);
             }
             return found.ToArray();
-        }
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            return OverlapSphere(position, radius, layerMask).Length > 0;
         }
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)

@@ -21,7 +21,6 @@ namespace UnityEngine
         public float mass { get { return m_Mass; } set { m_Mass = value; } }
         public float motorTorque { get { return m_MotorTorque; } set { m_MotorTorque = value; } }
         public float brakeTorque { get { return m_BrakeTorque; } set { m_BrakeTorque = value; } }
-        public float steerAngle { get { return m_SteerAngle; } set { m_SteerAngle = value; } }
         public float rpm { get { return m_Rpm; } }
         public bool isGrounded { get { return m_Grounded; } }
 
@@ -97,8 +96,6 @@ namespace UnityEngine
         public Vector3 forwardDir { get; set; }
         public Vector3 sidewaysDir { get; set; }
         public float force { get; set; }
-        public float forwardSlip { get; set; }
-        public float sidewaysSlip { get; set; }
         public Collider collider { get; set; }
     }
 }

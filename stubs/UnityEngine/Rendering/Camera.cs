@@ -20,13 +20,8 @@ namespace UnityEngine
         Color m_BackgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
         Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
         RenderTexture m_TargetTexture;
-        DepthTextureMode m_DepthTextureMode;
         RenderingPath m_RenderingPath = RenderingPath.UsePlayerSettings;
         TransparencySortMode m_TransparencySortMode;
-        bool m_Hdr;
-        bool m_UseOcclusionCulling = true;
-        float[] m_LayerCullDistances = new float[32];
-        bool m_LayerCullSpherical;
         bool m_CustomProjection;
         Matrix4x4 m_ProjectionMatrix;
         bool m_CustomWorldToCamera;
@@ -48,13 +43,11 @@ namespace UnityEngine
         // Only set while a camera renders, as in Unity.
         public static Camera current { get { return null; } }
         public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().OrderBy(c => c.depth).ToArray(); } }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
         public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
         public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-        public bool isOrthoGraphic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
@@ -63,15 +56,9 @@ namespace UnityEngine
         public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
         public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
         public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
-        public DepthTextureMode depthTextureMode { get { return m_DepthTextureMode; } set { m_DepthTextureMode = value; } }
-        public RenderingPath renderingPath { get { return m_RenderingPath; } set { m_RenderingPath = value; } }
         // The player settings' path is forward rendering.
         public RenderingPath actualRenderingPath { get { return m_RenderingPath == RenderingPath.UsePlayerSettings ? RenderingPath.Forward : m_RenderingPath; } }
         public TransparencySortMode transparencySortMode { get { return m_TransparencySortMode; } set { m_TransparencySortMode = value; } }
-        public bool hdr { get { return m_Hdr; } set { m_Hdr = value; } }
-        public bool useOcclusionCulling { get { return m_UseOcclusionCulling; } set { m_UseOcclusionCulling = value; } }
-        public float[] layerCullDistances { get { return (float[])m_LayerCullDistances.Clone(); } set { if (value != null && value.Length == 32) m_LayerCullDistances = (float[])value.Clone(); } }
-        public bool layerCullSpherical { get { return m_LayerCullSpherical; } set { m_LayerCullSpherical = value; } }
         public Vector3 velocity { get { return Vector3.zero; } }
 
         Vector2 TargetSize()
@@ -94,8 +81,6 @@ namespace UnityEngine
                 m_Rect = new Rect(value.x / size.x, value.y / size.y, value.width / size.x, value.height / size.y);
             }
         }
-        public float pixelWidth { get { return pixelRect.width; } }
-        public float pixelHeight { get { return pixelRect.height; } }
         public float aspect
         {
             get
@@ -106,7 +91,6 @@ namespace UnityEngine
             }
             set { m_Aspect = value; }
         }
-        public void ResetAspect() { m_Aspect = -1f; }
 
         public Matrix4x4 projectionMatrix
         {
@@ -119,7 +103,6 @@ namespace UnityEngine
             }
             set { m_ProjectionMatrix = value; m_CustomProjection = true; }
         }
-        public void ResetProjectionMatrix() { m_CustomProjection = false; }
 
         // Camera space looks down -z, as in OpenGL; the transform's scale does not count.
         public Matrix4x4 worldToCameraMatrix
@@ -132,7 +115,6 @@ namespace UnityEngine
             set { m_WorldToCameraMatrix = value; m_CustomWorldToCamera = true; }
         }
         public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
-        public void ResetWorldToCameraMatrix() { m_CustomWorldToCamera = false; }
 
         // Viewport x and y run 0..1 over the camera's rect; z is the distance in front of the camera.
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -180,25 +162,6 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
         public void Render() { }
-        public void RenderWithShader(Shader shader, string replacementTag) { Render(); }
-        public void SetReplacementShader(Shader shader, string replacementTag) { }
-        public void ResetReplacementShader() { }
-        public bool RenderToCubemap(Cubemap cubemap) { return true; }
-
-        public void CopyFrom(Camera other)
-        {
-            m_FieldOfView = other.m_FieldOfView; m_NearClipPlane = other.m_NearClipPlane; m_FarClipPlane = other.m_FarClipPlane;
-            m_Orthographic = other.m_Orthographic; m_OrthographicSize = other.m_OrthographicSize; m_Aspect = other.m_Aspect;
-            m_Depth = other.m_Depth; m_CullingMask = other.m_CullingMask; m_EventMask = other.m_EventMask;
-            m_ClearFlags = other.m_ClearFlags; m_BackgroundColor = other.m_BackgroundColor; m_Rect = other.m_Rect;
-            m_TargetTexture = other.m_TargetTexture; m_DepthTextureMode = other.m_DepthTextureMode; m_RenderingPath = other.m_RenderingPath;
-            m_TransparencySortMode = other.m_TransparencySortMode; m_Hdr = other.m_Hdr; m_UseOcclusionCulling = other.m_UseOcclusionCulling;
-            m_LayerCullDistances = (float[])other.m_LayerCullDistances.Clone(); m_LayerCullSpherical = other.m_LayerCullSpherical;
-            m_CustomProjection = other.m_CustomProjection; m_ProjectionMatrix = other.m_ProjectionMatrix;
-            m_CustomWorldToCamera = other.m_CustomWorldToCamera; m_WorldToCameraMatrix = other.m_WorldToCameraMatrix;
-            transform.position = other.transform.position;
-            transform.rotation = other.transform.rotation;
-        }
     }
 
     public sealed class Cubemap : Texture
@@ -211,7 +174,6 @@ namespace UnityEngine
     }
 
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    [System.Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
     public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
     public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2 }
 }

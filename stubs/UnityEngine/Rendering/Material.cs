@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
         static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
-        int m_MaximumLOD = -1;
 
         Shader() { }
 
@@ -22,28 +21,13 @@ namespace UnityEngine
             return shader;
         }
 
-        public bool isSupported { get { return true; } }
-        public int maximumLOD { get { return m_MaximumLOD; } set { m_MaximumLOD = value; } }
-        public static int globalMaximumLOD { get; set; } = -1;
         // Transparent and particle shaders draw in the Transparent queue, the rest in Geometry.
         public int renderQueue
         {
             get { return name.Contains("Transparent") || name.StartsWith("Particles/") ? 3000 : 2000; }
         }
 
-        public static int PropertyToID(string name)
-        {
-            if (!s_PropertyIds.TryGetValue(name, out int id)) s_PropertyIds[name] = id = s_PropertyIds.Count + 1;
-            return id;
-        }
         internal static string IDToProperty(int id) { return s_PropertyIds.FirstOrDefault(p => p.Value == id).Key ?? ""; }
-
-        public static void SetGlobalColor(string propertyName, Color color) { }
-        public static void SetGlobalVector(string propertyName, Vector4 vec) { }
-        public static void SetGlobalFloat(string propertyName, float value) { }
-        public static void SetGlobalTexture(string propertyName, Texture tex) { }
-        public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { }
-        public static void WarmupAllShaders() { }
     }
 
     public class Material : Object
@@ -80,13 +64,10 @@ namespace UnityEngine
             get { return m_RenderQueue >= 0 ? m_RenderQueue : (m_Shader != null ? m_Shader.renderQueue : 2000); }
             set { m_RenderQueue = value; }
         }
-        public int passCount { get { return 1; } }
-        public string[] shaderKeywords { get { return m_Keywords.ToArray(); } set { m_Keywords = value != null ? value.ToList() : new List<string>(); } }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
         public void SetColor(int nameID, Color color) { SetColor(Shader.IDToProperty(nameID), color); }
@@ -100,14 +81,6 @@ namespace UnityEngine
             return new Color(0f, 0f, 0f, 0f);
         }
         public Color GetColor(int nameID) { return GetColor(Shader.IDToProperty(nameID)); }
-        public void SetVector(string propertyName, Vector4 vector) { m_Vectors[propertyName] = vector; m_Colors.Remove(propertyName); }
-        public void SetVector(int nameID, Vector4 vector) { SetVector(Shader.IDToProperty(nameID), vector); }
-        public Vector4 GetVector(string propertyName)
-        {
-            if (m_Vectors.TryGetValue(propertyName, out Vector4 v)) return v;
-            return GetColor(propertyName);
-        }
-        public Vector4 GetVector(int nameID) { return GetVector(Shader.IDToProperty(nameID)); }
         public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
         public void SetFloat(int nameID, float value) { SetFloat(Shader.IDToProperty(nameID), value); }
         public float GetFloat(string propertyName) { return m_Floats.TryGetValue(propertyName, out float f) ? f : 0f; }
@@ -116,8 +89,6 @@ namespace UnityEngine
         public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
         public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_Matrices[propertyName] = matrix; }
         public void SetMatrix(int nameID, Matrix4x4 matrix) { SetMatrix(Shader.IDToProperty(nameID), matrix); }
-        public Matrix4x4 GetMatrix(string propertyName) { return m_Matrices.TryGetValue(propertyName, out Matrix4x4 m) ? m : Matrix4x4.identity; }
-        public Matrix4x4 GetMatrix(int nameID) { return GetMatrix(Shader.IDToProperty(nameID)); }
         public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
         public void SetTexture(int nameID, Texture texture) { SetTexture(Shader.IDToProperty(nameID), texture); }
         public Texture GetTexture(string propertyName) { return m_Textures.TryGetValue(propertyName, out Texture t) ? t : null; }
@@ -125,7 +96,6 @@ namespace UnityEngine
         public void SetTextureOffset(string propertyName, Vector2 offset) { m_TextureOffsets[propertyName] = offset; }
         public Vector2 GetTextureOffset(string propertyName) { return m_TextureOffsets.TryGetValue(propertyName, out Vector2 o) ? o : Vector2.zero; }
         public void SetTextureScale(string propertyName, Vector2 scale) { m_TextureScales[propertyName] = scale; }
-        public Vector2 GetTextureScale(string propertyName) { return m_TextureScales.TryGetValue(propertyName, out Vector2 s) ? s : Vector2.one; }
 
         // Without the shader's property list: what has been set, and the main colour and texture.
         public bool HasProperty(string propertyName)
@@ -135,12 +105,6 @@ namespace UnityEngine
                 || m_Textures.ContainsKey(propertyName) || m_TextureOffsets.ContainsKey(propertyName) || m_TextureScales.ContainsKey(propertyName);
         }
         public bool HasProperty(int nameID) { return HasProperty(Shader.IDToProperty(nameID)); }
-        public string GetTag(string tag, bool searchFallbacks) { return GetTag(tag, searchFallbacks, ""); }
-        public string GetTag(string tag, bool searchFallbacks, string defaultValue) { return defaultValue; }
-
-        public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-        public bool SetPass(int pass) { return true; }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {

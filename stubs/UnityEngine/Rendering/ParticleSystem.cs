@@ -14,15 +14,9 @@ namespace UnityEngine
         float m_PlaybackSpeed = 1f;
         bool m_EnableEmission = true;
         float m_EmissionRate = 10f;
-        float m_StartSpeed = 5f;
-        float m_StartSize = 1f;
-        Color m_StartColor = Color.white;
-        float m_StartRotation;
         float m_StartLifetime = 5f;
         float m_GravityModifier;
         int m_MaxParticles = 1000;
-        uint m_RandomSeed;
-        ParticleSystemSimulationSpace m_SimulationSpace = ParticleSystemSimulationSpace.Local;
         List<float> m_Lifetimes = new List<float>();
         bool m_Playing;
         bool m_Paused;
@@ -35,24 +29,13 @@ namespace UnityEngine
         public float duration { get { return m_Duration; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public float startDelay { get { return m_StartDelay; } set { m_StartDelay = value; } }
-        public float playbackSpeed { get { return m_PlaybackSpeed; } set { m_PlaybackSpeed = value; } }
         public bool enableEmission { get { return m_EnableEmission; } set { m_EnableEmission = value; } }
         public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; } }
-        public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; } }
-        public float startSize { get { return m_StartSize; } set { m_StartSize = value; } }
-        public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
-        public float startRotation { get { return m_StartRotation; } set { m_StartRotation = value; } }
         public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
         public float gravityModifier { get { return m_GravityModifier; } set { m_GravityModifier = value; } }
-        public int maxParticles { get { return m_MaxParticles; } set { m_MaxParticles = value; } }
-        public uint randomSeed { get { return m_RandomSeed; } set { m_RandomSeed = value; } }
-        public ParticleSystemSimulationSpace simulationSpace { get { return m_SimulationSpace; } set { m_SimulationSpace = value; } }
         public int particleCount { get { return m_Lifetimes.Count; } }
         public float time { get { return m_Time; } set { m_Time = Mathf.Clamp(value, 0f, m_Duration); } }
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public bool isPaused { get { return m_Paused; } }
-        public bool isStopped { get { return !m_Playing && !m_Paused; } }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren)
         {
@@ -68,12 +51,6 @@ namespace UnityEngine
         public void Pause(bool withChildren) { foreach (ParticleSystem ps in Systems(withChildren)) ps.PauseOne(); }
         public void Clear() { Clear(true); }
         public void Clear(bool withChildren) { foreach (ParticleSystem ps in Systems(withChildren)) ps.m_Lifetimes.Clear(); }
-        public bool IsAlive() { return IsAlive(true); }
-        public bool IsAlive(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren)) if (ps.m_Emitting || ps.m_Lifetimes.Count > 0) return true;
-            return false;
-        }
         public void Emit(int count)
         {
             for (int i = 0; i < count && m_Lifetimes.Count < m_MaxParticles; i++) m_Lifetimes.Add(m_StartLifetime);
@@ -152,6 +129,4 @@ namespace UnityEngine
             if (!m_Paused) Advance(deltaTime * m_PlaybackSpeed);
         }
     }
-
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the legacy particles. The emitter really keeps its particles:
-// it emits them at its rate while emit is on, moves them and lets their energy run out; the
-// animator applies its forces and colours; nothing is drawn.
+// it emits them at its rate while emit is on, moves them and lets their energy run out; nothing
+// is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -24,7 +24,6 @@ namespace UnityEngine
         float m_MinSize = 0.1f, m_MaxSize = 0.1f;
         float m_MinEnergy = 3f, m_MaxEnergy = 3f;
         float m_MinEmission = 50f, m_MaxEmission = 50f;
-        float m_EmitterVelocityScale = 0.05f;
         Vector3 m_WorldVelocity, m_LocalVelocity, m_RndVelocity;
         bool m_UseWorldSpace = true;
         bool m_RndRotation;
@@ -34,20 +33,9 @@ namespace UnityEngine
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool emit { get { return m_Emit; } set { m_Emit = value; } }
-        public float minSize { get { return m_MinSize; } set { m_MinSize = value; } }
-        public float maxSize { get { return m_MaxSize; } set { m_MaxSize = value; } }
-        public float minEnergy { get { return m_MinEnergy; } set { m_MinEnergy = value; } }
-        public float maxEnergy { get { return m_MaxEnergy; } set { m_MaxEnergy = value; } }
         public float minEmission { get { return m_MinEmission; } set { m_MinEmission = value; } }
         public float maxEmission { get { return m_MaxEmission; } set { m_MaxEmission = value; } }
-        public float emitterVelocityScale { get { return m_EmitterVelocityScale; } set { m_EmitterVelocityScale = value; } }
-        public Vector3 worldVelocity { get { return m_WorldVelocity; } set { m_WorldVelocity = value; } }
-        public Vector3 localVelocity { get { return m_LocalVelocity; } set { m_LocalVelocity = value; } }
-        public Vector3 rndVelocity { get { return m_RndVelocity; } set { m_RndVelocity = value; } }
-        public bool useWorldSpace { get { return m_UseWorldSpace; } set { m_UseWorldSpace = value; } }
-        public bool rndRotation { get { return m_RndRotation; } set { m_RndRotation = value; } }
         public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
-        public float rndAngularVelocity { get { return m_RndAngularVelocity; } set { m_RndAngularVelocity = value; } }
         public int particleCount { get { return m_Particles.Count; } }
         public Particle[] particles { get { return m_Particles.ToArray(); } set { m_Particles = new List<Particle>(value ?? new Particle[0]); } }
 
@@ -105,68 +93,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class ParticleAnimator : Component
-    {
-        bool m_DoesColorAnimation = true;
-        Color[] m_ColorAnimation = { Color.white, Color.white, Color.white, Color.white, Color.white };
-        Vector3 m_WorldRotationAxis, m_LocalRotationAxis;
-        float m_SizeGrow;
-        Vector3 m_RndForce, m_Force;
-        float m_Damping = 1f;
-        bool m_Autodestruct;
-        bool m_HadParticles;
-
-        public bool doesAnimateColor { get { return m_DoesColorAnimation; } set { m_DoesColorAnimation = value; } }
-        public Color[] colorAnimation { get { return (Color[])m_ColorAnimation.Clone(); } set { if (value != null && value.Length == 5) m_ColorAnimation = (Color[])value.Clone(); } }
-        public Vector3 worldRotationAxis { get { return m_WorldRotationAxis; } set { m_WorldRotationAxis = value; } }
-        public Vector3 localRotationAxis { get { return m_LocalRotationAxis; } set { m_LocalRotationAxis = value; } }
-        public float sizeGrow { get { return m_SizeGrow; } set { m_SizeGrow = value; } }
-        public Vector3 rndForce { get { return m_RndForce; } set { m_RndForce = value; } }
-        public Vector3 force { get { return m_Force; } set { m_Force = value; } }
-        public float damping { get { return m_Damping; } set { m_Damping = value; } }
-        public bool autodestruct { get { return m_Autodestruct; } set { m_Autodestruct = value; } }
-
-        // Forces, damping (the share of speed kept each second), growth and the colour over life;
-        // with autodestruct the object goes once its emitter has stopped and its particles are gone.
-        internal override void EngineUpdate(float deltaTime)
-        {
-            ParticleEmitter emitter = gameObject.GetComponent<ParticleEmitter>();
-            if (emitter == null) return;
-            float keep = Mathf.Pow(Mathf.Clamp01(m_Damping), deltaTime);
-            emitter.Modify(p =>
-            {
-                Vector3 rnd = new Vector3(Random.Range(-m_RndForce.x, m_RndForce.x), Random.Range(-m_RndForce.y, m_RndForce.y), Random.Range(-m_RndForce.z, m_RndForce.z));
-                p.velocity = (p.velocity + (m_Force + rnd) * deltaTime) * keep;
-                p.size += m_SizeGrow * p.size * deltaTime;
-                if (m_DoesColorAnimation && p.startEnergy > 0f)
-                {
-                    float life = Mathf.Clamp01(1f - p.energy / p.startEnergy) * 4f;
-                    int i = Mathf.Min(3, (int)life);
-                    p.color = Color.Lerp(m_ColorAnimation[i], m_ColorAnimation[i + 1], life - i);
-                }
-                return p;
-            });
-            if (emitter.particleCount > 0) m_HadParticles = true;
-            else if (m_Autodestruct && m_HadParticles && !emitter.emit) Destroy(gameObject);
-        }
-    }
-
     public sealed class ParticleRenderer : Renderer
     {
-        ParticleRenderMode m_ParticleRenderMode = ParticleRenderMode.Billboard;
-        float m_LengthScale = 2f, m_VelocityScale, m_CameraVelocityScale, m_MaxParticleSize = 0.25f;
-        int m_UvAnimationXTile = 1, m_UvAnimationYTile = 1;
-        float m_UvAnimationCycles = 1f;
-
-        public ParticleRenderMode particleRenderMode { get { return m_ParticleRenderMode; } set { m_ParticleRenderMode = value; } }
-        public float lengthScale { get { return m_LengthScale; } set { m_LengthScale = value; } }
-        public float velocityScale { get { return m_VelocityScale; } set { m_VelocityScale = value; } }
-        public float cameraVelocityScale { get { return m_CameraVelocityScale; } set { m_CameraVelocityScale = value; } }
-        public float maxParticleSize { get { return m_MaxParticleSize; } set { m_MaxParticleSize = value; } }
-        public int uvAnimationXTile { get { return m_UvAnimationXTile; } set { m_UvAnimationXTile = value; } }
-        public int uvAnimationYTile { get { return m_UvAnimationYTile; } set { m_UvAnimationYTile = value; } }
-        public float uvAnimationCycles { get { return m_UvAnimationCycles; } set { m_UvAnimationCycles = value; } }
     }
-
-    public enum ParticleRenderMode { Billboard = 0, Stretch = 3, SortedBillboard = 2, HorizontalBillboard = 4, VerticalBillboard = 5 }
 }

@@ -5,14 +5,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         bool m_Enabled = true;
-        bool m_CastShadows = true;
-        bool m_ReceiveShadows = true;
-        int m_SortingOrder;
-        int m_SortingLayerID;
-        string m_SortingLayerName = "Default";
-        int m_LightmapIndex = -1;
-        Transform m_ProbeAnchor;
-        bool m_UseLightProbes;
         // The materials, as scenes hold them; a renderer starts with one default material, as the
         // scenes' renderers all had materials.
         Material[] m_Materials = { new Material(Shader.Find("Diffuse")) { name = "Default-Diffuse" } };
@@ -22,14 +14,6 @@ namespace UnityEngine
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isVisible { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
-        public bool castShadows { get { return m_CastShadows; } set { m_CastShadows = value; } }
-        public bool receiveShadows { get { return m_ReceiveShadows; } set { m_ReceiveShadows = value; } }
-        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-        public int sortingLayerID { get { return m_SortingLayerID; } set { m_SortingLayerID = value; } }
-        public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
-        public int lightmapIndex { get { return m_LightmapIndex; } set { m_LightmapIndex = value; } }
-        public bool useLightProbes { get { return m_UseLightProbes; } set { m_UseLightProbes = value; } }
-        public Transform lightProbeAnchor { get { return m_ProbeAnchor; } set { m_ProbeAnchor = value; } }
         public Matrix4x4 localToWorldMatrix { get { return transform.localToWorldMatrix; } }
         public Matrix4x4 worldToLocalMatrix { get { return transform.worldToLocalMatrix; } }
 
@@ -121,34 +105,12 @@ namespace UnityEngine
     {
         Mesh m_SharedMesh;
         Transform[] m_Bones = new Transform[0];
-        Transform m_RootBone;
         SkinQuality m_Quality = SkinQuality.Auto;
-        bool m_UpdateWhenOffscreen;
         Bounds m_LocalBounds;
 
         public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; if (value != null) m_LocalBounds = value.bounds; } }
         public Transform[] bones { get { return (Transform[])m_Bones.Clone(); } set { m_Bones = value != null ? (Transform[])value.Clone() : new Transform[0]; } }
-        public Transform rootBone { get { return m_RootBone; } set { m_RootBone = value; } }
         public SkinQuality quality { get { return m_Quality; } set { m_Quality = value; } }
-        public bool updateWhenOffscreen { get { return m_UpdateWhenOffscreen; } set { m_UpdateWhenOffscreen = value; } }
-        public Bounds localBounds { get { return m_LocalBounds; } set { m_LocalBounds = value; } }
-
-        // The pose is the bind pose: the baked mesh is the shared mesh.
-        public void BakeMesh(Mesh mesh)
-        {
-            if (mesh == null || m_SharedMesh == null) return;
-            Mesh copy = m_SharedMesh;
-            mesh.Clear();
-            mesh.vertices = copy.vertices;
-            mesh.normals = copy.normals;
-            mesh.tangents = copy.tangents;
-            mesh.uv = copy.uv;
-            mesh.uv2 = copy.uv2;
-            mesh.colors = copy.colors;
-            mesh.subMeshCount = copy.subMeshCount;
-            for (int i = 0; i < copy.subMeshCount; i++) mesh.SetIndices(copy.GetIndices(i), copy.GetTopology(i), i);
-            mesh.RecalculateBounds();
-        }
 
         internal override Mesh DrawnMesh() { return m_SharedMesh; }
     }

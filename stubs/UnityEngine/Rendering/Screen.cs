@@ -21,25 +21,17 @@ namespace UnityEngine
         };
         static int s_Width = 1024, s_Height = 768;
         static bool s_FullScreen;
-        static bool s_ShowCursor = true, s_LockCursor;
+        static bool s_ShowCursor = true;
         static ScreenOrientation s_Orientation = ScreenOrientation.Landscape;
 
         static Resolution Make(int w, int h) { return new Resolution { width = w, height = h, refreshRate = 60 }; }
 
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
-        public static float dpi { get { return 96f; } }
         public static bool fullScreen { get { return s_FullScreen; } set { s_FullScreen = value; } }
         public static bool showCursor { get { return s_ShowCursor; } set { s_ShowCursor = value; } }
-        public static bool lockCursor { get { return s_LockCursor; } set { s_LockCursor = value; } }
         public static ScreenOrientation orientation { get { return s_Orientation; } set { s_Orientation = value; } }
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
         public static Resolution[] resolutions { get { return (Resolution[])s_Resolutions.Clone(); } }
-        public static Resolution currentResolution { get { return Make(s_Width, s_Height); } }
 
         public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
@@ -51,15 +43,9 @@ namespace UnityEngine
 
         internal static void ResetScreen()
         {
-            s_Width = 1024; s_Height = 768; s_FullScreen = false; s_ShowCursor = true; s_LockCursor = false;
+            s_Width = 1024; s_Height = 768; s_FullScreen = false; s_ShowCursor = true;
             s_Orientation = ScreenOrientation.Landscape;
         }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
@@ -74,11 +60,6 @@ namespace UnityEngine
         public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1); }
-        public static QualityLevel currentLevel { get { return (QualityLevel)s_Level; } set { s_Level = (int)value; } }
-        public static void IncreaseLevel() { IncreaseLevel(false); }
-        public static void IncreaseLevel(bool applyExpensiveChanges) { SetQualityLevel(s_Level + 1); }
-        public static void DecreaseLevel() { DecreaseLevel(false); }
-        public static void DecreaseLevel(bool applyExpensiveChanges) { SetQualityLevel(s_Level - 1); }
 
         public static int antiAliasing { get; set; }
         public static int vSyncCount { get; set; } = 1;
@@ -86,15 +67,8 @@ namespace UnityEngine
         public static int masterTextureLimit { get; set; }
         public static float shadowDistance { get; set; } = 40f;
         public static int shadowCascades { get; set; } = 1;
-        public static bool softVegetation { get; set; } = true;
         public static int maximumLODLevel { get; set; }
         public static float lodBias { get; set; } = 1f;
-        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
-        public static int particleRaycastBudget { get; set; } = 256;
-        public static BlendWeights blendWeights { get; set; } = BlendWeights.TwoBones;
-        public static int maxQueuedFrames { get; set; } = 2;
-        public static ColorSpace activeColorSpace { get { return ColorSpace.Gamma; } }
-        public static ColorSpace desiredColorSpace { get { return ColorSpace.Gamma; } }
 
         internal static void ResetQuality()
         {
@@ -102,8 +76,4 @@ namespace UnityEngine
             shadowDistance = 40f; shadowCascades = 1; lodBias = 1f; maximumLODLevel = 0;
         }
     }
-
-    public enum QualityLevel { Fastest = 0, Fast = 1, Simple = 2, Good = 3, Beautiful = 4, Fantastic = 5 }
-    public enum BlendWeights { OneBone = 1, TwoBones = 2, FourBones = 4 }
-    public enum ColorSpace { Uninitialized = -1, Gamma = 0, Linear = 1 }
 }

@@ -22,7 +22,5 @@ namespace UnityEngine
         public Font() { }
         public Font(string name) { this.name = name; }
         public Material material { get { return m_Material; } set { m_Material = value; } }
-        public bool HasCharacter(char c) { return true; }
-        public static string[] GetOSInstalledFontNames() { return new string[0]; }
     }
 }

@@ -83,28 +83,6 @@ namespace UnityEngine
         public static GUIStyle none { get { return new GUIStyle(); } }
         public static implicit operator GUIStyle(string str) { return GUI.skin.GetStyle(str); }
 
-        // Sizes by a plain font: glyphs half as wide as the font size, lines 1.2 font sizes high.
-        public float lineHeight { get { return Mathf.Round((fontSize > 0 ? fontSize : 13) * 1.2f); } }
-        public Vector2 CalcSize(GUIContent content)
-        {
-            string[] lines = (content.text ?? "").Split('\n');
-            float glyph = (fontSize > 0 ? fontSize : 13) * 0.5f;
-            float width = lines.Max(l => l.Length) * glyph;
-            if (content.image != null) width += content.image.width;
-            float height = Mathf.Max(lines.Length * lineHeight, content.image != null ? content.image.height : 0f);
-            return new Vector2(fixedWidth > 0f ? fixedWidth : width + padding.horizontal, fixedHeight > 0f ? fixedHeight : height + padding.vertical);
-        }
-        public float CalcHeight(GUIContent content, float width)
-        {
-            if (fixedHeight > 0f) return fixedHeight;
-            Vector2 size = CalcSize(content);
-            float inner = Mathf.Max(1f, width - padding.horizontal);
-            int rows = wordWrap ? Mathf.Max(1, Mathf.CeilToInt((size.x - padding.horizontal) / inner)) : 1;
-            return rows * (size.y - padding.vertical) + padding.vertical;
-        }
-        public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth) { minWidth = maxWidth = CalcSize(content).x; }
-        public void Draw(Rect position, GUIContent content, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { }
-        public void Draw(Rect position, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { }
         public override string ToString() { return "GUIStyle '" + name + "'"; }
     }
 
@@ -141,5 +119,4 @@ namespace UnityEngine
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
     public enum TextClipping { Overflow = 0, Clip = 1 }
     public enum ImagePosition { ImageLeft = 0, ImageAbove = 1, ImageOnly = 2, TextOnly = 3 }
-    public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
 }
