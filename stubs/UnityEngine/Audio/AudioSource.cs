@@ -9,7 +9,6 @@ namespace UnityEngine
         float m_Pitch = 1f;
         bool m_Loop;
         bool m_PlayOnAwake = true;
-        bool m_IgnoreListenerPause;
         float m_MinDistance = 1f;
         float m_MaxDistance = 500f;
         float m_Spread;
@@ -93,7 +92,7 @@ namespace UnityEngine
                 if (m_PlayOnAwake && m_Clip != null && !m_Playing && enabled) Play();
             }
             if (!enabled || !m_Playing || m_Paused || m_Clip == null) return;
-            if (AudioListener.pause && !m_IgnoreListenerPause) return;
+            if (AudioListener.pause) return;
             float step = Time.unscaledDeltaTime;
             if (m_Delay > 0f)
             {

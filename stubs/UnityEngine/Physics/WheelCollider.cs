@@ -10,7 +10,6 @@ namespace UnityEngine
         float m_Mass = 1f;
         float m_MotorTorque;
         float m_BrakeTorque;
-        float m_SteerAngle;
         float m_Rpm;
         bool m_Grounded;
         WheelHit m_Hit;
@@ -53,7 +52,7 @@ namespace UnityEngine
 
         Vector3 DriveDirection(Vector3 groundNormal)
         {
-            Vector3 forward = Quaternion.AngleAxis(m_SteerAngle, transform.up) * transform.forward;
+            Vector3 forward = transform.forward;
             Vector3 along = Vector3.ProjectOnPlane(forward, groundNormal).normalized;
             return along == Vector3.zero ? forward : along;
         }

@@ -10,7 +10,6 @@ namespace UnityEngine
         float m_Duration = 5f;
         bool m_Loop = true;
         bool m_PlayOnAwake = true;
-        float m_StartDelay;
         float m_PlaybackSpeed = 1f;
         bool m_EnableEmission = true;
         float m_EmissionRate = 10f;
@@ -22,7 +21,6 @@ namespace UnityEngine
         bool m_Paused;
         bool m_Emitting;
         float m_Time;
-        float m_DelayLeft;
         float m_EmissionDebt;
         bool m_AwakeHandled;
 
@@ -77,7 +75,6 @@ namespace UnityEngine
             m_Playing = true;
             m_Emitting = true;
             m_Time = 0f;
-            m_DelayLeft = m_StartDelay;
             m_EmissionDebt = 0f;
         }
         void StopOne() { m_AwakeHandled = true; m_Playing = false; m_Paused = false; m_Emitting = false; m_Time = 0f; }
@@ -91,12 +88,6 @@ namespace UnityEngine
                 if (m_Lifetimes[i] <= 0f) m_Lifetimes.RemoveAt(i);
             }
             if (!m_Playing) return;
-            if (m_DelayLeft > 0f)
-            {
-                float wait = Mathf.Min(m_DelayLeft, deltaTime);
-                m_DelayLeft -= wait;
-                deltaTime -= wait;
-            }
             if (m_Emitting)
             {
                 float step = m_Loop ? deltaTime : Mathf.Min(deltaTime, m_Duration - m_Time);

@@ -24,10 +24,8 @@ namespace UnityEngine
         float m_MinSize = 0.1f, m_MaxSize = 0.1f;
         float m_MinEnergy = 3f, m_MaxEnergy = 3f;
         float m_MinEmission = 50f, m_MaxEmission = 50f;
-        Vector3 m_WorldVelocity, m_LocalVelocity, m_RndVelocity;
         bool m_UseWorldSpace = true;
-        bool m_RndRotation;
-        float m_AngularVelocity, m_RndAngularVelocity;
+        float m_AngularVelocity;
         List<Particle> m_Particles = new List<Particle>();
         float m_EmissionDebt;
 
@@ -45,13 +43,8 @@ namespace UnityEngine
         {
             for (int i = 0; i < count; i++)
             {
-                Vector3 velocity = m_UseWorldSpace
-                    ? m_WorldVelocity + transform.TransformDirection(m_LocalVelocity)
-                    : m_LocalVelocity + transform.InverseTransformDirection(m_WorldVelocity);
-                velocity += new Vector3(Random.Range(-m_RndVelocity.x, m_RndVelocity.x), Random.Range(-m_RndVelocity.y, m_RndVelocity.y), Random.Range(-m_RndVelocity.z, m_RndVelocity.z)) * 0.5f;
                 float energy = Random.Range(m_MinEnergy, m_MaxEnergy);
-                Emit(m_UseWorldSpace ? transform.position : Vector3.zero, velocity, Random.Range(m_MinSize, m_MaxSize), energy, Color.white,
-                    m_RndRotation ? Random.Range(0f, 360f) : 0f, m_AngularVelocity + Random.Range(-m_RndAngularVelocity, m_RndAngularVelocity));
+                Emit(m_UseWorldSpace ? transform.position : Vector3.zero, Vector3.zero, Random.Range(m_MinSize, m_MaxSize), energy, Color.white, 0f, m_AngularVelocity);
             }
         }
         public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { Emit(pos, velocity, size, energy, color, 0f, 0f); }
