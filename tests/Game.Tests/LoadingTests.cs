@@ -30,6 +30,7 @@ public class LoadingTests
     public void LoadingScreenShowsOneOfItsImagesBlinksAndWalksItsHero()
     {
         EngineHost.Reset();
+        new GameObject("EventManager").AddComponent<EventManager>();
         GameObject ground = new GameObject("Ground");
         ground.transform.position = new Vector3(0f, -0.5f, 0f);
         ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 10f);
