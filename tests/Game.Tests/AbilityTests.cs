@@ -655,7 +655,7 @@ public class AbilityTests
         Assert.False(openAfterLife);
         Assert.Equal(Stage.HalfHeight, player.transform.position.y, 3);
         InOrder(flight, CharacterState.FLYING_BALLOON, CharacterState.FALLING, CharacterState.IDLE);
-        Assert.Equal(1, flight.FindAll(s => s == CharacterState.FLYING_BALLOON).Count);
+        Assert.Single(flight.FindAll(s => s == CharacterState.FLYING_BALLOON));
         Assert.DoesNotContain(CharacterState.FLYING_BALLOON, again);
         Assert.Contains(CharacterState.JUMPING, again);
     }
