@@ -11,10 +11,7 @@ namespace UnityEngine
 
         void World(out Vector3 c, out Quaternion q, out Vector3 h)
         {
-            Vector3 scale;
-            Geometry.Pose(transform, m_Center, out c, out q, out scale);
-            Vector3 s = Vector3.Scale(m_Size, scale) * 0.5f;
-            h = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+            Geometry.BoxPose(transform, m_Center, m_Size, out c, out q, out h);
         }
 
         internal override void GetAabb(out Vector3 min, out Vector3 max)

@@ -14,6 +14,23 @@ namespace UnityEngine
             c = t.position + q * Vector3.Scale(localCenter, scale);
         }
 
+        // A box collider's local centre and size as a world oriented box: centre, rotation, half size.
+        internal static void BoxPose(Transform t, Vector3 localCenter, Vector3 size, out Vector3 c, out Quaternion q, out Vector3 h)
+        {
+            Vector3 scale;
+            Pose(t, localCenter, out c, out q, out scale);
+            h = Abs(Vector3.Scale(size, scale) * 0.5f);
+        }
+
+        // A sphere (or wheel) collider's local centre and radius in the world; the radius follows the
+        // largest scale axis.
+        internal static void SpherePose(Transform t, Vector3 localCenter, float radius, out Vector3 c, out float r)
+        {
+            Quaternion q; Vector3 scale;
+            Pose(t, localCenter, out c, out q, out scale);
+            r = Mathf.Abs(radius) * MaxAbs(scale);
+        }
+
         internal static float MaxAbs(Vector3 v) { return Mathf.Max(Mathf.Abs(v.x), Mathf.Max(Mathf.Abs(v.y), Mathf.Abs(v.z))); }
 
         // Oriented box: world centre, rotation, half size.

@@ -10,7 +10,6 @@ namespace UnityEngine
         // The bounds of its mesh (else of the object's MeshFilter mesh), or a unit box when there is none.
         void World(out Vector3 c, out Quaternion q, out Vector3 h)
         {
-            Transform t = transform;
             Vector3 center = Vector3.zero, size = Vector3.one;
             Mesh mesh = m_SharedMesh;
             if (mesh == null)
@@ -23,10 +22,7 @@ namespace UnityEngine
                 Bounds b = mesh.bounds;
                 center = b.center; size = b.size;
             }
-            Vector3 scale;
-            Geometry.Pose(t, center, out c, out q, out scale);
-            Vector3 s = Vector3.Scale(size, scale) * 0.5f;
-            h = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+            Geometry.BoxPose(transform, center, size, out c, out q, out h);
         }
 
         internal override void GetAabb(out Vector3 min, out Vector3 max)

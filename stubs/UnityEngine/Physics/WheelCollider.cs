@@ -31,9 +31,7 @@ namespace UnityEngine
 
         void World(out Vector3 c, out float r)
         {
-            Quaternion q; Vector3 scale;
-            Geometry.Pose(transform, m_Center, out c, out q, out scale);
-            r = Mathf.Abs(m_Radius) * Geometry.MaxAbs(scale);
+            Geometry.SpherePose(transform, m_Center, m_Radius, out c, out r);
         }
 
         internal override void GetAabb(out Vector3 min, out Vector3 max)
