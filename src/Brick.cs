@@ -10,9 +10,9 @@ public class Brick : Platform
 	{
 		base.DoAction(collider, character);
 
-		// Only a hit from below, reported by a head ray (UP), breaks it; collider and renderer are
-		// switched off while the object stays.
-		if(collider.direction == RC_Direction.UP)
+		// Only a hit reported as DOWN breaks it; collider and renderer are switched off while the
+		// object stays.
+		if(collider.direction == RC_Direction.DOWN)
 		{
 			if(particles != null)
 				particles.Play();
@@ -29,7 +29,7 @@ public class Brick : Platform
 	{
 		base.DoAction(collider, character);
 
-		if(collider.direction == RC_Direction.UP)
+		if(collider.direction == RC_Direction.DOWN)
 		{
 			if(particles != null)
 				particles.Play();

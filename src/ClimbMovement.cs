@@ -131,7 +131,7 @@ public class ClimbMovement : BaseMovement{
 		// grounded feet and then depends on where it is entered. At a TopStepPlatform only down
 		// input enters it, for climbing down from the top. Anywhere else on the ladder it takes
 		// auto-stick or up input.
-		bool result = m_StateManager.ClimbBlockTimer <= 0 && !m_StateManager.IsStunned
+		bool result = m_ClimbDetails.m_AllowClimbing && m_StateManager.ClimbBlockTimer <= 0 && !m_StateManager.IsStunned
 			 && ((m_CollisionManager.Rope != null && (m_ClimbDetails.m_AutoStickRope || m_Input.Y > 0))
 			 || ((m_CollisionManager.Ladder != null && m_Controller.NumberOfGroundedFeet >= m_ClimbDetails.m_CollidersRequired) 
 			 && ((m_CollisionManager.Ladder is TopStepPlatform && m_Input.Y < 0) || (!(m_CollisionManager.Ladder is TopStepPlatform) && (m_ClimbDetails.m_AutoStickLadder || m_Input.Y > 0)))));

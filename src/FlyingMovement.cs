@@ -55,7 +55,7 @@ public class FlyingMovement : BaseMovement
 	{
 		// Needs the jump button still held at least m_BalloonLaunchTime after the jump, the
 		// cooldown run out, and the balloon not yet used this airtime.
-		bool l_Return = (!m_StateManager.IsStunned && m_Flying.m_AllowFlying)
+		bool l_Return = (!m_StateManager.IsStunned && m_Flying.m_AllowFlying && balloon != null)
 			&& !m_Controller.ActuallyGrounded
 			&& m_StateManager.BalloonCooldownTimer <= 0f
 			&& !m_StateManager.AlreadyUsedBalloon

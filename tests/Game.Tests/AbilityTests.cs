@@ -155,6 +155,30 @@ public class AbilityTests
             CharacterState.CLIMB_TOP_OF_LADDER_DOWN, CharacterState.CLIMBING, CharacterState.HOLDING, CharacterState.FALLING, CharacterState.IDLE);
     }
 
+    // Climbing is locked until the ability is unlocked.
+    [Fact]
+    public void UpAtALadderClimbsOnlyOnceClimbingIsUnlocked()
+    {
+        Level();
+        Ladder(2f, 4f);
+        GameObject player = Climber(2f);
+        List<CharacterState> locked = new List<CharacterState>();
+        List<CharacterState> unlocked = new List<CharacterState>();
+        Play(player, 0.2f, locked);
+        GameData.Instance.ResetCharacter(player.GetComponent<NewRaycastCharacterController>());
+
+        Stage.Hold(InputConstants.UP, true);
+        Play(player, 1f, locked);
+        float lockedY = player.transform.position.y;
+        Unlock(player, GameData.Ability.e_Climb);
+        Play(player, 1f, unlocked);
+
+        Assert.DoesNotContain(CharacterState.CLIMBING, locked);
+        Assert.Equal(Stage.HalfHeight, lockedY, 3);
+        Assert.Contains(CharacterState.CLIMBING, unlocked);
+        Assert.True(player.transform.position.y > 1f, "climbed");
+    }
+
     [Fact]
     public void JumpingUpToARopeHangsFromItAndSidewaysInputSwingsIt()
     {
@@ -630,6 +654,25 @@ public class AbilityTests
         Assert.False(balloon.IsEnabled);
         Assert.Equal(Stage.HalfHeight, player.transform.position.y, 3);
         InOrder(states, CharacterState.JUMPING, CharacterState.FLYING_BALLOON, CharacterState.FALLING, CharacterState.IDLE);
+    }
+
+    // Until the balloon is unlocked there is none to open: holding Jump is a plain jump.
+    [Fact]
+    public void HoldingJumpBeforeTheBalloonIsUnlockedIsAPlainJump()
+    {
+        Level();
+        GameObject player = BalloonPlayer(10f);
+        List<CharacterState> states = new List<CharacterState>();
+        Play(player, 0.2f, states);
+        GameData.Instance.ResetUnlockedAbilities();
+        GameData.Instance.ResetCharacter(player.GetComponent<NewRaycastCharacterController>());
+        Unlock(player, GameData.Ability.e_Jump);
+
+        Stage.Hold(InputConstants.JUMP, true);
+        Play(player, 3f, states);
+
+        Assert.Equal(new[] { CharacterState.IDLE, CharacterState.JUMPING, CharacterState.AIRBORNE, CharacterState.FALLING, CharacterState.IDLE }, states);
+        Assert.Equal(Stage.HalfHeight, player.transform.position.y, 3);
     }
 
     // At the end of its life the balloon pops and the player falls; the balloon then opens

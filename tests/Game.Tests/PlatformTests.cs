@@ -390,7 +390,7 @@ public class PlatformTests
     }
 
     [Fact]
-    public void BrickBreaksWhenHitFromBelowButHoldsThePlayerStandingOnIt()
+    public void BrickBreaksWhenStoodOnButHoldsWhenHitFromBelow()
     {
         EngineHost.Reset();
         Stage.Managers();
@@ -406,11 +406,11 @@ public class PlatformTests
         peak = Mathf.Max(peak, Peak(jumper, 1.5f));
 
         Assert.True(peak < 2.2f - Stage.HalfHeight + 0.05f, "stopped by the brick at " + peak);
-        Assert.False(hit.myCollider.enabled || hit.myRenderer.enabled);
-        Assert.True(hit.particles.isPlaying);
-        Assert.True(stoodOn.myCollider.enabled && stoodOn.myRenderer.enabled);
-        Assert.False(stoodOn.particles.isPlaying);
-        Assert.Equal(Stage.HalfHeight, stander.transform.position.y, 3);
+        Assert.True(hit.myCollider.enabled && hit.myRenderer.enabled);
+        Assert.False(hit.particles.isPlaying);
+        Assert.False(stoodOn.myCollider.enabled || stoodOn.myRenderer.enabled);
+        Assert.True(stoodOn.particles.isPlaying);
+        Assert.True(stander.transform.position.y < -1f, "fell through to " + stander.transform.position.y);
     }
 
     // A brick 1 wide and 0.5 high with its top at top, with the particles it plays on breaking.
