@@ -59,4 +59,36 @@ public class MeshBakerTests
         EngineHost.Run(15, 0.1f);
         Assert.Equal(625 * 4, Combined(baker).vertices.Length);
     }
+
+    // The sample bakes when its button, the second GUILayout row, is clicked; a click on the
+    // label above it bakes nothing.
+    [Fact]
+    public void TheRuntimeSampleBakesWhenItsButtonIsClicked()
+    {
+        EngineHost.Reset();
+        GameObject target = new GameObject("Target");
+        MB2_MeshBaker baker = target.AddComponent<MB2_MeshBaker>();
+        MB2_TextureBaker textureBaker = target.AddComponent<MB2_TextureBaker>();
+        textureBaker.objsToMesh.Add(Quad("A", Vector3.zero));
+        textureBaker.objsToMesh.Add(Quad("B", new Vector3(0f, 5f, 0f)));
+        new GameObject("Sample").AddComponent<BakeTexturesAtRuntime>().target = target;
+
+        Click(new Vector3(300f, Screen.height - 10f, 0f));
+        bool bakedByLabel = textureBaker.textureBakeResults != null;
+        Click(new Vector3(300f, Screen.height - 30f, 0f));
+
+        Assert.False(bakedByLabel);
+        Assert.NotNull(textureBaker.textureBakeResults);
+        Assert.Same(textureBaker.textureBakeResults, baker.textureBakeResults);
+        Assert.Equal(8, Combined(baker).vertices.Length);
+    }
+
+    static void Click(Vector3 position)
+    {
+        EngineHost.SetMousePosition(position);
+        EngineHost.SetMouseButton(0, true);
+        EngineHost.Step(0.02f);
+        EngineHost.SetMouseButton(0, false);
+        EngineHost.Step(0.02f);
+    }
 }

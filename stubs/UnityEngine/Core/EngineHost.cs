@@ -178,7 +178,11 @@ namespace UnityEngine
         static void CallAll(string message)
         {
             foreach (MonoBehaviour b in Behaviours().ToList())
-                if (!b.m_Destroyed && b.m_Started && b.isActiveAndEnabled) Call(b, message);
+                if (!b.m_Destroyed && b.m_Started && b.isActiveAndEnabled)
+                {
+                    if (message == "OnGUI") GUILayout.s_Top = 0f;
+                    Call(b, message);
+                }
         }
 
         static void Call(MonoBehaviour b, string message)
