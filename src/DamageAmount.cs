@@ -12,12 +12,9 @@ public class DamageAmount : MonoBehaviour
 		// Registered against each collider of this object, so collision code holding only the
 		// collider can read the amount.
 		ColliderObjectsManager colliderObjectsManager = ColliderObjectsManager.Instance;
-		if(colliderObjectsManager != null)
+		foreach(Collider objectCollider in GetComponents<Collider>())
 		{
-			foreach(Collider objectCollider in GetComponents<Collider>())
-			{
-				colliderObjectsManager.RegisterComponent(objectCollider, this);
-			}
+			colliderObjectsManager.RegisterComponent(objectCollider, this);
 		}
 	}
 }

@@ -9,7 +9,7 @@ public class EventManager : MonoBehaviour
 {
     public delegate void GameEventDelegate(GameEventData data);
 
-    static EventManager s_Instance = null;
+    private static EventManager s_Instance = null;
     public static EventManager Instance
     {
         get { return s_Instance; }

@@ -32,10 +32,6 @@ public class GameSettings
             m_Settings = CopySettings(m_DefaultSettings);
         }
 
-        // The list of resolutions depends on the display, so an index saved on another one is
-        // brought inside it.
-        m_Settings.m_ScreenResolution = Mathf.Clamp(m_Settings.m_ScreenResolution, 0, Screen.resolutions.Length - 1);
-
         m_TempSettings = CopySettings(m_Settings);
 
         // The quality level is applied here since nothing else sets it; the resolution is applied

@@ -85,15 +85,6 @@ public class GravityField : MonoBehaviour
 	// against its own collider (the enemies). Null for anything else.
 	private MonoBehaviour GetCharacter(Collider other)
 	{
-		if(m_ColliderObjectsManager == null)
-		{
-			m_ColliderObjectsManager = ColliderObjectsManager.Instance;
-		}
-		if(other == null || m_ColliderObjectsManager == null)
-		{
-			return null;
-		}
-		
 		HitBox hitBox = m_ColliderObjectsManager.GetColliderComponent<HitBox>(other);
 		if(hitBox != null && hitBox.Hero != null)
 		{
@@ -120,12 +111,6 @@ public class GravityField : MonoBehaviour
 	
 	private void ExitCharacter(MonoBehaviour character)
 	{
-		// A character destroyed while inside is only forgotten.
-		if(character == null)
-		{
-			return;
-		}
-		
 		if(character is RaycastCharacterController)
 		{
 			((RaycastCharacterController)character).ExitPotentialGravityField(this);

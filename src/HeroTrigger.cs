@@ -12,12 +12,9 @@ public abstract class HeroTrigger : MonoBehaviour
 		// The controller reaches the trigger from the collider its ray hit, so every collider of
 		// this object is registered.
 		ColliderObjectsManager colliderObjectsManager = ColliderObjectsManager.Instance;
-		if(colliderObjectsManager != null)
+		foreach(Collider objectCollider in GetComponents<Collider>())
 		{
-			foreach(Collider objectCollider in GetComponents<Collider>())
-			{
-				colliderObjectsManager.RegisterComponent(objectCollider, this);
-			}
+			colliderObjectsManager.RegisterComponent(objectCollider, this);
 		}
 	}
 	

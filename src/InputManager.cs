@@ -62,7 +62,7 @@ public class InputManager
     private Dictionary<string, KeyCode> m_KeyMappings;
     private Dictionary<string, InControl.InputControlType> m_ControllerMappings;
 
-    public InputManager()
+    private InputManager()
     {
         LoadBindings();
     }

@@ -37,19 +37,13 @@ public class LadderControl : MonoBehaviour
 	{
 		bool found = false;
 		float top = 0;
-		if(m_Sections != null)
+		foreach(Ladder section in m_Sections)
 		{
-			foreach(Ladder section in m_Sections)
+			float sectionTop = section.collider.bounds.max.y;
+			if(!found || sectionTop > top)
 			{
-				if(section != null && section.collider != null)
-				{
-					float sectionTop = section.collider.bounds.max.y;
-					if(!found || sectionTop > top)
-					{
-						top = sectionTop;
-						found = true;
-					}
-				}
+				top = sectionTop;
+				found = true;
 			}
 		}
 		// A ladder without sections ends at its own position.

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 /// </summary>
 public class LevelProgressionManager : MonoBehaviour
 {
-    static LevelProgressionManager s_Instance = null;
+    private static LevelProgressionManager s_Instance = null;
     public static LevelProgressionManager Instance
     {
         get { return s_Instance; }

@@ -30,17 +30,14 @@ public class Rope : Platform
 	
 	protected override void DoUpdate(float deltaTime)
 	{
-		if(control != null)
-		{
-			velocity = control.GetSwingVelocity(myTransform.position);
-		}
+		velocity = control.GetSwingVelocity(myTransform.position);
 	}
 	
 	protected override void DoLateUpdateCharacter(RaycastCharacterController character)
 	{
 		// Only the section the character hangs from moves it, so touching two sections does not
 		// climb twice.
-		if(control == null || character.MyParent != this)
+		if(character.MyParent != this)
 		{
 			return;
 		}
@@ -53,10 +50,7 @@ public class Rope : Platform
 		Vector3 top = control.transform.position;
 		Vector3 down = -myTransform.up;
 		float distanceDown = Vector3.Dot(characterTransform.position - top, down);
-		if(input != null)
-		{
-			distanceDown -= input.Y * character.climbing.speed * FrameTimeManager.FrameTime;
-		}
+		distanceDown -= input.Y * character.climbing.speed * FrameTimeManager.FrameTime;
 		distanceDown = Mathf.Clamp(distanceDown, 0, control.Length);
 		
 		Vector3 position = top + down * distanceDown;
@@ -64,29 +58,22 @@ public class Rope : Platform
 		characterTransform.position = position;
 		characterTransform.rotation = myTransform.rotation;
 		
-		if(input != null)
-		{
-			control.AddSwingInput(input.X);
-		}
+		control.AddSwingInput(input.X);
 	}
 	
 	protected override void DoLateUpdateCharacter(NewRaycastCharacterController character)
 	{
-		RaycastCharacterInput input = character.ComponentCache.RetrieveComponent<RaycastCharacterInput>();
-		if(control != null && input != null)
-		{
-			control.AddSwingInput(input.X);
-		}
+		control.AddSwingInput(character.ComponentCache.RetrieveComponent<RaycastCharacterInput>().X);
 	}
 	
 	public override CharacterState GetAnimationState(RaycastCharacterController character)
 	{
 		RaycastCharacterInput input = character.characterInput;
-		if(input != null && input.Y != 0)
+		if(input.Y != 0)
 		{
 			return CharacterState.ROPE_CLIMBING;
 		}
-		if(input != null && input.X != 0)
+		if(input.X != 0)
 		{
 			return CharacterState.ROPE_SWING;
 		}

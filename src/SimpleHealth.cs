@@ -112,10 +112,7 @@ public class SimpleHealth : MonoBehaviour
 		}
 		else
 		{
-			if(m_Controller != null)
-			{
-				m_Controller.Stun(stunTime, direction);
-			}
+			m_Controller.Stun(stunTime, direction);
 			m_InvulnerableTimer = invulnerableTime;
 		}
 		return true;
@@ -141,10 +138,7 @@ public class SimpleHealth : MonoBehaviour
 		SendEvent(m_DiedEvent);
 		
 		// The character lies stunned until the action is taken.
-		if(m_Controller != null)
-		{
-			m_Controller.Stun(dieDelay);
-		}
+		m_Controller.Stun(dieDelay);
 		if(m_Camera != null)
 		{
 			m_Camera.enabled = false;
@@ -162,10 +156,7 @@ public class SimpleHealth : MonoBehaviour
 			break;
 		case ZeroHealthAction.RESPAWN:
 			transform.position = m_RespawnPosition;
-			if(m_Controller != null)
-			{
-				m_Controller.Reset();
-			}
+			m_Controller.Reset();
 			ResetHealth();
 			m_IsDead = false;
 			// A fresh invulnerability window starts after respawn.

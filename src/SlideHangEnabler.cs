@@ -14,12 +14,9 @@ public class SlideHangEnabler : MonoBehaviour
 		// Registered against each collider of this object, so the controllers find it from the
 		// collider their side rays hit.
 		ColliderObjectsManager colliderObjectsManager = ColliderObjectsManager.Instance;
-		if(colliderObjectsManager != null)
+		foreach(Collider objectCollider in GetComponents<Collider>())
 		{
-			foreach(Collider objectCollider in GetComponents<Collider>())
-			{
-				colliderObjectsManager.RegisterComponent(objectCollider, this);
-			}
+			colliderObjectsManager.RegisterComponent(objectCollider, this);
 		}
 	}
 }

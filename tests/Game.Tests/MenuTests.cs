@@ -192,13 +192,13 @@ public class MenuTests : IDisposable
         Assert.Equal(KeyCode.J, InputManager.Instance.GetKeyMapping(InputConstants.JUMP));
 
         Click(ok);
-        Assert.Equal(KeyCode.J, new InputManager().GetKeyMapping(InputConstants.JUMP));
+        Assert.Equal(KeyCode.J, SavedKey(InputConstants.JUMP));
 
         Click(keyboard);
         Click(controlsDefault);
         Click(ok);
         Assert.Equal("Space", RowTexts(jumpKey)[1]);
-        Assert.Equal(KeyCode.Space, new InputManager().GetKeyMapping(InputConstants.JUMP));
+        Assert.Equal(KeyCode.Space, SavedKey(InputConstants.JUMP));
     }
 
     [Fact]
@@ -702,6 +702,13 @@ public class MenuTests : IDisposable
         m_Folder = Path.Combine(Path.GetTempPath(), "MenuTests-" + Guid.NewGuid());
         EngineHost.SetDataFolder(m_Folder);
         ForgetSingletons();
+    }
+
+    static KeyCode SavedKey(string action)
+    {
+        SaveInputManager saved;
+        SaveLoadInputManager.Load(out saved);
+        return saved.m_Axes[action];
     }
 
     static void ForgetSingletons()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -199,12 +200,12 @@ public class PlayerTests
     {
         EngineHost.Reset();
         EngineHost.SetDataFolder(Path.Combine(Path.GetTempPath(), "PlayerTests-" + Guid.NewGuid()));
-        InputManager defaults = new InputManager();
+        InputManager defaults = NextStartsInputManager();
         SaveInputManager saved = new SaveInputManager();
         saved.m_Axes = new Dictionary<string, KeyCode> { { InputConstants.JUMP, KeyCode.Z } };
         saved.m_ControllerAxes = new Dictionary<string, InControl.InputControlType> { { InputConstants.JUMP, InControl.InputControlType.Action2 } };
         SaveLoadInputManager.Save(saved);
-        InputManager bound = new InputManager();
+        InputManager bound = NextStartsInputManager();
 
         Assert.Equal(KeyCode.Space, defaults.GetKeyMapping(InputConstants.JUMP));
         Assert.Equal(KeyCode.Z, bound.GetKeyMapping(InputConstants.JUMP));
@@ -229,5 +230,12 @@ public class PlayerTests
         EngineHost.SetAxis("joystick 1 analog 5", -1f);
         Assert.True(bound.GetButton(InputConstants.LEFT));
         Assert.True(bound.AnyKeyDown);
+    }
+
+    // The InputManager the game makes on its next start, reading the bindings saved then.
+    static InputManager NextStartsInputManager()
+    {
+        typeof(InputManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        return InputManager.Instance;
     }
 }

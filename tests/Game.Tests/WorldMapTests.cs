@@ -131,24 +131,6 @@ public class WorldMapTests
     }
 
     [Fact]
-    public void LevelTimedPopupOpensItsPopupAfterItsDelayOnABeatenStage()
-    {
-        StartMap();
-        GameData.Instance.BeatCurrentLevel();
-        BuildNode(1, 1, Vector3.zero);
-        BuildMapHero();
-        WorldMapPopup popup = BuildTimedPopup(1f);
-
-        EngineHost.RunSeconds(0.9f);
-        Assert.False(popup.IsOpen());
-
-        EngineHost.RunSeconds(0.2f);
-        Assert.True(popup.IsOpen());
-        EngineHost.RunSeconds(1f);
-        Assert.Equal(1f, popup.GetComponent<UIPanel>().alpha);
-    }
-
-    [Fact]
     public void HeroSavedBetweenNodesStartsOnItsWorldsFirstStage()
     {
         StartMap();
@@ -236,7 +218,7 @@ public class WorldMapTests
     }
 
     [Fact]
-    public void LevelTimedPopupClosesWhenTheHeroLeavesAndCountsAgainOnlyOnBeatenStages()
+    public void LevelTimedPopupOpensAfterItsDelayClosesWhenTheHeroLeavesAndCountsAgain()
     {
         StartMap();
         GameData.Instance.BeatCurrentLevel();
@@ -246,8 +228,12 @@ public class WorldMapTests
         Link(first, MapNode.NodeDirection.e_Right, second, MapNode.NodeDirection.e_Left);
         BuildMapHero();
         WorldMapPopup popup = BuildTimedPopup(1f);
-        EngineHost.RunSeconds(1.1f);
+        EngineHost.RunSeconds(0.9f);
+        Assert.False(popup.IsOpen());
+        EngineHost.RunSeconds(0.2f);
         Assert.True(popup.IsOpen());
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(1f, popup.GetComponent<UIPanel>().alpha);
 
         EngineHost.SetKey(KeyCode.RightArrow, true);
         EngineHost.Run(3);
