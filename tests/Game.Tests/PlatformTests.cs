@@ -131,7 +131,7 @@ public class PlatformTests
         texture.m_TextureLength = 2f;
         belt.gameObject.SetActive(true);
         SlidingPlatform2 plain = Box<SlidingPlatform2>("Plain", 0f, -10f, 20f);
-        plain.m_MovementAxis = Vector2.right;
+        plain.m_MovementAxis = new Vector2(1f, 0f);
         plain.m_SpeedWithNoConveyorBelt = -2f;
         plain.gameObject.SetActive(true);
         GameObject beltRider = Rider(Vector3.zero);

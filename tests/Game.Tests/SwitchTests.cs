@@ -22,7 +22,7 @@ public class SwitchTests
             ObjectSwitch objects = s.GetComponent<ObjectSwitch>();
             objects.m_TriggeredObjects = new[] { bridge };
             Child(s, "Lamp").AddComponent<MeshRenderer>();
-            s.AddComponent<ColorChangeSwitchStateHandler>().m_SwitchedOnColor = Color.green;
+            s.AddComponent<ColorChangeSwitchStateHandler>().m_SwitchedOnColor = new Color(0f, 1f, 0f, 1f);
             s.AddComponent<AudioSource>();
             s.AddComponent<CustomAudioSource>();
             SoundSwitchStateHandler sound = s.AddComponent<SoundSwitchStateHandler>();
@@ -48,7 +48,7 @@ public class SwitchTests
         Assert.False(bridgeShownBefore);
         Assert.Equal(Color.white, lampBefore);
         Assert.InRange(playerX, 2f, 3f);
-        Assert.Equal(Color.green, lampOn);
+        Assert.Equal(new Color(0f, 1f, 0f, 1f), lampOn);
         Assert.True(onSounded && !offSoundedBefore, "the on sound plays on entering");
         Assert.False(bridge.activeSelf);
         Assert.Equal(Color.white, lamp.material.color);
@@ -438,7 +438,7 @@ public class SwitchTests
         }
         SlidingPlatform2 belt = PlatformBox<SlidingPlatform2>(0f, 20f, b =>
         {
-            b.m_MovementAxis = Vector2.left;
+            b.m_MovementAxis = new Vector2(-1f, 0f);
             b.gameObject.AddComponent<MeshRenderer>();
             b.gameObject.AddComponent<ConveyorBeltTexture>().m_Roller = rollers[0];
         });

@@ -1,15 +1,12 @@
 // Stand-in for the Unity engine: Material and Shader. A material keeps its shader and its property
 // values by name; nothing is drawn with them.
 using System.Collections.Generic;
-using System.Linq;
-using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
     public sealed class Shader : Object
     {
         static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-        static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
 
         Shader() { }
 
@@ -26,8 +23,6 @@ namespace UnityEngine
         {
             get { return name.Contains("Transparent") || name.StartsWith("Particles/") ? 3000 : 2000; }
         }
-
-        internal static string IDToProperty(int id) { return s_PropertyIds.FirstOrDefault(p => p.Value == id).Key ?? ""; }
     }
 
     public class Material : Object
@@ -51,14 +46,7 @@ namespace UnityEngine
             name = source.name;
             CopyPropertiesFromMaterial(source);
         }
-        // Unity 4 builds a shader from its source text; here the text only gives the shader's name.
-        public Material(string contents)
-        {
-            Match m = Regex.Match(contents ?? "", "Shader\\s*\"([^\"]*)\"");
-            m_Shader = Shader.Find(m.Success ? m.Groups[1].Value : "Custom");
-        }
 
-        public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
         public int renderQueue
         {
             get { return m_RenderQueue >= 0 ? m_RenderQueue : (m_Shader != null ? m_Shader.renderQueue : 2000); }
@@ -70,7 +58,6 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 
         public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
-        public void SetColor(int nameID, Color color) { SetColor(Shader.IDToProperty(nameID), color); }
         // A colour never set reads as the shader's default: white for _Color, half grey for _TintColor.
         public Color GetColor(string propertyName)
         {
@@ -80,19 +67,11 @@ namespace UnityEngine
             if (propertyName == "_TintColor") return new Color(0.5f, 0.5f, 0.5f, 0.5f);
             return new Color(0f, 0f, 0f, 0f);
         }
-        public Color GetColor(int nameID) { return GetColor(Shader.IDToProperty(nameID)); }
         public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
-        public void SetFloat(int nameID, float value) { SetFloat(Shader.IDToProperty(nameID), value); }
         public float GetFloat(string propertyName) { return m_Floats.TryGetValue(propertyName, out float f) ? f : 0f; }
-        public float GetFloat(int nameID) { return GetFloat(Shader.IDToProperty(nameID)); }
-        public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
-        public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
         public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_Matrices[propertyName] = matrix; }
-        public void SetMatrix(int nameID, Matrix4x4 matrix) { SetMatrix(Shader.IDToProperty(nameID), matrix); }
         public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
-        public void SetTexture(int nameID, Texture texture) { SetTexture(Shader.IDToProperty(nameID), texture); }
         public Texture GetTexture(string propertyName) { return m_Textures.TryGetValue(propertyName, out Texture t) ? t : null; }
-        public Texture GetTexture(int nameID) { return GetTexture(Shader.IDToProperty(nameID)); }
         public void SetTextureOffset(string propertyName, Vector2 offset) { m_TextureOffsets[propertyName] = offset; }
         public Vector2 GetTextureOffset(string propertyName) { return m_TextureOffsets.TryGetValue(propertyName, out Vector2 o) ? o : Vector2.zero; }
         public void SetTextureScale(string propertyName, Vector2 scale) { m_TextureScales[propertyName] = scale; }
@@ -104,7 +83,6 @@ namespace UnityEngine
                 || m_Floats.ContainsKey(propertyName) || m_Vectors.ContainsKey(propertyName) || m_Matrices.ContainsKey(propertyName)
                 || m_Textures.ContainsKey(propertyName) || m_TextureOffsets.ContainsKey(propertyName) || m_TextureScales.ContainsKey(propertyName);
         }
-        public bool HasProperty(int nameID) { return HasProperty(Shader.IDToProperty(nameID)); }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -117,15 +95,6 @@ namespace UnityEngine
             m_TextureOffsets = new Dictionary<string, Vector2>(mat.m_TextureOffsets);
             m_TextureScales = new Dictionary<string, Vector2>(mat.m_TextureScales);
             m_Keywords = new List<string>(mat.m_Keywords);
-        }
-
-        // Colours and floats the two share are interpolated.
-        public void Lerp(Material start, Material end, float t)
-        {
-            foreach (string key in start.m_Colors.Keys.Intersect(end.m_Colors.Keys).ToList())
-                m_Colors[key] = Color.Lerp(start.m_Colors[key], end.m_Colors[key], t);
-            foreach (string key in start.m_Floats.Keys.Intersect(end.m_Floats.Keys).ToList())
-                m_Floats[key] = Mathf.Lerp(start.m_Floats[key], end.m_Floats[key], t);
         }
     }
 }

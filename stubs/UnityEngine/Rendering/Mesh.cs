@@ -12,8 +12,6 @@ namespace UnityEngine
         Vector3[] m_Normals = new Vector3[0];
         Vector4[] m_Tangents = new Vector4[0];
         Vector2[] m_UV = new Vector2[0];
-        Vector2[] m_UV2 = new Vector2[0];
-        Color[] m_Colors = new Color[0];
         int[][] m_SubMeshes = { new int[0] };
         MeshTopology[] m_Topologies = { MeshTopology.Triangles };
         Bounds m_Bounds;
@@ -35,17 +33,12 @@ namespace UnityEngine
                 if (m_Normals.Length > 0 && m_Normals.Length != n) Array.Resize(ref m_Normals, n);
                 if (m_Tangents.Length > 0 && m_Tangents.Length != n) Array.Resize(ref m_Tangents, n);
                 if (m_UV.Length > 0 && m_UV.Length != n) Array.Resize(ref m_UV, n);
-                if (m_UV2.Length > 0 && m_UV2.Length != n) Array.Resize(ref m_UV2, n);
-                if (m_Colors.Length > 0 && m_Colors.Length != n) Array.Resize(ref m_Colors, n);
                 if (first) RecalculateBounds();
             }
         }
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = Checked(value, m_Normals, "normals"); } }
         public Vector4[] tangents { get { return (Vector4[])m_Tangents.Clone(); } set { m_Tangents = Checked(value, m_Tangents, "tangents"); } }
         public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = Checked(value, m_UV, "uv"); } }
-        public Vector2[] uv2 { get { return (Vector2[])m_UV2.Clone(); } set { m_UV2 = Checked(value, m_UV2, "uv2"); } }
-        public Vector2[] uv1 { get { return uv2; } set { uv2 = value; } }
-        public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = Checked(value, m_Colors, "colors"); } }
 
         // Per-vertex arrays must match the vertex count (or be empty); Unity refuses others.
         T[] Checked<T>(T[] value, T[] current, string what)
@@ -66,18 +59,6 @@ namespace UnityEngine
                 m_SubMeshes = new[] { (int[])value.Clone() };
                 m_Topologies = new[] { MeshTopology.Triangles };
                 RecalculateBounds();
-            }
-        }
-
-        public int subMeshCount
-        {
-            get { return m_SubMeshes.Length; }
-            set
-            {
-                int old = m_SubMeshes.Length;
-                Array.Resize(ref m_SubMeshes, Math.Max(0, value));
-                Array.Resize(ref m_Topologies, Math.Max(0, value));
-                for (int i = old; i < m_SubMeshes.Length; i++) m_SubMeshes[i] = new int[0];
             }
         }
 
@@ -104,44 +85,18 @@ namespace UnityEngine
         public void Clear(bool keepVertexLayout)
         {
             m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Tangents = new Vector4[0];
-            m_UV = new Vector2[0]; m_UV2 = new Vector2[0]; m_Colors = new Color[0];
+            m_UV = new Vector2[0];
             m_SubMeshes = new[] { new int[0] };
             m_Topologies = new[] { MeshTopology.Triangles };
             m_Bounds = new Bounds(Vector3.zero, Vector3.zero);
-        }
-
-        internal Mesh Copy(string copyName)
-        {
-            var m = new Mesh { name = copyName };
-            m.m_Vertices = (Vector3[])m_Vertices.Clone(); m.m_Normals = (Vector3[])m_Normals.Clone(); m.m_Tangents = (Vector4[])m_Tangents.Clone();
-            m.m_UV = (Vector2[])m_UV.Clone(); m.m_UV2 = (Vector2[])m_UV2.Clone(); m.m_Colors = (Color[])m_Colors.Clone();
-            m.m_SubMeshes = m_SubMeshes.Select(s => (int[])s.Clone()).ToArray();
-            m.m_Topologies = (MeshTopology[])m_Topologies.Clone();
-            m.m_Bounds = m_Bounds;
-            return m;
         }
     }
 
     public sealed class MeshFilter : Component
     {
         Mesh m_Mesh;
-        int m_MeshOwner;
 
-        // The first read makes a copy of the shared mesh that belongs to this filter alone.
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_Mesh != null && m_MeshOwner != GetInstanceID())
-                {
-                    m_Mesh = m_Mesh.Copy(m_Mesh.name + " Instance");
-                    m_MeshOwner = GetInstanceID();
-                }
-                return m_Mesh;
-            }
-            set { m_Mesh = value; m_MeshOwner = GetInstanceID(); }
-        }
-        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; m_MeshOwner = 0; } }
+        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
     }
 
     public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }

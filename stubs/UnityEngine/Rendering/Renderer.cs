@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: renderers, which draw nothing but keep their materials (with
-// Unity's per-renderer material instances), their switches and their world bounds.
+// Unity's per-renderer material instances) and their switches.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -13,9 +13,6 @@ namespace UnityEngine
         int m_InstancesOwner;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
-        public Matrix4x4 localToWorldMatrix { get { return transform.localToWorldMatrix; } }
-        public Matrix4x4 worldToLocalMatrix { get { return transform.worldToLocalMatrix; } }
 
         // The first read gives this renderer its own copy of the shared material.
         public Material material
@@ -68,52 +65,9 @@ namespace UnityEngine
             }
             return m_Materials[slot];
         }
-
-        // The mesh it draws, in local space, for the bounds; none gives a point at the position.
-        internal virtual Mesh DrawnMesh() { return null; }
-
-        public Bounds bounds
-        {
-            get
-            {
-                Mesh mesh = DrawnMesh();
-                if (mesh == null) return new Bounds(transform.position, Vector3.zero);
-                Bounds local = mesh.bounds;
-                Matrix4x4 m = transform.localToWorldMatrix;
-                var world = new Bounds(m.MultiplyPoint3x4(local.center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                {
-                    Vector3 e = local.extents;
-                    var corner = new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z);
-                    world.Encapsulate(m.MultiplyPoint3x4(local.center + corner));
-                }
-                return world;
-            }
-        }
     }
 
-    public sealed class MeshRenderer : Renderer
-    {
-        internal override Mesh DrawnMesh()
-        {
-            MeshFilter filter = gameObject.GetComponent<MeshFilter>();
-            return filter != null ? filter.sharedMesh : null;
-        }
-    }
+    public sealed class MeshRenderer : Renderer { }
 
-    public sealed class SkinnedMeshRenderer : Renderer
-    {
-        Mesh m_SharedMesh;
-        Transform[] m_Bones = new Transform[0];
-        SkinQuality m_Quality = SkinQuality.Auto;
-        Bounds m_LocalBounds;
-
-        public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; if (value != null) m_LocalBounds = value.bounds; } }
-        public Transform[] bones { get { return (Transform[])m_Bones.Clone(); } set { m_Bones = value != null ? (Transform[])value.Clone() : new Transform[0]; } }
-        public SkinQuality quality { get { return m_Quality; } set { m_Quality = value; } }
-
-        internal override Mesh DrawnMesh() { return m_SharedMesh; }
-    }
-
-    public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
+    public sealed class SkinnedMeshRenderer : Renderer { }
 }
