@@ -40,8 +40,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        // Only set while a camera renders, as in Unity.
-        public static Camera current { get { return null; } }
         public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().OrderBy(c => c.depth).ToArray(); } }
 
         public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
@@ -54,12 +52,10 @@ namespace UnityEngine
         public int eventMask { get { return m_EventMask; } set { m_EventMask = value; } }
         public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
-        public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
         public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
         // The player settings' path is forward rendering.
         public RenderingPath actualRenderingPath { get { return m_RenderingPath == RenderingPath.UsePlayerSettings ? RenderingPath.Forward : m_RenderingPath; } }
         public TransparencySortMode transparencySortMode { get { return m_TransparencySortMode; } set { m_TransparencySortMode = value; } }
-        public Vector3 velocity { get { return Vector3.zero; } }
 
         Vector2 TargetSize()
         {
@@ -160,17 +156,6 @@ namespace UnityEngine
             return new Ray(from, to - from);
         }
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
-
-        public void Render() { }
-    }
-
-    public sealed class Cubemap : Texture
-    {
-        TextureFormat m_Format;
-        Cubemap() { }
-        public Cubemap(int size, TextureFormat format, bool mipmap) { m_Width = m_Height = size; m_Format = format; }
-        public TextureFormat format { get { return m_Format; } }
-        public void Apply() { }
     }
 
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }

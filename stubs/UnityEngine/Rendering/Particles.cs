@@ -19,35 +19,27 @@ namespace UnityEngine
 
     public class ParticleEmitter : Component
     {
-        bool m_Enabled = true;
         bool m_Emit = true;
         float m_MinSize = 0.1f, m_MaxSize = 0.1f;
         float m_MinEnergy = 3f, m_MaxEnergy = 3f;
         float m_MinEmission = 50f, m_MaxEmission = 50f;
         bool m_UseWorldSpace = true;
-        float m_AngularVelocity;
         List<Particle> m_Particles = new List<Particle>();
         float m_EmissionDebt;
 
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool emit { get { return m_Emit; } set { m_Emit = value; } }
         public float minEmission { get { return m_MinEmission; } set { m_MinEmission = value; } }
         public float maxEmission { get { return m_MaxEmission; } set { m_MaxEmission = value; } }
-        public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
         public int particleCount { get { return m_Particles.Count; } }
-        public Particle[] particles { get { return m_Particles.ToArray(); } set { m_Particles = new List<Particle>(value ?? new Particle[0]); } }
 
-        // Emit() gives a number between minEmission and maxEmission at once.
-        public void Emit() { Emit(Mathf.RoundToInt(Random.Range(m_MinEmission, m_MaxEmission))); }
         public void Emit(int count)
         {
             for (int i = 0; i < count; i++)
             {
                 float energy = Random.Range(m_MinEnergy, m_MaxEnergy);
-                Emit(m_UseWorldSpace ? transform.position : Vector3.zero, Vector3.zero, Random.Range(m_MinSize, m_MaxSize), energy, Color.white, 0f, m_AngularVelocity);
+                Emit(m_UseWorldSpace ? transform.position : Vector3.zero, Vector3.zero, Random.Range(m_MinSize, m_MaxSize), energy, Color.white, 0f, 0f);
             }
         }
-        public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { Emit(pos, velocity, size, energy, color, 0f, 0f); }
         public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color, float rotation, float angularVelocity)
         {
             if (energy <= 0f) return;
@@ -78,12 +70,7 @@ namespace UnityEngine
             Emit(count);
         }
 
-        internal override void EngineUpdate(float deltaTime) { if (m_Enabled) Advance(deltaTime); }
-
-        internal void Modify(System.Func<Particle, Particle> change)
-        {
-            for (int i = 0; i < m_Particles.Count; i++) m_Particles[i] = change(m_Particles[i]);
-        }
+        internal override void EngineUpdate(float deltaTime) { Advance(deltaTime); }
     }
 
     public sealed class ParticleRenderer : Renderer

@@ -22,7 +22,6 @@ namespace UnityEngine
         static int s_Width = 1024, s_Height = 768;
         static bool s_FullScreen;
         static bool s_ShowCursor = true;
-        static ScreenOrientation s_Orientation = ScreenOrientation.Landscape;
 
         static Resolution Make(int w, int h) { return new Resolution { width = w, height = h, refreshRate = 60 }; }
 
@@ -30,7 +29,6 @@ namespace UnityEngine
         public static int height { get { return s_Height; } }
         public static bool fullScreen { get { return s_FullScreen; } set { s_FullScreen = value; } }
         public static bool showCursor { get { return s_ShowCursor; } set { s_ShowCursor = value; } }
-        public static ScreenOrientation orientation { get { return s_Orientation; } set { s_Orientation = value; } }
         public static Resolution[] resolutions { get { return (Resolution[])s_Resolutions.Clone(); } }
 
         public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
@@ -44,11 +42,8 @@ namespace UnityEngine
         internal static void ResetScreen()
         {
             s_Width = 1024; s_Height = 768; s_FullScreen = false; s_ShowCursor = true;
-            s_Orientation = ScreenOrientation.Landscape;
         }
     }
-
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public static class QualitySettings
     {

@@ -8,113 +8,67 @@ namespace UnityEngine
     {
         internal int m_Width;
         internal int m_Height;
-        TextureWrapMode m_WrapMode = TextureWrapMode.Repeat;
 
         protected Texture() { }
 
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
-        public TextureWrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-        public static int masterTextureLimit { get; set; }
     }
 
     public sealed class Texture2D : Texture
     {
-        TextureFormat m_Format = TextureFormat.ARGB32;
-        bool m_MipMap = true;
-
-        Texture2D() : this(1, 1) { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear)
         {
             m_Width = width;
             m_Height = height;
-            m_Format = format;
-            m_MipMap = mipmap;
-        }
-
-        public TextureFormat format { get { return m_Format; } }
-
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height) { return Resize(width, height, m_Format, m_MipMap); }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            m_Width = width; m_Height = height; m_Format = format; m_MipMap = hasMipMap;
-            return true;
         }
     }
 
     public class RenderTexture : Texture
     {
         static RenderTexture s_Active;
-        int m_Depth;
         RenderTextureFormat m_Format = RenderTextureFormat.Default;
-        RenderTextureReadWrite m_ReadWrite;
-        int m_AntiAliasing = 1;
 
-        RenderTexture() : this(256, 256, 0) { }
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default, RenderTextureReadWrite.Default) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth, format, RenderTextureReadWrite.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite)
         {
             m_Width = width;
             m_Height = height;
-            m_Depth = depth;
             m_Format = format;
-            m_ReadWrite = readWrite;
         }
 
         public static RenderTexture active { get { return s_Active; } set { s_Active = value; } }
-        public int depth { get { return m_Depth; } set { m_Depth = value; } }
         public RenderTextureFormat format { get { return m_Format; } set { m_Format = value; } }
-        public bool sRGB { get { return m_ReadWrite != RenderTextureReadWrite.Linear; } }
-        public int antiAliasing { get { return m_AntiAliasing; } set { m_AntiAliasing = value; } }
 
-        public bool Create() { return true; }
         public void Release() { }
 
         internal static void ResetActive() { s_Active = null; }
     }
 
-    // Plays by the real clock: isPlaying turns false once duration has passed, unless it loops.
+    // Plays by the real clock: isPlaying turns false once duration has passed.
     public sealed class MovieTexture : Texture
     {
         float m_Duration = 1f;
-        bool m_Loop;
         bool m_Playing;
-        float m_PlayedBefore;
         float m_ResumedAt;
 
         MovieTexture() { }
 
-        public float duration { get { return m_Duration; } }
-        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool isPlaying { get { return m_Playing && (m_Loop || Played() < m_Duration); } }
+        public bool isPlaying { get { return m_Playing && Played() < m_Duration; } }
 
-        float Played() { return m_PlayedBefore + (m_Playing ? Time.realtimeSinceStartup - m_ResumedAt : 0f); }
+        float Played() { return m_Playing ? Time.realtimeSinceStartup - m_ResumedAt : 0f; }
 
-        // Resumes after Pause; after Stop or the end, starts over.
+        // After the end, starts over.
         public void Play()
         {
             if (isPlaying) return;
-            if (m_Playing || m_PlayedBefore >= m_Duration) m_PlayedBefore = 0f;
             m_Playing = true;
             m_ResumedAt = Time.realtimeSinceStartup;
         }
-        public void Pause()
-        {
-            if (!m_Playing) return;
-            m_PlayedBefore = Played();
-            m_Playing = false;
-        }
-        public void Stop() { m_Playing = false; m_PlayedBefore = 0f; }
     }
 
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
     public enum TextureFormat
     {
         Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13,
