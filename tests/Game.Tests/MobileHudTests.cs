@@ -33,18 +33,18 @@ public class MobileHudTests : IDisposable
         Assert.False(main.Text_CountDown.activeSelf);
         Assert.Equal("1:20/1:30", hud.currentTime.text);
 
-        hud.SendMessage("ChangeScreen");
+        hud.gameObject.SendMessage("ChangeScreen");
         Assert.Equal(InGameUI.State.OPTIONS, hud.currentState);
         Assert.Equal(0f, Time.timeScale);
         hud.soundSlider.sliderValue = 0.3f;
         hud.sfxSlider.sliderValue = 0.6f;
-        hud.SendMessage("VibrateCheck");
+        hud.gameObject.SendMessage("VibrateCheck");
         EngineHost.Step(0.02f);
         Assert.Equal(0.3f, AudioListener.volume);
         Assert.Equal(0.6f, PlayerPrefs.GetFloat("_effect_volume"));
         Assert.Equal(1, PlayerPrefs.GetInt("_vibrate"));
 
-        hud.SendMessage("Back");
+        hud.gameObject.SendMessage("Back");
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(InGameUI.State.GAME, hud.currentState);
         Assert.Equal(1f, Time.timeScale);
@@ -71,8 +71,8 @@ public class MobileHudTests : IDisposable
         EngineHost.LoadScene("Mobile");
         EngineHost.Step(0.02f);
         InGameUI hud = UnityEngine.Object.FindObjectOfType<InGameUI>();
-        hud.SendMessage("ChangeScreen");
-        hud.SendMessage("ChangeScreen");
+        hud.gameObject.SendMessage("ChangeScreen");
+        hud.gameObject.SendMessage("ChangeScreen");
         Assert.Equal(InGameUI.State.LEVEL_SELECT_01, hud.currentState);
 
         Swipe(600f, 300f);
@@ -88,8 +88,8 @@ public class MobileHudTests : IDisposable
         EngineHost.SetKey(KeyCode.Escape, false);
         Assert.Equal(InGameUI.State.OPTIONS, hud.currentState);
 
-        hud.SendMessage("ChangeScreen");
-        hud.levelSelectPanel01.GetComponentInChildren<LevelSelection>().SendMessage("LoadLevel03");
+        hud.gameObject.SendMessage("ChangeScreen");
+        hud.levelSelectPanel01.GetComponentInChildren<LevelSelection>().gameObject.SendMessage("LoadLevel03");
         Assert.Equal(InGameUI.State.LOADING, hud.currentState);
         Assert.True(hud.loadingPanel.activeSelf);
         EngineHost.Step(0.02f);

@@ -3,20 +3,15 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
     public static class Application
     {
         internal static string s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn");
 
         public static string persistentDataPath { get { Directory.CreateDirectory(s_PersistentDataPath); return s_PersistentDataPath; } }
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static int loadedLevel { get { return EngineHost.s_LoadedLevel; } }
         public static string loadedLevelName { get { return EngineHost.s_LoadedLevelName; } }
         public static int levelCount { get { return EngineHost.SceneCount; } }
 
-        public static void LoadLevel(string name) { LoadLevelAsync(name); }
         public static void LoadLevel(int index) { LoadLevelAsync(index); }
         public static AsyncOperation LoadLevelAsync(string name) { return Request(name, EngineHost.SceneIndex(name)); }
         public static AsyncOperation LoadLevelAsync(int index) { return Request(null, index); }
@@ -39,6 +34,5 @@ namespace UnityEngine
         public bool isDone { get { return m_IsDone; } }
         public float progress { get { return m_Progress; } }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

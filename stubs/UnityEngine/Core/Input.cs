@@ -14,7 +14,6 @@ namespace UnityEngine
         internal static string[] s_JoystickNames = new string[0];
 
         public static Vector3 mousePosition { get; internal set; }
-        public static bool anyKey { get { return s_Keys.Any(k => k.Value) || s_Buttons.Any(b => b.Value); } }
         public static bool anyKeyDown
         {
             get { return s_Keys.Any(k => k.Value && !s_PrevKeys.Contains(k.Key)) || s_Buttons.Any(b => b.Value && !s_PrevButtons.Contains(b.Key)); }
@@ -22,33 +21,13 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName) { return s_Axes.TryGetValue(axisName, out float v) ? v : 0f; }
         public static bool GetButton(string buttonName) { return s_Buttons.TryGetValue(buttonName, out bool b) && b; }
-        public static bool GetButtonDown(string buttonName) { return GetButton(buttonName) && !s_PrevButtons.Contains(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return !GetButton(buttonName) && s_PrevButtons.Contains(buttonName); }
         public static bool GetKey(KeyCode key) { return s_Keys.TryGetValue(key, out bool b) && b; }
         public static bool GetKeyDown(KeyCode key) { return GetKey(key) && !s_PrevKeys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !GetKey(key) && s_PrevKeys.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
-
-        static KeyCode KeyFromName(string name)
-        {
-            switch (name)
-            {
-                case "space": return KeyCode.Space;
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                case "escape": return KeyCode.Escape;
-                case "return": case "enter": return KeyCode.Return;
-                default: return System.Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
-            }
-        }
 
         internal static void EndFrame()
         {
