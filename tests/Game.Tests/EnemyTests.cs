@@ -24,7 +24,7 @@ public class EnemyTests
         Stage.Ground(8f, 11f, 3f, 1f);
         Stage.Player(new Vector3(-15f, 0f, 0f));
         Transform patrol = Enemy("Patroller", new Vector3(-2f, 0f, 0f), e => e.AddComponent<EnemyPatrolInput>().m_PatrolLength = 8f).transform;
-        Transform ledge = Enemy("LedgeAvoider", new Vector3(9.5f, 3f, 0f), e => e.AddComponent<LedgeAvoidingEnemyInput>().m_LayersToAvoid = 1).transform;
+        Transform ledge = Enemy("LedgeAvoider", new Vector3(9.5f, 3f, 0f), e => e.AddComponent<LedgeAvoidingEnemyInput>().m_LayersToAvoid = new LayerMask { value = 1 }).transform;
 
         float patrolLeft = patrol.position.x;
         float patrolRight = patrolLeft;
@@ -53,7 +53,7 @@ public class EnemyTests
         Stage.Managers();
         Stage.Ground(-40f, 20f, 0f);
         Stage.Player(new Vector3(15f, 0f, 0f));
-        GameObject enemy = Enemy("Jumper", Vector3.zero, e => e.AddComponent<JumpingEnemy>().GetComponent<JumpingEnemyInput>().m_LayersToAvoid = 1);
+        GameObject enemy = Enemy("Jumper", Vector3.zero, e => e.AddComponent<JumpingEnemy>().GetComponent<JumpingEnemyInput>().m_LayersToAvoid = new LayerMask { value = 1 });
         Transform jumper = enemy.transform;
 
         float groundedHeight = 0f;

@@ -3,15 +3,13 @@ namespace UnityEngine
 {
     public class BoxCollider : Collider
     {
-        Vector3 m_Center = Vector3.zero;
         Vector3 m_Size = Vector3.one;
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
         void World(out Vector3 c, out Quaternion q, out Vector3 h)
         {
-            Geometry.BoxPose(transform, m_Center, m_Size, out c, out q, out h);
+            Geometry.BoxPose(transform, Vector3.zero, m_Size, out c, out q, out h);
         }
 
         internal override void GetAabb(out Vector3 min, out Vector3 max)

@@ -3,20 +3,14 @@ namespace UnityEngine
 {
     public class CapsuleCollider : Collider
     {
-        Vector3 m_Center = Vector3.zero;
         float m_Radius = 0.5f;
         float m_Height = 2f;
         int m_Direction = 1;
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
-        public float height { get { return m_Height; } set { m_Height = value; } }
-        public int direction { get { return m_Direction; } set { m_Direction = value; } }
-
         void World(out Vector3 a, out Vector3 b, out float r)
         {
             Vector3 c, scale; Quaternion q;
-            Geometry.Pose(transform, m_Center, out c, out q, out scale);
+            Geometry.Pose(transform, Vector3.zero, out c, out q, out scale);
             int axis = Mathf.Clamp(m_Direction, 0, 2);
             float axisScale = Mathf.Abs(scale[axis]);
             float radiusScale = Mathf.Max(Mathf.Abs(scale[(axis + 1) % 3]), Mathf.Abs(scale[(axis + 2) % 3]));

@@ -6,7 +6,6 @@ namespace UnityEngine
         bool m_Enabled = true;
         bool m_IsTrigger;
         PhysicMaterial m_SharedMaterial;
-        PhysicMaterial m_Material;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
@@ -35,30 +34,7 @@ namespace UnityEngine
             }
         }
 
-        public PhysicMaterial sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; m_Material = null; } }
-        public PhysicMaterial material
-        {
-            get
-            {
-                if (m_Material == null)
-                {
-                    m_Material = m_SharedMaterial != null ? PhysicMaterial.Copy(m_SharedMaterial) : new PhysicMaterial("Default (Instance)");
-                    m_SharedMaterial = m_Material;
-                }
-                return m_Material;
-            }
-            set { m_SharedMaterial = value; m_Material = value; }
-        }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            hitInfo = new RaycastHit();
-            Vector3 dir = ray.direction.normalized;
-            float t; Vector3 normal;
-            if (dir == Vector3.zero || !Cast(ray.origin, dir, 0f, out t, out normal) || t > distance) return false;
-            hitInfo = new RaycastHit(ray.origin + dir * t, normal, t, this);
-            return true;
-        }
+        public PhysicMaterial sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
 
         public Vector3 ClosestPointOnBounds(Vector3 position)
         {

@@ -12,9 +12,6 @@ namespace UnityEngine
 
         public int value { get { return m_Mask; } set { m_Mask = value; } }
 
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { LayerMask mask; mask.m_Mask = intVal; return mask; }
-
         public static int NameToLayer(string layerName)
         {
             foreach (KeyValuePair<int, string> entry in Names) if (entry.Value == layerName) return entry.Key;

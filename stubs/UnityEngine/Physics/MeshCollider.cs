@@ -3,20 +3,12 @@ namespace UnityEngine
 {
     public class MeshCollider : Collider
     {
-        Mesh m_SharedMesh;
-
-        public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
-
-        // The bounds of its mesh (else of the object's MeshFilter mesh), or a unit box when there is none.
+        // The bounds of the object's MeshFilter mesh, or a unit box when there is none.
         void World(out Vector3 c, out Quaternion q, out Vector3 h)
         {
             Vector3 center = Vector3.zero, size = Vector3.one;
-            Mesh mesh = m_SharedMesh;
-            if (mesh == null)
-            {
-                MeshFilter filter = GetComponent<MeshFilter>();
-                if (filter != null) mesh = filter.sharedMesh;
-            }
+            MeshFilter filter = GetComponent<MeshFilter>();
+            Mesh mesh = filter != null ? filter.sharedMesh : null;
             if (mesh != null)
             {
                 Bounds b = mesh.bounds;

@@ -6,15 +6,9 @@ namespace UnityEngine
         internal static readonly PhysicMaterial s_Default = new PhysicMaterial("Default");
 
         public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
         public float bounciness;
 
         public PhysicMaterial() { }
         public PhysicMaterial(string name) { this.name = name; }
-
-        internal static PhysicMaterial Copy(PhysicMaterial source)
-        {
-            return new PhysicMaterial(source.name + " (Instance)") { dynamicFriction = source.dynamicFriction, staticFriction = source.staticFriction, bounciness = source.bounciness };
-        }
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
         {
             public Collider a, b;
             public Rigidbody bodyA, bodyB;
-            public Vector3 point, normal, velocityA, velocityB;
         }
 
         static Dictionary<(int, int), Pair> s_Triggers = new Dictionary<(int, int), Pair>();
@@ -36,7 +35,6 @@ namespace UnityEngine
             s_Gravity = s_DefaultGravity;
             s_BounceThreshold = 2f;
             Array.Clear(s_IgnoredLayers, 0, s_IgnoredLayers.Length);
-            s_IgnoredPairs.Clear();
             s_Triggers.Clear();
             s_Collisions.Clear();
         }
@@ -70,7 +68,7 @@ namespace UnityEngine
             var mine = new List<Shape>();
             foreach (Shape s in shapes) if (s.body == body && s.solid && body.detectCollisions) mine.Add(s);
             foreach (Shape s in shapes) if (s.body == body && s.collider is WheelCollider wheel) wheel.Simulate(body, dt);
-            if (body.isKinematic || body.m_Sleeping)
+            if (body.isKinematic)
             {
                 body.m_Force = body.m_Torque = body.m_VelocityChange = body.m_AngularVelocityChange = Vector3.zero;
                 return;
@@ -92,7 +90,6 @@ namespace UnityEngine
                 if (((int)frozen & ((int)RigidbodyConstraints.FreezePositionX << k)) != 0) v[k] = 0f;
                 if (((int)frozen & ((int)RigidbodyConstraints.FreezeRotationX << k)) != 0) w[k] = 0f;
             }
-            body.m_ImpactVelocity = v;
 
             Transform t = body.transform;
             if (w.sqrMagnitude > 0f)
@@ -244,7 +241,7 @@ namespace UnityEngine
                     if (o == m || !Geometry.AabbOverlap(m.min, m.max, o.min, o.max, Skin) || !Blocks(m, o, m.body)) continue;
                     (int, int) key = Key(m.collider, o.collider);
                     if (current.ContainsKey(key)) continue;
-                    current[key] = Contact(m, o);
+                    current[key] = new Pair { a = m.collider, b = o.collider, bodyA = m.body, bodyB = o.body };
                 }
             }
             Dictionary<(int, int), Pair> previous = s_Collisions;
@@ -255,51 +252,21 @@ namespace UnityEngine
                 SendBoth(entry.Value, previous.ContainsKey(entry.Key) ? "OnCollisionStay" : "OnCollisionEnter", true);
         }
 
-        // Where two touching boxes meet; the normal points from b's surface toward a.
-        static Pair Contact(Shape a, Shape b)
-        {
-            int axis = 0;
-            float least = float.PositiveInfinity;
-            for (int k = 0; k < 3; k++)
-            {
-                float depth = Mathf.Min(a.max[k] - b.min[k], b.max[k] - a.min[k]);
-                if (depth < least) { least = depth; axis = k; }
-            }
-            float side = a.min[axis] + a.max[axis] >= b.min[axis] + b.max[axis] ? 1f : -1f;
-            Vector3 lo = Vector3.Max(a.min - Vector3.one * Skin, b.min), hi = Vector3.Min(a.max + Vector3.one * Skin, b.max);
-            Vector3 point = (lo + hi) * 0.5f;
-            point[axis] = side > 0f ? b.max[axis] : b.min[axis];
-            Vector3 normal = Vector3.zero;
-            normal[axis] = side;
-            return new Pair
-            {
-                a = a.collider, b = b.collider, bodyA = a.body, bodyB = b.body, point = point, normal = normal,
-                velocityA = Velocity(a.body), velocityB = Velocity(b.body)
-            };
-        }
-
-        static Vector3 Velocity(Rigidbody body)
-        {
-            if (body == null) return Vector3.zero;
-            return body.isKinematic ? body.m_Velocity : body.m_ImpactVelocity;
-        }
-
         static void SendBoth(Pair pair, string message, bool collision)
         {
             object toA = pair.b, toB = pair.a;
             if (collision)
             {
-                toA = Describe(pair.b, pair.bodyB, pair.velocityB - pair.velocityA, pair.point, pair.normal);
-                toB = Describe(pair.a, pair.bodyA, pair.velocityA - pair.velocityB, pair.point, -pair.normal);
+                toA = Describe(pair.b, pair.bodyB);
+                toB = Describe(pair.a, pair.bodyA);
             }
             Send(pair.a, pair.bodyA, message, toA);
             Send(pair.b, pair.bodyB, message, toB);
         }
 
-        static Collision Describe(Collider other, Rigidbody otherBody, Vector3 relativeVelocity, Vector3 point, Vector3 normal)
+        static Collision Describe(Collider other, Rigidbody otherBody)
         {
-            var contact = new ContactPoint { m_Point = point, m_Normal = normal, m_OtherCollider = other };
-            return new Collision { m_Collider = other, m_Rigidbody = otherBody, m_RelativeVelocity = relativeVelocity, m_Contacts = new[] { contact } };
+            return new Collision { m_Collider = other, m_Rigidbody = otherBody };
         }
 
         // To the collider's object, and to its body's object when that is another one; never to a destroyed side.

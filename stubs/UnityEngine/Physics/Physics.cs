@@ -15,7 +15,6 @@ namespace UnityEngine
         static Vector3 s_Gravity = s_DefaultGravity;
         static float s_BounceThreshold = 2f;
         static readonly uint[] s_IgnoredLayers = new uint[32];
-        static readonly HashSet<(int, int)> s_IgnoredPairs = new HashSet<(int, int)>();
 
         public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
 
@@ -28,11 +27,6 @@ namespace UnityEngine
         {
             return Nearest(Cast(origin, direction, distance, layerMask, 0f), out hitInfo);
         }
-        public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
-        }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
@@ -42,42 +36,10 @@ namespace UnityEngine
         {
             return Cast(origin, direction, distance, layermask, 0f).ToArray();
         }
-        public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return RaycastAll(ray.origin, ray.direction, distance, layerMask);
-        }
 
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Linecast(start, end, out hit, layerMask);
-        }
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
-        {
-            Vector3 dir = end - start;
-            return Raycast(start, dir, out hitInfo, dir.magnitude, layerMask);
-        }
-
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Nearest(Cast(origin, direction, distance, layerMask, radius), out hitInfo);
-        }
-        public static bool SphereCast(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return SphereCast(ray.origin, radius, ray.direction, out hit, distance, layerMask);
-        }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return SphereCast(ray.origin, radius, ray.direction, out hitInfo, distance, layerMask);
-        }
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(origin, direction, distance, layerMask, radius).ToArray();
-        }
-        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return SphereCastAll(ray.origin, radius, ray.direction, distance, layerMask);
         }
 
         // As in Unity 4, against the colliders' bounds.
@@ -110,23 +72,16 @@ namespace UnityEngine
             return (s_IgnoredLayers[layer1] & (1u << layer2)) != 0;
         }
 
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-        {
-            if (collider1 == null || collider2 == null) return;
-            if (ignore) s_IgnoredPairs.Add(Key(collider1, collider2));
-            else s_IgnoredPairs.Remove(Key(collider1, collider2));
-        }
-
         static (int, int) Key(Object a, Object b)
         {
             int ia = a.GetInstanceID(), ib = b.GetInstanceID();
             return ia < ib ? (ia, ib) : (ib, ia);
         }
 
-        // Whether the simulation lets the two colliders meet (layer matrix and IgnoreCollision).
+        // Whether the simulation lets the two colliders meet (the layer matrix).
         internal static bool Ignores(Collider a, Collider b)
         {
-            return GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer) || s_IgnoredPairs.Contains(Key(a, b));
+            return GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer);
         }
 
         static bool InMask(Collider c, int layerMask)

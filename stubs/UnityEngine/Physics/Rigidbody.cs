@@ -6,8 +6,6 @@ namespace UnityEngine
         internal Vector3 m_Velocity;
         internal Vector3 m_AngularVelocity;
         internal Vector3 m_Force, m_Torque, m_VelocityChange, m_AngularVelocityChange;
-        internal Vector3 m_ImpactVelocity;
-        internal bool m_Sleeping;
         float m_Mass = 1f;
         float m_Drag;
         float m_AngularDrag = 0.05f;
@@ -19,8 +17,7 @@ namespace UnityEngine
         Vector3 m_CenterOfMass;
         bool m_CenterOfMassSet;
 
-        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; m_Sleeping = false; } }
-        public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; m_Sleeping = false; } }
+        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         public float mass { get { return m_Mass; } set { m_Mass = Mathf.Max(value, 1e-7f); } }
         public float drag { get { return m_Drag; } set { m_Drag = Mathf.Max(value, 0f); } }
         public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = Mathf.Max(value, 0f); } }
@@ -29,18 +26,6 @@ namespace UnityEngine
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
         public bool detectCollisions { get { return m_DetectCollisions; } set { m_DetectCollisions = value; } }
         public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
-        public bool freezeRotation
-        {
-            get { return (m_Constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-            set
-            {
-                if (value) m_Constraints |= RigidbodyConstraints.FreezeRotation;
-                else m_Constraints &= ~RigidbodyConstraints.FreezeRotation;
-            }
-        }
-
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         // Local; unless set, the centre of the body's colliders.
         public Vector3 centerOfMass
@@ -60,12 +45,8 @@ namespace UnityEngine
                 case ForceMode.Impulse: m_VelocityChange += force / m_Mass; break;
                 case ForceMode.VelocityChange: m_VelocityChange += force; break;
             }
-            m_Sleeping = false;
         }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-        public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
 
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
             switch (mode)
@@ -75,9 +56,7 @@ namespace UnityEngine
                 case ForceMode.Impulse: m_AngularVelocityChange += torque / (m_Mass * Inertia()); break;
                 case ForceMode.VelocityChange: m_AngularVelocityChange += torque; break;
             }
-            m_Sleeping = false;
         }
-        public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z), ForceMode.Force); }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
@@ -86,12 +65,7 @@ namespace UnityEngine
             AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
         }
 
-        public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }
-        public bool IsSleeping() { return m_Sleeping; }
-
         public Vector3 GetPointVelocity(Vector3 worldPoint) { return m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass); }
-
-        internal bool IsLive { get { return !m_Destroyed && m_GameObject != null && m_GameObject.activeInHierarchy; } }
 
         // The world box around the body's own solid colliders, or a point at its position.
         internal bool ColliderBox(out Vector3 min, out Vector3 max)

@@ -3,15 +3,13 @@ namespace UnityEngine
 {
     public class SphereCollider : Collider
     {
-        Vector3 m_Center = Vector3.zero;
         float m_Radius = 0.5f;
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
         void World(out Vector3 c, out float r)
         {
-            Geometry.SpherePose(transform, m_Center, m_Radius, out c, out r);
+            Geometry.SpherePose(transform, Vector3.zero, m_Radius, out c, out r);
         }
 
         internal override void GetAabb(out Vector3 min, out Vector3 max)

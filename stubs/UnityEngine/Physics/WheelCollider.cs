@@ -4,20 +4,16 @@ namespace UnityEngine
 {
     public class WheelCollider : Collider
     {
-        Vector3 m_Center = Vector3.zero;
         float m_Radius = 0.5f;
         float m_SuspensionDistance = 0.3f;
-        float m_Mass = 1f;
         float m_MotorTorque;
         float m_BrakeTorque;
         float m_Rpm;
         bool m_Grounded;
         WheelHit m_Hit;
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public float suspensionDistance { get { return m_SuspensionDistance; } set { m_SuspensionDistance = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = value; } }
         public float motorTorque { get { return m_MotorTorque; } set { m_MotorTorque = value; } }
         public float brakeTorque { get { return m_BrakeTorque; } set { m_BrakeTorque = value; } }
         public float rpm { get { return m_Rpm; } }
@@ -31,7 +27,7 @@ namespace UnityEngine
 
         void World(out Vector3 c, out float r)
         {
-            Geometry.SpherePose(transform, m_Center, m_Radius, out c, out r);
+            Geometry.SpherePose(transform, Vector3.zero, m_Radius, out c, out r);
         }
 
         internal override void GetAabb(out Vector3 min, out Vector3 max)
