@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine: the legacy Animation component. It keeps a state per clip and
 // advances the playing ones each frame (wrap modes, cross-fades, queued clips); it moves no bones.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         AnimationClip m_Clip;
         bool m_PlayAutomatically = true;
@@ -24,7 +23,6 @@ namespace UnityEngine
                 if (value != null && Find(value.name) == null) AddClip(value, value.name);
             }
         }
-        public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
         public WrapMode wrapMode
         {
             get { return m_WrapMode; }
@@ -61,34 +59,9 @@ namespace UnityEngine
             FadeIn(state, fadeLength, mode);
         }
 
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-        public void Blend(string animation, float targetWeight, float fadeLength)
-        {
-            AnimationState state = Find(animation);
-            if (state == null) { Missing(animation); return; }
-            if (!state.m_Enabled) { state.m_Enabled = true; state.m_Weight = 0f; }
-            state.FadeTo(targetWeight, fadeLength, false);
-        }
-
         public AnimationState PlayQueued(string animation) { return Queue(animation, 0f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { return Queue(animation, 0f, queue, PlayMode.StopSameLayer); }
-        public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Queue(animation, 0f, queue, mode); }
 
-        // Stopping rewinds, and drops the queued clones.
-        public void Stop()
-        {
-            m_AutoPlayDone = true;
-            foreach (AnimationState s in m_States) s.Stop();
-            m_States.RemoveAll(s => s.m_QueuedFrom != null);
-        }
-        public void Stop(string name)
-        {
-            foreach (AnimationState s in m_States) if (s.Answers(name)) s.Stop();
-            m_States.RemoveAll(s => s.m_QueuedFrom != null && s.Answers(name));
-        }
         public bool IsPlaying(string name) { return m_States.Any(s => s.IsPlaying && s.Answers(name)); }
-        public void Sample() { }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -97,17 +70,7 @@ namespace UnityEngine
             if (existing != null) { existing.m_Clip = clip; return; }
             m_States.Add(new AnimationState(this, clip, newName));
         }
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName, firstFrame, lastFrame, false); }
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame)
-        {
-            if (clip == null) { Debug.LogError("AddClip: the clip is null"); return; }
-            var part = new AnimationClip { name = newName, frameRate = clip.frameRate, wrapMode = clip.wrapMode };
-            part.length = (lastFrame - firstFrame + (addLoopFrame ? 1 : 0)) / clip.frameRate;
-            AddClip(part, newName);
-        }
         public AnimationClip GetClip(string name) { AnimationState s = Find(name); return s != null ? s.m_Clip : null; }
-
-        public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 
         AnimationState Find(string name) { return m_States.FirstOrDefault(s => s.m_Name == name); }
 

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: AnimationClip, the art of an animation, of which only the length,
-// frame rate and wrap mode are kept. Clips made in code or by Resources.Load last one second;
+// Stand-in for the Unity engine: AnimationClip, the art of an animation, of which only the length
+// and wrap mode are kept. Clips made in code or by Resources.Load last one second;
 // length can be set so scenes built in code can give a clip the length the art had.
 namespace UnityEngine
 {
@@ -10,13 +10,9 @@ namespace UnityEngine
     public sealed class AnimationClip : Motion
     {
         float m_Length = 1f;
-        float m_FrameRate = 60f;
         WrapMode m_WrapMode = WrapMode.Default;
 
-        public AnimationClip() { }
-
         public float length { get { return m_Length; } set { m_Length = Mathf.Max(0f, value); } }
-        public float frameRate { get { return m_FrameRate; } set { m_FrameRate = value; } }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
     }
 

@@ -7,7 +7,6 @@ namespace UnityEngine
     public class TrackedReference
     {
         protected TrackedReference() { }
-        public static implicit operator bool(TrackedReference exists) { return !ReferenceEquals(exists, null); }
     }
 
     public sealed class AnimationState : TrackedReference
@@ -51,15 +50,7 @@ namespace UnityEngine
             set { m_Time = value * length; }
         }
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
-        public float normalizedSpeed
-        {
-            get { return length > 0f ? m_Speed / length : 0f; }
-            set { m_Speed = value * length; }
-        }
         public float length { get { return m_Clip != null ? m_Clip.length : 0f; } }
-        public int layer { get { return m_Layer; } set { m_Layer = value; } }
-        public AnimationClip clip { get { return m_Clip; } }
-        public string name { get { return m_Name; } set { m_Name = value; } }
         public AnimationBlendMode blendMode { get { return m_BlendMode; } set { m_BlendMode = value; } }
 
         internal bool IsPlaying { get { return m_Enabled && !m_QueuePending; } }

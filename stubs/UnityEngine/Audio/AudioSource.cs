@@ -9,11 +9,6 @@ namespace UnityEngine
         float m_Pitch = 1f;
         bool m_Loop;
         bool m_PlayOnAwake = true;
-        float m_MinDistance = 1f;
-        float m_MaxDistance = 500f;
-        float m_Spread;
-        float m_Pan;
-        int m_Priority = 128;
         float m_Time;
         float m_Delay;
         bool m_Playing;
@@ -31,26 +26,9 @@ namespace UnityEngine
             }
         }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-        public float pitch { get { return m_Pitch; } set { m_Pitch = Mathf.Clamp(value, -3f, 3f); } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public float minDistance { get { return m_MinDistance; } set { m_MinDistance = Mathf.Max(0f, value); } }
-        public float maxDistance { get { return m_MaxDistance; } set { m_MaxDistance = Mathf.Max(m_MinDistance, value); } }
-        public float spread { get { return m_Spread; } set { m_Spread = Mathf.Clamp(value, 0f, 360f); } }
-        public float pan { get { return m_Pan; } set { m_Pan = Mathf.Clamp(value, -1f, 1f); } }
-        public int priority { get { return m_Priority; } set { m_Priority = Mathf.Clamp(value, 0, 256); } }
 
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public float time
-        {
-            get { return m_Time; }
-            set { m_Time = m_Clip != null ? Mathf.Clamp(value, 0f, m_Clip.length) : 0f; }
-        }
-        public int timeSamples
-        {
-            get { return m_Clip != null ? (int)(m_Time * m_Clip.frequency) : 0; }
-            set { time = m_Clip != null ? (float)value / m_Clip.frequency : 0f; }
-        }
 
         // Play resumes a paused source; otherwise it starts the clip from the beginning.
         public void Play()
