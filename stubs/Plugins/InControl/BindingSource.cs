@@ -4,9 +4,6 @@ namespace InControl
 {
     public abstract class BindingSource : InputControlSource
     {
-        public abstract string Name { get; }
-        public abstract string DeviceName { get; }
-        public abstract BindingSourceType BindingSourceType { get; }
         public abstract float GetValue(InputDevice inputDevice);
         public abstract bool GetState(InputDevice inputDevice);
     }
