@@ -189,7 +189,7 @@ public class VehicleTests
         body.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezePositionZ;
         BoxCollider hull = tank.AddComponent<BoxCollider>();
         hull.size = new Vector3(2f, 1f, 1f);
-        hull.sharedMaterial = new PhysicMaterial { dynamicFriction = 0f };
+        hull.sharedMaterial = new PhysicMaterial("Frictionless") { dynamicFriction = 0f };
         tank.AddComponent<AudioSource>();
         tank.AddComponent<CustomAudioSource>();
         tank.AddComponent<VehicleStateManager>();

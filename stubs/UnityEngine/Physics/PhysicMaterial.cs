@@ -8,7 +8,6 @@ namespace UnityEngine
         public float dynamicFriction = 0.6f;
         public float bounciness;
 
-        public PhysicMaterial() { }
         public PhysicMaterial(string name) { this.name = name; }
     }
 }
