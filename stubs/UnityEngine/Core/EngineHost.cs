@@ -370,16 +370,6 @@ namespace UnityEngine
             foreach (GameObject go in s_Objects.ToList()) if (!go.m_Destroyed) Messages.Send(go, "OnLevelWasLoaded", index);
         }
 
-        internal static Type FindType(string name)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetType(name);
-                if (t != null) return t;
-            }
-            return null;
-        }
-
         internal static void Quit()
         {
             QuitRequested = true;

@@ -8,13 +8,4 @@ namespace UnityEngine
     public class GUIStyle
     {
     }
-
-    [Serializable]
-    public class RectOffset
-    {
-        public int left, right, top, bottom;
-    }
-
-    public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 }
