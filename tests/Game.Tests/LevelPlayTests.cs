@@ -502,16 +502,10 @@ public class LevelPlayTests : IDisposable
         return music;
     }
 
-    // A music zone from left to right: a trigger on the Ignore Raycast layer with the zone's clip.
+    // A music zone from left to right with the zone's clip.
     static MusicChangeTrigger MusicZone(float left, float right, AudioClip clip)
     {
-        GameObject zone = new GameObject("MusicZone");
-        zone.layer = LayerMask.NameToLayer("Ignore Raycast");
-        zone.transform.position = new Vector3((left + right) * 0.5f, 2f, 0f);
-        BoxCollider box = zone.AddComponent<BoxCollider>();
-        box.isTrigger = true;
-        box.size = new Vector3(right - left, 4f, 2f);
-        MusicChangeTrigger trigger = zone.AddComponent<MusicChangeTrigger>();
+        MusicChangeTrigger trigger = Stage.Zone<MusicChangeTrigger>("MusicZone", left, right);
         trigger.m_MusicToPlay = clip;
         return trigger;
     }

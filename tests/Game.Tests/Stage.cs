@@ -157,15 +157,24 @@ public static class Stage
     /// </summary>
     public static CameraChangeTrigger CameraTrigger(float left, float right, CameraFollowProperties properties)
     {
-        GameObject trigger = new GameObject("CameraChangeTrigger");
-        trigger.layer = LayerMask.NameToLayer("Ignore Raycast");
-        trigger.transform.position = new Vector3((left + right) * 0.5f, 2f, 0f);
-        BoxCollider box = trigger.AddComponent<BoxCollider>();
-        box.isTrigger = true;
-        box.size = new Vector3(right - left, 4f, 2f);
-        CameraChangeTrigger cameraTrigger = trigger.AddComponent<CameraChangeTrigger>();
+        CameraChangeTrigger cameraTrigger = Zone<CameraChangeTrigger>("CameraChangeTrigger", left, right);
         cameraTrigger.m_CameraProperties = properties;
         return cameraTrigger;
+    }
+
+    /// <summary>
+    /// A zone from left to right, 4 high from the ground: a trigger box on the Ignore Raycast
+    /// layer, out of the controller's rays, that the player's hit box enters, with a T.
+    /// </summary>
+    public static T Zone<T>(string name, float left, float right) where T : Component
+    {
+        GameObject zone = new GameObject(name);
+        zone.layer = LayerMask.NameToLayer("Ignore Raycast");
+        zone.transform.position = new Vector3((left + right) * 0.5f, 2f, 0f);
+        BoxCollider box = zone.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(right - left, 4f, 2f);
+        return zone.AddComponent<T>();
     }
 
     /// <summary>
@@ -186,6 +195,28 @@ public static class Stage
         controller.sides = Concat(Rays(RC_Direction.RIGHT, SideReach, -0.5f, 0f, 0.5f), Rays(RC_Direction.LEFT, SideReach, -0.5f, 0f, 0.5f));
         controller.m_Movement = OldMovement();
         controller.m_InvincibleMovement = OldMovement();
+        OldDetails(controller);
+        controller.backgroundLayer = LayerMask.NameToLayer(LayerConstants.DEFAULT);
+        controller.climableLayer = LayerMask.NameToLayer(LayerConstants.CLIMBABLE);
+        controller.characterInput = player.AddComponent<SimpleCharacterInput>();
+
+        player.AddComponent<SimpleHealth>();
+        player.AddComponent<AudioSource>();
+        player.AddComponent<CustomAudioSource>();
+        Model(player, "Clown", "Clown1:Balloon");
+        Model(player, "Invincible", "RobotClown:Balloon");
+        HitBox(player);
+
+        player.SetActive(true);
+        return player;
+    }
+
+    /// <summary>
+    /// The all-in-one controller's settings groups other than its movement, as the inspector
+    /// makes them.
+    /// </summary>
+    public static void OldDetails(RaycastCharacterController controller)
+    {
         controller.m_Jump = new JumpDetails();
         controller.m_InvincibleJump = new JumpDetails();
         controller.wall = new WallDetails();
@@ -201,19 +232,6 @@ public static class Stage
         controller.m_Balloon = new RaycastCharacterController.BalloonDetails();
         controller.m_SlopeMovement = new RaycastCharacterController.SlopeMovementDetails();
         controller.m_Invincibility = new RaycastCharacterController.InvincibilityDetails();
-        controller.backgroundLayer = LayerMask.NameToLayer(LayerConstants.DEFAULT);
-        controller.climableLayer = LayerMask.NameToLayer(LayerConstants.CLIMBABLE);
-        controller.characterInput = player.AddComponent<SimpleCharacterInput>();
-
-        player.AddComponent<SimpleHealth>();
-        player.AddComponent<AudioSource>();
-        player.AddComponent<CustomAudioSource>();
-        Model(player, "Clown", "Clown1:Balloon");
-        Model(player, "Invincible", "RobotClown:Balloon");
-        HitBox(player);
-
-        player.SetActive(true);
-        return player;
     }
 
     // A model child holding the balloon the controller looks up by path.
