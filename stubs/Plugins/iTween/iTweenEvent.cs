@@ -70,12 +70,10 @@ public class iTweenEvent : MonoBehaviour
 
     public void Stop()
     {
-        foreach (iTween tween in Target.GetComponents<iTween>())
+        iTween tween = GetITween();
+        if (tween != null)
         {
-            if (tween.m_Event == this && !tween.m_Finished)
-            {
-                tween.Dispose();
-            }
+            tween.Dispose();
         }
     }
 
