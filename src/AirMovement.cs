@@ -67,6 +67,7 @@ public class AirMovement : GroundMovement {
     /// and set states accordingly.
     /// </summary>
     protected override void OnEnterMovement() {
+        CharacterState _previousState = m_StateManager.State;
         // update input
         if (m_Input != null) {
             // Seeded on entry so a stick already held down at the moment of entering the air does
@@ -141,7 +142,7 @@ public class AirMovement : GroundMovement {
         }
         
         // balloon power cannot be used more than once in air
-        if (m_StateManager.State != CharacterState.FLYING_BALLOON && m_StateManager.State != CharacterState.STUNNED) {
+        if (_previousState != CharacterState.FLYING_BALLOON && _previousState != CharacterState.STUNNED) {
             // Re-arms the balloon for this airborne spell, except when entering from balloon
             // flight or a stun, so it cannot be used twice in one flight.
             m_StateManager.AlreadyUsedBalloon = false;
