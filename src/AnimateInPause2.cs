@@ -36,7 +36,7 @@ public class AnimateInPause2 : MonoBehaviour
 	void Update()
 	{
 		_timeAtCurrentFrame = Time.realtimeSinceStartup;
-		// The first delta is the whole time since startup, because _timeAtLastFrame starts at 0.
+		// Unless PlayAnimation has set _timeAtLastFrame, the first delta is the whole time since startup, because it starts at 0.
 		deltaTime = _timeAtCurrentFrame - _timeAtLastFrame;
 		_timeAtLastFrame = _timeAtCurrentFrame;
 
@@ -69,6 +69,7 @@ public class AnimateInPause2 : MonoBehaviour
 		_currState.wrapMode = WrapMode.Once;
 		_currState.time = 0.0f;
 		_currState.enabled = true;
+		_timeAtLastFrame = Time.realtimeSinceStartup;
 
 		isPlaying = true;
 	}
