@@ -23,18 +23,21 @@ public class AnimationSwitch : Switch
 
     protected override void DoUpdate()
     {
-        // Restarts the clip of the current state whenever it is not playing; this assumes both
-        // clips exist and m_Animation is set.
+        // Restarts the clip of the current state whenever it is not playing; a missing
+        // Animation or clip is skipped.
+        if (m_Animation == null)
+            return;
+
         if (m_SwitchedOn)
         {
-            if (!m_Animation[m_SwitchedOnAnimationName].enabled)
+            if (m_Animation[m_SwitchedOnAnimationName] != null && !m_Animation[m_SwitchedOnAnimationName].enabled)
             {
                 m_Animation.CrossFade(m_SwitchedOnAnimationName);
             }
         }
         else
         {
-            if(!m_Animation[m_SwitchedOffAnimationName].enabled)
+            if(m_Animation[m_SwitchedOffAnimationName] != null && !m_Animation[m_SwitchedOffAnimationName].enabled)
             {
                 m_Animation.CrossFade(m_SwitchedOffAnimationName);
             }
