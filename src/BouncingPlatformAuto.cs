@@ -78,10 +78,10 @@ public class BouncingPlatformAuto : Platform
                 break;
             case State.RESETTING:
                 m_BouncePlayers = false;
-                transform.Translate(0, -speed * deltaTime, 0);
+                transform.Translate(0, -speed * deltaTime, 0, Space.World);
                 if (transform.position.y < startHeight)
                 {
-                    transform.position = new Vector3(transform.position.x, startHeight);
+                    transform.position = new Vector3(transform.position.x, startHeight, transform.position.z);
                     currentState = State.IDLE;
                 }
                 break;
