@@ -28,8 +28,8 @@ public class CameraChangeTriggerManager : MonoBehaviour {
     private CameraChangeTrigger m_CameraTrigger; // the current camera trigger
 
     /// <summary>
-    /// Only the first enter or exit report per frame is handled; later reports in the same frame
-    /// are dropped until Update clears it.
+    /// Set when an enter or exit report is handled in a frame; every report is handled, and
+    /// Update clears it.
     /// </summary>
     private bool m_TriggerChangedThisUpdate; // if a camera trigger change was detected in the same frame
 
@@ -54,7 +54,7 @@ public class CameraChangeTriggerManager : MonoBehaviour {
     /// </summary>
     /// <param name="cameraTrigger">camera trigger potentially being changed</param>
     public void EnterPotentialCameraTrigger(CameraChangeTrigger cameraTrigger) {
-        if (IsEnabled == true && m_TriggerChangedThisUpdate == false) {
+        if (IsEnabled == true) {
             // change has occurred during this frame
             m_TriggerChangedThisUpdate = true;
 
@@ -77,7 +77,7 @@ public class CameraChangeTriggerManager : MonoBehaviour {
     /// </summary>
     /// <param name="cameraTrigger">camera trigger potentially being exited</param>
     public void ExitPotentialCameraTrigger(CameraChangeTrigger cameraTrigger) {
-        if (IsEnabled == true && m_TriggerChangedThisUpdate == false) {
+        if (IsEnabled == true) {
             // change has occurred during this frame
             m_TriggerChangedThisUpdate = true;
 
