@@ -608,17 +608,18 @@ public class CameraFollow4 : MonoBehaviour
 			controllerPreviousSlopeSliding = m_PlayerStateManager.PreviousState == CharacterState.SLOPE_SLIDING;
 		}
 		
-		// Slope sliding toggles vertical look-ahead whenever there is no fixed target.
-		if (   (!m_OverheadInY && ((toTarget.y > (CurrentProperties.upperLimit * m_ZoomFactor) || toTarget.y < (CurrentProperties.lowerLimit * m_ZoomFactor)) && Mathf.Abs (m_TargetVelocity.y) > playerMaxVelocityY * 0.75f)
-		        || (CurrentProperties.target == null && controllerSlopeSliding))
+		// Slope sliding switches on vertical look-ahead when there is no fixed target.
+		if (   (!m_OverheadInY && (((toTarget.y > (CurrentProperties.upperLimit * m_ZoomFactor) || toTarget.y < (CurrentProperties.lowerLimit * m_ZoomFactor)) && Mathf.Abs (m_TargetVelocity.y) > playerMaxVelocityY * 0.75f)
+		        || (CurrentProperties.target == null && controllerSlopeSliding)))
 		    ||
 		    (m_OverheadInY && ((controllerPreviousSlopeSliding && Mathf.Abs(m_TargetVelocity.y) <= playerMaxVelocityY * 0.5f)
-			                   || (CurrentProperties.target == null && controllerSlopeSliding))))
+			                   || (CurrentProperties.target != null && controllerSlopeSliding))))
 		{
 			m_OverheadInY = !m_OverheadInY;
 			if (m_OverheadInY)
 				newOverheadTargetOffsetInY += Mathf.Sign(m_TargetVelocity.y) * CurrentProperties.overheadTargetOffsetY * m_ZoomFactor;
 			m_OverheadTimerInY = CurrentProperties.m_OverheadDelayInY;
+			m_TemporaryOverheadOffsetInY = newOverheadTargetOffsetInY;
 
 			// Staying overhead in Y skips the delay so the new offset applies next step.
 			if (m_OverheadInY && previousOverheadValueInY)
@@ -634,8 +635,7 @@ public class CameraFollow4 : MonoBehaviour
 			m_OverheadTransitionTimerInY = CurrentProperties.m_TransitionTimeInY;
 			
 			m_PreviousOverheadOffsetInY = m_TargetOverheadOffsetInY;
-			// m_TemporaryOverheadOffsetInY is never assigned in this class, so the vertical target
-			// offset always stays at its default of 0.
+			// Takes the vertical offset chosen when the look-ahead last switched.
 			m_TargetOverheadOffsetInY = m_TemporaryOverheadOffsetInY;
 			
 			if (m_PreviousOverheadOffsetInY != 0)
