@@ -19,10 +19,10 @@ public class CameraFollowTop : MonoBehaviour
 		float sign = Mathf.Sign(targetPosition.x - cameraPosition.x);
 		float sign2 = Mathf.Sign(targetPosition.z - cameraPosition.z);
 
-		// Speed grows with distance past the threshold, but Max(0, ..) zeroes it on the negative
-		// side, so the camera follows only toward +x and +z.
-		moveX = m_MoveSpeed * Mathf.Max(0, targetPosition.x - (cameraPosition.x + m_Threshold * sign));
-		moveZ = m_MoveSpeed * Mathf.Max(0, targetPosition.z - (cameraPosition.z + m_Threshold * sign2));
+		// Speed grows with distance past the threshold on either side, and Max(0, ..) zeroes it
+		// while the target stays within the threshold.
+		moveX = m_MoveSpeed * Mathf.Max(0, (targetPosition.x - (cameraPosition.x + m_Threshold * sign)) * sign);
+		moveZ = m_MoveSpeed * Mathf.Max(0, (targetPosition.z - (cameraPosition.z + m_Threshold * sign2)) * sign2);
 
 		cameraPosition.x = Mathf.Lerp(cameraPosition.x, targetPosition.x, moveX * RaycastCharacterController.FrameTime);
 		cameraPosition.z = Mathf.Lerp(cameraPosition.z, targetPosition.z, moveZ * RaycastCharacterController.FrameTime);
