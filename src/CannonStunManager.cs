@@ -125,11 +125,16 @@ public class CannonStunManager : EnemyStunListener
 
     protected override void DoAbortStunEvent()
     {
+        if (m_IsMiniStunned)
+        {
+            m_Blink.StopBlink();
+        }
         m_IsStunned = false;
         m_IsMiniStunned = false;
         m_Timer = 0;
         m_Transform.localEulerAngles = m_InitialEulerAngles;
         m_VehicleWeapon.ResetAngle();
+        StunWeapon(false);
 
         foreach (StunManager manager in m_StunManagers) 
         {
