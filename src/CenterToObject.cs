@@ -36,6 +36,6 @@ public class CenterToObject : MonoBehaviour
 			}
 		}
 		
-		transform.position = newCenter.position + transform.TransformVector(newOffset);
+		transform.position = newCenter.position + newOffset;
 	}
 }
