@@ -249,6 +249,9 @@ public class ClimbMovement : BaseMovement{
 
 		//Allow character rotation 
 		m_Controller.AllowUpdateRotation = true;
+
+		//Clear the climbable so the grip is recomputed on the next grab
+		m_Climbable = null;
 	}
 	
 	/// <summary>
