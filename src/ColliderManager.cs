@@ -6,12 +6,14 @@ public class ColliderManager : MonoBehaviour
 	
 	void Start()
 	{
-		// Collected once at Start; colliders added later are never toggled.
+		// Collected at Start, or on first use if that comes earlier; colliders added later are never toggled.
 		m_Colliders = GetComponentsInChildren<Collider>();
 	}
 	
 	public void EnableColliders(bool isEnabled)
 	{
+		if (m_Colliders == null)
+			m_Colliders = GetComponentsInChildren<Collider>();
 		foreach(Collider col in m_Colliders)
 		{
 			col.enabled = isEnabled;
