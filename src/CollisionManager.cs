@@ -305,7 +305,7 @@ public class CollisionManager : MonoBehaviour
 			{
 			    if (!passThroughSides) {
 			        if (hit.collider.CompareTag("Enemy")
-			            || Vector3.Dot(-m_Transform.right * Mathf.Sign(m_Controller.VelocityWithImpulse.x), hit.normal) >= Mathf.Cos(70f)) {
+			            || Vector3.Dot(-m_Transform.right * Mathf.Sign(m_Controller.VelocityWithImpulse.x), hit.normal) >= Mathf.Cos(70f * Mathf.Deg2Rad)) {
 			            // A single qualifying hit is enough to leave PassThroughSides unchanged.
 			            passThroughSides = true;
 			        }
@@ -606,10 +606,10 @@ public class CollisionManager : MonoBehaviour
 				}
 			}
 
-			// These vectors stay zero, so the dot product below is always 0 and any squash with
-			// both sides blocked passes the width test.
-			Vector3 leftDotProduct = Vector3.zero;
-			Vector3 rightDotProduct = Vector3.zero;
+			// These vectors hold the side collision points, so the dot product below measures the
+			// gap between the walls for the width test.
+			Vector3 leftDotProduct = LeftCollisionPoint;
+			Vector3 rightDotProduct = RightCollisionPoint;
 			
 			if(FeetCollider == null || !crush)
 			{
