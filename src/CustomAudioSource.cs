@@ -426,6 +426,12 @@ public class CustomAudioSource : MonoBehaviour
                 m_AudioSourceFadeTimer[clipIndex] = m_FadeInTime - m_AudioSourceFadeTimer[clipIndex];
                 m_AudioSourceFadingIn[clipIndex] = true;
 
+                //With no fade time the sound starts at full volume
+                if (m_FadeInTime == 0)
+                {
+                    m_AudioSourceVolumePercentages[clipIndex] = 1f;
+                }
+
                 //Store that this sound was played
                 m_SoundsPlayingTimer[clipIndex] = m_Sounds[clipIndex].length;
             }
@@ -465,9 +471,11 @@ public class CustomAudioSource : MonoBehaviour
 	{
 		//Call OneShot and do all the other stuff (its index is already known)
 		PlayOneShot(clipIndex, false);
-        // This dereferences the dedicated source, so it requires a clip registered with
-        // createNewSource true.
-        m_SoundAudioSources[clipIndex].loop = looping;
+        // Only a clip registered with its own source can have its loop flag set.
+        if (m_SoundAudioSources[clipIndex] != null)
+        {
+            m_SoundAudioSources[clipIndex].loop = looping;
+        }
 	}
 
 	/// <summary>
