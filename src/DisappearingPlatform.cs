@@ -63,6 +63,8 @@ public class DisappearingPlatform : Platform
         // The fade is exponential. For example, a speed of 5 with 0.02 s frames closes 10% of the
         // remaining gap each frame.
         m_Color.a = Mathf.Lerp(m_Color.a, m_TargetAlpha, m_DisappearingSpeed * deltaTime);
+        if(Mathf.Approximately(m_Color.a, m_TargetAlpha))
+            m_Color.a = m_TargetAlpha;
         if(m_Color.a != 1.0f && initialAlpha == 1.0f)
             renderer.material = m_TransparentMaterial;
         else if(m_Color.a == 1.0f && initialAlpha != 1.0f)
