@@ -31,8 +31,9 @@ public class Explosion : MonoBehaviour
 	
 	private void Start()
 	{
+		bool alreadyRegistered = m_ObjectPool != null;
 		m_ObjectPool = ObjectPool.Instance;
-		if(m_ObjectPool != null)
+		if(m_ObjectPool != null && !alreadyRegistered)
 		{
 			// Pre-registers 10 instances of the effect with the pool.
 			m_ObjectPool.RegisterPrefab(m_ExplosionEffect, 10);
@@ -78,6 +79,15 @@ public class Explosion : MonoBehaviour
 		m_Timer = m_ExplosionLifeTime;
 
 		m_AudioSource.PlayOneShotOverride(m_ExplosionSound);
+		if(m_ObjectPool == null)
+		{
+			// Fetched here as well because the first enable happens before Start has run.
+			m_ObjectPool = ObjectPool.Instance;
+			if(m_ObjectPool != null)
+			{
+				m_ObjectPool.RegisterPrefab(m_ExplosionEffect, 10);
+			}
+		}
 		if(m_ObjectPool != null)
 		{
 			m_ObjectPool.Instantiate(m_ExplosionEffect, m_Transform.position, m_Transform.rotation);
