@@ -8,6 +8,7 @@ public class FanTrigger : MonoBehaviour
     /// Holds a single saved value, so overlapping characters share it.
     /// </summary>
     bool m_DoubleJumpBuffer;
+    bool m_DoubleJumpDisabled;
     ColliderObjectsManager m_ColliderObjectsManager;
 
     void Start()
@@ -36,9 +37,10 @@ public class FanTrigger : MonoBehaviour
 
             if (controller != null)
             {
-                // Double jump is disabled inside a blowing fan and restored on exit, but only if
-                // the fan is still blowing at both moments.
+                // Double jump is disabled inside a blowing fan and restored on exit, even if the
+                // fan has stopped blowing by then.
                 m_DoubleJumpBuffer = controller.jump.canDoubleJump;
+                m_DoubleJumpDisabled = true;
                 controller.jump.canDoubleJump = false;
             }
         }
@@ -46,7 +48,7 @@ public class FanTrigger : MonoBehaviour
 
     void OnTriggerExit(Collider collider)
     {
-        if (m_Fan != null && m_Fan.IsBlowing)
+        if (m_Fan != null && (m_Fan.IsBlowing || m_DoubleJumpDisabled))
         {
             RaycastCharacterController controller;
             controller = collider.GetComponent<RaycastCharacterController>();
@@ -54,6 +56,7 @@ public class FanTrigger : MonoBehaviour
             if (controller != null)
             {
                 controller.jump.canDoubleJump = m_DoubleJumpBuffer;
+                m_DoubleJumpDisabled = false;
             }
         }
     }
