@@ -37,12 +37,13 @@ public class FlyingMovement : BaseMovement
 	private bool m_PushedBackInX = false;
 	private bool m_AllowSlope = false;
 	private float m_MinimumTimer = 0f;
+	private Balloon m_ActiveBalloon = null;
 	
 	/// <summary>
-	/// Picks the invincible balloon while invincible, so every read below can switch balloons
-	/// mid-flight if that state changes.
+	/// Picks the invincible balloon while invincible; during a flight it keeps the balloon chosen
+	/// on entry, even if that state changes mid-flight.
 	/// </summary>
-	public Balloon balloon { get { return m_StateManager.IsInvincible ? m_Flying.m_InvincibleBalloon : m_Flying.m_Balloon; } }
+	public Balloon balloon { get { return m_ActiveBalloon != null ? m_ActiveBalloon : (m_StateManager.IsInvincible ? m_Flying.m_InvincibleBalloon : m_Flying.m_Balloon); } }
 	
 	protected override void DoStart()
 	{
@@ -74,6 +75,7 @@ public class FlyingMovement : BaseMovement
 	
 	protected override void OnEnterMovement()
 	{
+		m_ActiveBalloon = m_StateManager.IsInvincible ? m_Flying.m_InvincibleBalloon : m_Flying.m_Balloon;
 		balloon.BlowUp();
 		m_MinimumTimer = m_Flying.m_BallonMinimumTime;
 		
@@ -110,6 +112,7 @@ public class FlyingMovement : BaseMovement
 		{
 			balloon.Explode(true);
 		}
+		m_ActiveBalloon = null;
 		
 		m_Controller.SpecialGravityModifier = 1f;
 		
