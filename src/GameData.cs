@@ -701,6 +701,17 @@ public class GameData
     {
         GameObject[] clothingElements = GameObject.FindGameObjectsWithTag(clothingType);
 
+        if (clothingType == "Head")
+        {
+            foreach (GameObject face in GameObject.FindGameObjectsWithTag("Face"))
+            {
+                foreach (Renderer faceRenderer in face.GetComponentsInChildren<Renderer>(true))
+                {
+                    faceRenderer.enabled = true;
+                }
+            }
+        }
+
         foreach (GameObject clothingElement in clothingElements)
         {
             //make sure this is being set for the given controller
@@ -735,7 +746,10 @@ public class GameData
 
                         foreach (GameObject face in faces)
                         {
-                            face.SetActive(false);
+                            foreach (Renderer faceRenderer in face.GetComponentsInChildren<Renderer>(true))
+                            {
+                                faceRenderer.enabled = false;
+                            }
                         }
                     }
                 }
@@ -756,6 +770,17 @@ public class GameData
     private void SetClothingElement(string clothingType, ClothingManager controller)
     {
         GameObject[] clothingElements = GameObject.FindGameObjectsWithTag(clothingType);
+
+        if (clothingType == "Head")
+        {
+            foreach (GameObject face in GameObject.FindGameObjectsWithTag("Face"))
+            {
+                foreach (Renderer faceRenderer in face.GetComponentsInChildren<Renderer>(true))
+                {
+                    faceRenderer.enabled = true;
+                }
+            }
+        }
 
         foreach (GameObject clothingElement in clothingElements)
         {
@@ -784,7 +809,10 @@ public class GameData
 
                         foreach (GameObject face in faces)
                         {
-                            face.SetActive(false);
+                            foreach (Renderer faceRenderer in face.GetComponentsInChildren<Renderer>(true))
+                            {
+                                faceRenderer.enabled = false;
+                            }
                         }
                     }
                 }
