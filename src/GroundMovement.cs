@@ -162,7 +162,7 @@ public class GroundMovement : BaseMovement
 				m_StateManager.State = CharacterState.IDLE;
 			}
 		}
-		else if(Mathf.Abs(m_Controller.Velocity.x) >= Movement.m_WalkSpeed)
+		else if(Mathf.Abs(m_Controller.Velocity.x) > Movement.m_WalkSpeed)
 		{
 			m_StateManager.State = CharacterState.RUNNING;
 			if(smokeBig) 
