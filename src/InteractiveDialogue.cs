@@ -22,6 +22,7 @@ public class InteractiveDialogue : InteractiveObjectListener
     protected override void OnPlayerInteractedVirtual(UnityEngine.MonoBehaviour controller)
     {
         m_CharacterInteracting = controller;
+        m_InteractiveObject.PlayerCanStopInteraction = false;
 
         // Keeps the character awake for the whole conversation; restored when interaction stops.
         if (controller is RaycastCharacterController)
