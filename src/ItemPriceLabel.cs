@@ -22,6 +22,7 @@ public class ItemPriceLabel : MonoBehaviour
         m_Item = collectable;
         // For example, a price of 5 gives "$ 5".
         m_Price = "$ " + collectable.m_CollectableInfo.m_Price;
+        GetComponent<UILabel>().text = m_Price;
         transform.localScale = new Vector3(36,36,1); 
     }
 }
