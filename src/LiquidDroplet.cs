@@ -85,8 +85,9 @@ public class LiquidDroplet : MonoBehaviour {
         // Trigger volumes and Player or Enemy colliders do not stop the fall.
         if (m_CurrentState == DropletState.e_Falling && otherCollider.isTrigger == false && !otherCollider.CompareTag("Player") && !otherCollider.CompareTag("Enemy")) {
             RaycastHit raycastHit;
-            Physics.Raycast(m_Transform.position, -m_Transform.up, out raycastHit, 2.0f);
-            CrashOnGround(raycastHit.point, raycastHit.normal);
+            if (Physics.Raycast(m_Transform.position, -m_Transform.up, out raycastHit, 2.0f)) {
+                CrashOnGround(raycastHit.point, raycastHit.normal);
+            }
         }
     }
 
