@@ -28,7 +28,7 @@ public class NGUIPosition
     public static Vector3 GetMousePositionOnNGUIObject(GameObject nguiObject)
     {
         Vector3 mousePos = Input.mousePosition;
-        mousePos.z = nguiObject.transform.position.z;        
+        mousePos.z = Vector3.Dot(nguiObject.transform.position - Camera.main.transform.position, Camera.main.transform.forward);        
         return WorldCoordinatesToNGUICoordinates(nguiObject, Camera.main.ScreenToWorldPoint(mousePos));
     }
 }
