@@ -70,6 +70,7 @@ public class ObjectPool : MonoBehaviour
                // Instantiate overloads.
                newInstance = (GameObject)Object.Instantiate( prefab, position, Quaternion.identity );
                newInstance.transform.parent = transform;
+               if ( !m_FirstUpdate ) newInstance.SetActive( false );
                objectList.Add( newInstance );
                m_CurrentColumn++;
                if ( m_CurrentColumn >= m_NumberOfColumns )
@@ -86,6 +87,7 @@ public class ObjectPool : MonoBehaviour
                position = Vector3.left * ( 1000000000 + m_CurrentColumn ) + Vector3.down * m_CurrentLine;
                newInstance = (GameObject)Object.Instantiate( prefab, position, Quaternion.identity );
                newInstance.transform.parent = transform;
+               if ( !m_FirstUpdate ) newInstance.SetActive( false );
                m_ObjectPool[prefab].Add( newInstance );
                m_CurrentColumn++;
                if ( m_CurrentColumn >= m_NumberOfColumns )
@@ -140,7 +142,7 @@ public class ObjectPool : MonoBehaviour
       if ( instancedObject == null )
       {
          instancedObject = (GameObject)Object.Instantiate( prefab, position, rotation );
-         instancedObject.transform.parent = transform;
+         if ( !m_FirstUpdate ) instancedObject.transform.parent = transform;
          m_ObjectPool[prefab].Add( instancedObject );
       }
 

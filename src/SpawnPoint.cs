@@ -155,7 +155,7 @@ public class SpawnPoint : MonoBehaviour
       Transform instanceTransform = instancedObject.transform;
       // A pooled instance may still be a child of another spawn point; that spawn point's tweens
       // are stopped on it before it is taken over.
-      if ( instanceTransform.parent.CompareTag( "SpawnPoint" ) )
+      if ( instanceTransform.parent != null && instanceTransform.parent.CompareTag( "SpawnPoint" ) )
       {
          SpawnPoint spawnPoint = instanceTransform.parent.GetComponent<SpawnPoint>();
          if ( spawnPoint != null )
