@@ -227,8 +227,14 @@ public class Platform : MonoBehaviour
 			{
 				MonoBehaviour character = m_CharactersInteracting[i];
 				
+				if(character == null)
+				{
+					m_CharactersInteracting.RemoveAt(i);
+					m_CharacterHasInteractedThisUpdate.RemoveAt(i);
+					m_CharacterIsUpdatedByPlatform.RemoveAt(i);
+				}
 				// Did it interact this frame and is it still alive?
-				if(character.gameObject.activeSelf && m_CharacterHasInteractedThisUpdate[i])
+				else if(character.gameObject.activeSelf && m_CharacterHasInteractedThisUpdate[i])
 				{
 					// Update the character.
 					UpdateCharacter(character);
@@ -678,7 +684,7 @@ public class Platform : MonoBehaviour
 			// velocity is left untouched unless some ray reported a hit.
 			if(isColliding)
 			{
-				velocity = newVelocity;
+				velocity = velocityToUse == velocity ? newVelocity : -newVelocity;
 			}
 		}
 		
