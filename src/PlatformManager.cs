@@ -56,7 +56,7 @@ public class PlatformManager : MonoBehaviour
         // If we left a ladder/rope, we can climb from standing again
         if (m_PreviousLadder != null && m_CollisionManager.Ladder == null || m_PreviousRope != null && m_CollisionManager.Rope == null)
         {
-            m_StateManager.ClimbBlockTimer = 0f;
+            if (m_StateManager != null) m_StateManager.ClimbBlockTimer = 0f;
         }
         // Stored after the check so next frame compares against this frame.
         m_PreviousLadder = m_CollisionManager.Ladder;
