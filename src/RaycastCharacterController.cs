@@ -439,6 +439,10 @@ public class RaycastCharacterController : MonoBehaviour
 		ResetBalloonLaunchTimer();
 
 		m_Stunned = true;
+		if (isLedgeHanging)
+		{
+			DisplaceCollidersFoLedgeHang(false);
+		}
 		isLedgeHanging = false;
 		// Stun knocks the character back opposite to direction and upwards, both at the stun
 		// speed.
@@ -3278,8 +3282,8 @@ public class RaycastCharacterController : MonoBehaviour
                                 m_HasHitFeet = true;
                                 feetTotalAdjustment = current;
                                 // Standing on a top step reads the climbable hit's object. If this
-                                // foot found no climbable, this line has no collider to read.
-                                objectStoodOn = hitInfoClimbable.collider.gameObject;
+                                // foot found no climbable, the platform's own object is used.
+                                objectStoodOn = hitInfoClimbable.collider != null ? hitInfoClimbable.collider.gameObject : hitInfo.collider.gameObject;
                             }
                         }
                         else
@@ -3326,7 +3330,7 @@ public class RaycastCharacterController : MonoBehaviour
                             || ((climbing.autoStickLadder || m_AutoStickLadderTemporary)
                             && m_CollidersObjectsManager.GetColliderComponent<Ladder>(hitInfoClimbable.collider) != null)
                             || (climbing.autoStickRope && m_CollidersObjectsManager.GetColliderComponent<Rope>(hitInfoClimbable.collider)
-                                && tempHitInfo.collider == null && (dismounting == null || (myParent != null && dismounting != ((Ladder)myParent).control)))
+                                && tempHitInfo.collider == null && (dismounting == null || (myParent != null && (!(myParent is Ladder) || dismounting != ((Ladder)myParent).control))))
                             || input != 0)
                             {
                                 // Climbing starts only with at least collidersRequired feet on the
