@@ -124,6 +124,7 @@ public class SlidingPlatform2 : Platform
 		character.maxSpeedForIdle = m_PlayerAnimateSpeedBuffers[index];
 		character.m_Jump.drag = m_PlayerJumpDragBuffers[index];
 		character.m_InvincibleJump.drag = m_PlayerInvincibleJumpDragBuffers[index];
+		character.m_OnSlidingPlatform = false;
 		m_PlayerJumpDragBuffers.RemoveAt(index);
 		m_PlayerInvincibleJumpDragBuffers.RemoveAt(index);
 		m_PlayerAccelerationBuffers.RemoveAt(index);
@@ -234,6 +235,15 @@ public class SlidingPlatform2 : Platform
 			{
 				movement.ForcedAccelerationValue = movement.m_Movement.m_Acceleration - accelerationToAdd;
 				movement.ForcedInvincibleAccelerationValue = movement.m_InvincibleMovement.m_Acceleration - accelerationToAdd;
+			}
+
+			if(movement.ForcedAccelerationValue < 0)
+			{
+				movement.ForcedAccelerationValue = 0.0f;
+			}
+			if(movement.ForcedInvincibleAccelerationValue < 0)
+			{
+				movement.ForcedInvincibleAccelerationValue = 0.0f;
 			}
 
 			// Set every late update while on the platform; cleared only in DoRemoveCharacter.
