@@ -87,8 +87,8 @@ public class SlipperyPlatform2 : Platform
 	{
 		character.onSlipperyPlatform = true;
 
-		// While jumpingOutOfSlipperyPlatform is set, the character is only flagged; nothing is
-		// buffered or overridden.
+		// While jumpingOutOfSlipperyPlatform is set, the character is only flagged and its current
+		// values are buffered; nothing is overridden.
 		if(!character.jumpingOutOfSlipperyPlatform)
 		{
 			character.jumpHeight = m_PlayerJumpHeight;
@@ -112,6 +112,16 @@ public class SlipperyPlatform2 : Platform
 			//Change the speed for idle so that it always transitions to the walking state
 			m_PlayerAnimateSpeedBuffers.Add(character.maxSpeedForIdle);
 			character.maxSpeedForIdle = 0.1f;
+		}
+		else
+		{
+			m_PlayerJumpDragBuffers.Add(character.m_Jump.drag);
+			m_PlayerInvincibleJumpDragBuffers.Add(character.m_InvincibleJump.drag);
+			m_PlayerDragBuffers.Add(character.m_Movement.drag);
+			m_PlayerInvincibleDragBuffers.Add(character.m_InvincibleMovement.drag);
+			m_PlayerAccelerationBuffers.Add(character.m_Movement.acceleration);
+			m_PlayerInvincibleAccelerationBuffers.Add(character.m_InvincibleMovement.acceleration);
+			m_PlayerAnimateSpeedBuffers.Add(character.maxSpeedForIdle);
 		}
 	}
 
@@ -160,6 +170,8 @@ public class SlipperyPlatform2 : Platform
 		character.m_InvincibleMovement.acceleration = m_PlayerInvincibleAccelerationBuffers[index];
 		character.m_Jump.drag = m_PlayerJumpDragBuffers[index];
 		character.m_InvincibleJump.drag = m_PlayerInvincibleJumpDragBuffers[index];
+		character.m_Movement.drag = m_PlayerDragBuffers[index];
+		character.m_InvincibleMovement.drag = m_PlayerInvincibleDragBuffers[index];
 		character.maxSpeedForIdle = m_PlayerAnimateSpeedBuffers[index];
 		m_PlayerAccelerationBuffers.RemoveAt(index);
 		m_PlayerInvincibleAccelerationBuffers.RemoveAt(index);
