@@ -37,8 +37,8 @@ public class SwitchSceneAfterDialogue : InteractiveObjectListener
 			{
 				m_DialogueStarted = false;
 				// The countdown only starts once the conversation ends. With a delay of zero or
-				// less it never runs, so the scene is never loaded.
-				m_Countdown = m_DelayAfterDialogue;
+				// less it still runs for a single frame, so the scene is always loaded.
+				m_Countdown = Mathf.Max (m_DelayAfterDialogue, Mathf.Epsilon);
 			}
 		}
 
