@@ -322,8 +322,10 @@ public class Tank : Vehicle {
 
 			if(!m_PreviousGrounded)
 			{
-				m_AudioSource.PlayOneShot(m_TankDetails.m_LandingSound);
-				m_ObjectPool.Instantiate(m_TankDetails.m_LandingParticlesPrefab, m_Transform.position, m_Transform.rotation);
+				if(m_AudioSource != null)
+					m_AudioSource.PlayOneShot(m_TankDetails.m_LandingSound);
+				if(m_ObjectPool != null)
+					m_ObjectPool.Instantiate(m_TankDetails.m_LandingParticlesPrefab, m_Transform.position, m_Transform.rotation);
 			}
 		}
 		else
