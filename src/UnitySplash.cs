@@ -86,6 +86,7 @@ public class UnitySplash : MonoBehaviour
 					// level loads.
 					m_Timer = 10000.0f;
 					Application.LoadLevelAsync(m_LevelToLoad);
+					m_CanBeBypassed = false;
 				}
 			}
 		}
