@@ -152,34 +152,40 @@ public class VehicleProjectile : MonoBehaviour
 				break;
 			}
 			
-			// Vector3.Angle returns 0 to 180 degrees; the roll below turns about the velocity axis
-			// by minus this angle.
+			// Signed angle about the velocity axis, -180 to 180 degrees; the roll below turns about
+			// the velocity axis by minus this angle.
 			float angle = 0.0f;
 			
 			switch(m_RightDirection)
 			{
 			case Direction.e_Back:
-				angle = Vector3.Angle(m_RightVector, -m_Transform.forward);
+				angle = SignedAngle(m_RightVector, -m_Transform.forward, velocity);
 				break;
 			case Direction.e_Down:
-				angle = Vector3.Angle(m_RightVector, -m_Transform.up);
+				angle = SignedAngle(m_RightVector, -m_Transform.up, velocity);
 				break;
 			case Direction.e_Forward:
-				angle = Vector3.Angle(m_RightVector, m_Transform.forward);
+				angle = SignedAngle(m_RightVector, m_Transform.forward, velocity);
 				break;
 			case Direction.e_Left:
-				angle = Vector3.Angle(m_RightVector, -m_Transform.right);
+				angle = SignedAngle(m_RightVector, -m_Transform.right, velocity);
 				break;
 			case Direction.e_Right:
-				angle = Vector3.Angle(m_RightVector, m_Transform.right);
+				angle = SignedAngle(m_RightVector, m_Transform.right, velocity);
 				break;
 			case Direction.e_Up:
-				angle = Vector3.Angle(m_RightVector, m_Transform.up);
+				angle = SignedAngle(m_RightVector, m_Transform.up, velocity);
 				break;
 			}
 			
 			m_Transform.RotateAround(m_Transform.position, velocity, -angle);
 		}
+	}
+	
+	private static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
+	{
+		float angle = Vector3.Angle(from, to);
+		return Vector3.Dot(Vector3.Cross(from, to), axis) < 0.0f ? -angle : angle;
 	}
 	
 	private void GetForwardVector()
@@ -253,7 +259,7 @@ public class VehicleProjectile : MonoBehaviour
 		// Unlike collisions, trigger hits are not filtered by the projectile's own tag.
 		if(m_AvoidTimer <= 0.0f || !otherCollider.CompareTag(m_SenderTag))
 		{
-			Explode(collider);
+			Explode(otherCollider);
 		}
 	}
 
