@@ -135,6 +135,7 @@ public class WallMovement : BaseMovement
         {
             m_SkillEvent.m_Type = GameEventType.e_PlayerLedgeHang;
             m_StateManager.IsLedgeHanging = false;
+            DisplaceCollidersFoLedgeHang(false);
         }
     }
 
@@ -307,7 +308,7 @@ public class WallMovement : BaseMovement
 					{
 						float factor = m_LedgeManager.m_LedgeHangTimer / m_LedgeManager.m_LedgeDetails.m_ClimbTime;
                     	factor = Mathf.Clamp01(factor);
-                    	m_Controller.SetPosition(Vector3.Lerp(m_LedgeManager.m_LedgeHangingTransform.TransformPoint(m_LedgeManager.m_LedgeClimbingTopOffset), m_LedgeManager.m_LedgeHangingTransform.TransformPoint(m_LedgeManager.m_LedgeHangingOffset), factor));
+                    	m_Controller.SetPosition(Vector3.Lerp(m_LedgeManager.m_LedgeHangingTransform.TransformPoint(m_LedgeManager.m_LedgeHangingOffset), m_LedgeManager.m_LedgeHangingTransform.TransformPoint(m_LedgeManager.m_LedgeClimbingTopOffset), factor));
 					}
 
                     if (m_LedgeManager.m_LedgeHangTimer <= 0)
