@@ -4458,42 +4458,35 @@ public class RaycastCharacterController : MonoBehaviour
 
 	public void EnterPotentialCameraTrigger(CameraChangeTrigger cameraTrigger)
 	{
-		// Only one camera trigger change is handled per update; later enter or exit calls that
-		// frame are dropped.
-		if (!m_TriggerChangedThisUpdate)
+		// Every enter or exit call is handled, also several in one update.
+		m_TriggerChangedThisUpdate = true;
+		if (m_CameraTrigger == null)
 		{
-			m_TriggerChangedThisUpdate = true;
-			if (m_CameraTrigger == null)
-			{
-				m_CameraTrigger = cameraTrigger;
-				ChangedCameraTrigger = true;
-			}
-			else if (m_CameraTrigger != cameraTrigger)
-			{
-				// Enter the camera change trigger when the character leaves the other one.
-				m_PotentialCameraTrigger = cameraTrigger;
-			}
+			m_CameraTrigger = cameraTrigger;
+			ChangedCameraTrigger = true;
+		}
+		else if (m_CameraTrigger != cameraTrigger)
+		{
+			// Enter the camera change trigger when the character leaves the other one.
+			m_PotentialCameraTrigger = cameraTrigger;
 		}
 	}
 
 	public void ExitPotentialCameraTrigger(CameraChangeTrigger cameraTrigger)
 	{
-		if(!m_TriggerChangedThisUpdate)
+		m_TriggerChangedThisUpdate = true;
+		if (m_CameraTrigger == cameraTrigger)
 		{
-			m_TriggerChangedThisUpdate = true;
-			if (m_CameraTrigger == cameraTrigger)
-			{
-				// Leaving the active trigger hands over to the one queued while inside it, or to
-				// none.
-				m_CameraTrigger = m_PotentialCameraTrigger;
-				ChangedCameraTrigger = true;
-				m_PotentialCameraTrigger = null;
-			}
-			else if (m_PotentialCameraTrigger == cameraTrigger)
-			{
-				// Forget the camera change trigger if it is left before the character leaves the other one.
-				m_PotentialCameraTrigger = null;
-			}
+			// Leaving the active trigger hands over to the one queued while inside it, or to
+			// none.
+			m_CameraTrigger = m_PotentialCameraTrigger;
+			ChangedCameraTrigger = true;
+			m_PotentialCameraTrigger = null;
+		}
+		else if (m_PotentialCameraTrigger == cameraTrigger)
+		{
+			// Forget the camera change trigger if it is left before the character leaves the other one.
+			m_PotentialCameraTrigger = null;
 		}
 	}
 
@@ -4561,14 +4554,14 @@ public class RaycastCharacterController : MonoBehaviour
 				}
 				break;
 			case LedgeHangingState.HANG:
-				if (characterInput.X > 0 && ledgeHangDirection == RC_Direction.LEFT)
+				if (!characterInput.jumpButtonDown && characterInput.X > 0 && ledgeHangDirection == RC_Direction.LEFT)
 				{
 					isLedgeHanging = false;
 					ledgeDropTimer = ledgeHanging.ledgeDropTime;
 					State = CharacterState.FALLING;
 					DisplaceCollidersFoLedgeHang(false);
 				}
-				else if (characterInput.X < 0 && ledgeHangDirection == RC_Direction.RIGHT)
+				else if (!characterInput.jumpButtonDown && characterInput.X < 0 && ledgeHangDirection == RC_Direction.RIGHT)
 				{
 					isLedgeHanging = false;
 					ledgeDropTimer = ledgeHanging.ledgeDropTime;
@@ -4697,8 +4690,8 @@ public class RaycastCharacterController : MonoBehaviour
 					{
 						float t = (ledgeHangTimer / ledgeHanging.climbTime);
 						t = Mathf.Clamp01(t);
-						myTransform.position = Vector3.Lerp(m_LedgeHangingTransform.TransformPoint(m_LedgeClimbingTopOffset),
-							m_LedgeHangingTransform.TransformPoint(m_LedgeHangingOffset), t);
+						myTransform.position = Vector3.Lerp(m_LedgeHangingTransform.TransformPoint(m_LedgeHangingOffset),
+							m_LedgeHangingTransform.TransformPoint(m_LedgeClimbingTopOffset), t);
 					}
 					if (ledgeHangTimer <= 0)
 					{
