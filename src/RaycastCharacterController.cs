@@ -770,7 +770,9 @@ public class RaycastCharacterController : MonoBehaviour
 	public float m_EdgeDetectionDistance = 0.5f;
 
 	public BalloonDetails m_Balloon;
-	public Balloon balloon { get { return m_Invincible ? m_Balloon.m_InvincibleBalloon : m_Balloon.m_Balloon; } }
+	// The balloon blown up last, so a change of invincibility mid-flight keeps the balloon in use.
+	private Balloon m_ActiveBalloon;
+	public Balloon balloon { get { return m_ActiveBalloon != null ? m_ActiveBalloon : (m_Invincible ? m_Balloon.m_InvincibleBalloon : m_Balloon.m_Balloon); } }
 	private float m_BalloonLaunchTimer;
 	private bool m_AlreadyUsedBalloon;
 
@@ -1263,6 +1265,7 @@ public class RaycastCharacterController : MonoBehaviour
                             ForceSetCharacterState(CharacterState.FLYING_BALLOON);
                             m_BalloonState = FlyingBalloonState.e_Activating;
 
+                            m_ActiveBalloon = m_Invincible ? m_Balloon.m_InvincibleBalloon : m_Balloon.m_Balloon;
                             balloon.BlowUp();
 
                             ExitGravityField();
