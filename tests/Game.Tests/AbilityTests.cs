@@ -636,10 +636,12 @@ public class AbilityTests
         Play(player, 1.5f, states);
         float floatY = player.transform.position.y;
         bool open = balloon.IsEnabled;
+        Stage.States(player).IsInvincible = true;
         Stage.Hold(InputConstants.UP, true);
         Stage.Hold(InputConstants.RIGHT, true);
         Play(player, 1.5f, states);
         Vector3 flown = player.transform.position;
+        Stage.States(player).IsInvincible = false;
         Stage.Hold(InputConstants.UP, false);
         Stage.Hold(InputConstants.RIGHT, false);
         Stage.Hold(InputConstants.JUMP, false);

@@ -74,4 +74,21 @@ public class CameraTests
         WalkPast(player, 29f);
         AssertOffset(s_RigOffset, rig);
     }
+
+    [Fact]
+    public void LeavingOneTriggerInTheFrameTheNextIsEnteredTakesTheNext()
+    {
+        CameraFollow4 rig;
+        GameObject player = WalkingPlayer(out rig);
+        Vector3 first = new Vector3(0f, 3f, -6f);
+        Vector3 second = new Vector3(0f, 5f, -4f);
+        // 0.7 apart, the player's width: it leaves the first in the frame it enters the second.
+        Stage.CameraTrigger(10f, 14f, Stage.CameraProperties(first));
+        Stage.CameraTrigger(14.7f, 20f, Stage.CameraProperties(second));
+
+        WalkPast(player, 11f);
+        AssertOffset(first, rig);
+        WalkPast(player, 16f);
+        AssertOffset(second, rig);
+    }
 }

@@ -112,6 +112,12 @@ public class InteractionTests
         Assert.True(player.transform.position.x > 0.5f, "the player walks again");
         Assert.Equal(1, onEvent.m_Count);
         Assert.Equal(0, elsewhere.m_Count);
+
+        Stage.Hold(InputConstants.RIGHT, false);
+        Walk(InputConstants.LEFT, () => player.transform.position.x < 0f);
+        Press(InputConstants.INTERACT);
+        Assert.True(popup.IsOpen());
+        Assert.False(zone.PlayerCanStopInteraction, "a second talk holds the player too");
     }
 
     [Fact]
@@ -230,6 +236,24 @@ public class InteractionTests
         Assert.Equal(0f, player.transform.position.x, 3);
         EngineHost.RunSeconds(0.2f);
         Assert.Equal("Ending", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void SwitchSceneAfterDialogueWithNoDelayLoadsItsSceneAsTheDialogueEnds()
+    {
+        EngineHost.Reset();
+        EngineHost.RegisterScene("Ending", () => new GameObject("Credits"));
+        Level();
+        UILabel label;
+        UISprite speaker;
+        DialoguePopup(out label, out speaker);
+        InteractiveObject zone = Zone("Elder", 0f, true);
+        zone.gameObject.AddComponent<InteractiveDialogue>().m_Dialogue = DialoguerDialogues.Temp;
+        zone.gameObject.AddComponent<SwitchSceneAfterDialogue>().m_SceneToSwitchTo = "Ending";
+        EngineHost.Run(5, Frame);
+
+        Press(InputConstants.INTERACT);
+        EventBusTests.RunUntil(() => Application.loadedLevelName == "Ending", 10f);
     }
 
     [Fact]

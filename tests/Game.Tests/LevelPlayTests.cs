@@ -262,6 +262,23 @@ public class LevelPlayTests : IDisposable
     }
 
     [Fact]
+    public void TouchingASquashingWallAndAnotherWithRoomBetweenThemForTheFeetSquashesNothing()
+    {
+        Fresh();
+        Stage.Managers();
+        Stage.Ground(-20f, 20f, 0f);
+        List<GameEventType> events = Listen(GameEventType.e_PlayerHit, GameEventType.e_PlayerDied);
+        Stage.Ground(-2f, -0.35f, 3f, 3f);
+        Stage.Ground(0.35f, 2f, 3f, 3f).tag = TagConstants.SQUASHING;
+        GameObject player = Stage.Player(Vector3.zero, Hazards);
+
+        EngineHost.RunSeconds(2f, Frame);
+
+        Assert.Empty(events);
+        Assert.Equal(3, player.GetComponent<PlayerHealth>().Health);
+    }
+
+    [Fact]
     public void ReachingTheFinishLineBeatsTheStageUnlocksTheNextSavesAndLoadsTheWorldMap()
     {
         Fresh();
@@ -402,6 +419,10 @@ public class LevelPlayTests : IDisposable
         AudioSource source = speaker.AddComponent<AudioSource>();
         source.volume = 0.8f;
         CustomAudioSource sounds = speaker.AddComponent<CustomAudioSource>();
+        GameObject unfaded = new GameObject("Unfaded");
+        unfaded.AddComponent<AudioSource>().volume = 0.8f;
+        CustomAudioSource instant = unfaded.AddComponent<CustomAudioSource>();
+        instant.m_FadeInTime = 0f;
         AudioClip shot = Clip("Shot", 0.5f);
         AudioClip loop = Clip("Loop", 1f);
         EngineHost.Step(Frame);
@@ -409,8 +430,12 @@ public class LevelPlayTests : IDisposable
         sounds.PlayOneShot(shot);
         sounds.Play(loop, true);
         AudioSource loopSource = Array.Find(speaker.GetComponents<AudioSource>(), s => s.clip == loop);
+        instant.Play(loop, true);
+        instant.PlayOneShot(shot);
+        instant.Play(shot, false);
         EngineHost.RunSeconds(0.15f, Frame);
         float fadingIn = loopSource.volume;
+        float unfadedVolume = Array.Find(unfaded.GetComponents<AudioSource>(), s => s.clip == loop).volume;
         EngineHost.RunSeconds(0.5f, Frame);
         bool shotOver = !sounds.IsPlaying(shot);
         float fadedIn = loopSource.volume;
@@ -426,6 +451,7 @@ public class LevelPlayTests : IDisposable
         EngineHost.RunSeconds(0.5f, Frame);
 
         Assert.InRange(fadingIn, 0.2f, 0.6f);
+        Assert.Equal(0.8f, unfadedVolume, 3);
         Assert.Equal(0.8f, fadedIn, 3);
         Assert.Equal(new[] { true, true, true, true }, new[] { shotOver, looping, paused, resumed });
         Assert.False(loopSource.isPlaying);

@@ -25,4 +25,21 @@ public class ObjectPoolTests
         Assert.Same(first, again);
         Assert.Equal(2, pool.transform.childCount);
     }
+
+    [Fact]
+    public void InstancesPreparedAfterTheFirstFrameAreFreeAtOnce()
+    {
+        EngineHost.Reset();
+        ObjectPool pool = new GameObject("ObjectPool").AddComponent<ObjectPool>();
+        var prefab = new GameObject("Smoke");
+        EngineHost.Step(0.02f);
+
+        pool.RegisterPrefab(prefab, 2);
+        EngineHost.Step(0.02f);
+        GameObject first = pool.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+
+        Assert.Equal(2, pool.transform.childCount);
+        Assert.Same(pool.transform, first.transform.parent);
+        Assert.False(pool.transform.GetChild(1).gameObject.activeSelf);
+    }
 }

@@ -212,6 +212,10 @@ public class PlatformTests
         EngineHost.RunSeconds(0.8f);
         Assert.False(held.collider.enabled);
         Assert.True(stander.transform.position.y < 0f, "once activated it vanishes");
+        held.IsActive = false;
+        EngineHost.RunSeconds(4f);
+        Assert.Equal(1f, held.renderer.material.color.a);
+        Assert.Equal(2000, held.renderer.material.renderQueue);
     }
 
     // A disappearing platform 2 wide with its top at 0, solid for 1 s and gone for 1 s.
