@@ -35,15 +35,15 @@ public class EyeBlinking : MonoBehaviour
 		if(m_IsSleeping || m_IsBlinking || m_IsOpening)
 		{
 			float sc1 = m_IsSleeping ? m_SleepScale : 0.0f;
-			float sc2 = m_IsBlinking ? 0.0f : m_OpenScale;
-			float sc3 = m_IsBlinking ? m_OpenScale : 0.0f;
+			float toScale = m_IsBlinking ? 0.0f : m_OpenScale;
+			float fromScale = m_IsBlinking ? m_OpenScale : 0.0f;
 			float t = Mathf.Clamp(m_Timer, 0.0f, m_BlinkingTime);
-			// tt runs from 0 to 1 as the timer counts down. Example: blinking time 0.2 and timer
-			// 0.05 give tt 0.75.
-			float tt = Mathf.Clamp01(t / m_BlinkingTime);
-			tt = 1 - tt;
+			// progress runs from 0 to 1 as the timer counts down. Example: blinking time 0.2 and timer
+			// 0.05 give progress 0.75.
+			float progress = Mathf.Clamp01(t / m_BlinkingTime);
+			progress = 1 - progress;
 			Vector3 localScale = transform.localScale;
-			localScale.y = Mathf.Lerp(sc3, sc2, tt);
+			localScale.y = Mathf.Lerp(fromScale, toScale, progress);
 			transform.localScale = localScale;
 		}
 
