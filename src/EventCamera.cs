@@ -78,9 +78,9 @@ public class EventCamera : MonoBehaviour {
 
 			// Cosine ease: t=1 gives 0 (origin) and t=0 gives 1 (target), so the pan starts and
 			// ends slowly.
-			float t2 = (Mathf.Cos(t * Mathf.PI) + 1) * .5f;
+			float eased = (Mathf.Cos(t * Mathf.PI) + 1) * .5f;
 
-			m_CameraFollow.transform.position = Vector3.Lerp(m_OriginPosition, m_TargetPosition, t2);
+			m_CameraFollow.transform.position = Vector3.Lerp(m_OriginPosition, m_TargetPosition, eased);
 
 			// Three phases: pan to target, hold there for m_TargetTime, pan back to
 			// m_InitialPosition; ending the last phase releases the game.
