@@ -270,12 +270,12 @@ public class Balloon : MonoBehaviour
 			}
 			
 			// Ray runs from the character up to the top of the balloon's bounds.
-			RaycastHit[] hitsh = Physics.RaycastAll(m_Controller.transform.position, m_Controller.transform.up, (transform.position + transform.up * collider.bounds.size.y * 0.5f - m_Controller.transform.position).magnitude, m_CollisionLayer);
-			if(hitsh.Length > 0)
+			RaycastHit[] hitsBelowBalloon = Physics.RaycastAll(m_Controller.transform.position, m_Controller.transform.up, (transform.position + transform.up * collider.bounds.size.y * 0.5f - m_Controller.transform.position).magnitude, m_CollisionLayer);
+			if(hitsBelowBalloon.Length > 0)
 			{
 				bool isSomethingBelow = false;
 				float minDist = float.PositiveInfinity;
-				foreach(RaycastHit hit in hitsh)
+				foreach(RaycastHit hit in hitsBelowBalloon)
 				{
 					// The balloon's own collider is skipped; anything else between the character
 					// and the balloon top counts.
