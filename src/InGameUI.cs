@@ -32,8 +32,8 @@ public class InGameUI : MonoBehaviour {
     public Score score;
     public GameObject[] star;
 
-    private bool _win;
-    private float x;
+    private bool hasWon;
+    private float pressX;
     // For Vibration Toggling
     private bool vibrate;
     TweenScale tweenScaleLevelSelect02;
@@ -45,8 +45,8 @@ public class InGameUI : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        _win = false;
-        x = 0;
+        hasWon = false;
+        pressX = 0;
         // Every overlay starts invisible at 0.8 scale. The level-select scale tweens take 1 s, but
         // their alpha is already 0.
         TweenAlpha.Begin( optionsPanel, 0f, 0f );
@@ -111,15 +111,15 @@ public class InGameUI : MonoBehaviour {
             // 3 only.
             if(Input.GetMouseButtonDown(0))
             {
-                x = Input.mousePosition.x;
+                pressX = Input.mousePosition.x;
             }
             if(Input.GetMouseButtonUp(0))
             {
-                if(Input.mousePosition.x - x < -10)
+                if(Input.mousePosition.x - pressX < -10)
                 {
                     ChangeScreen();
                 }
-                if(Input.mousePosition.x - x > 10)
+                if(Input.mousePosition.x - pressX > 10)
                 {
                     if (currentState == State.LEVEL_SELECT_02)
                     {
@@ -210,7 +210,7 @@ public class InGameUI : MonoBehaviour {
             case State.LEVEL_SELECT_01:
                 // After a win, backing out of level select returns to the win screen instead of
                 // options.
-                if( _win )
+                if( hasWon )
                 {
                     Hide( ref levelSelectPanel01 );
                     Show( ref levelBeatenPanel );
@@ -224,7 +224,7 @@ public class InGameUI : MonoBehaviour {
                 }
                 break;
             case State.LEVEL_SELECT_02:
-                if( _win )
+                if( hasWon )
                 {
                     Hide( ref levelSelectPanel02 );
                     Show( ref levelBeatenPanel );
@@ -238,7 +238,7 @@ public class InGameUI : MonoBehaviour {
                 }
                 break;
             case State.LEVEL_SELECT_03:
-                if( _win )
+                if( hasWon )
                 {
                     Hide( ref levelSelectPanel03 );
                     Show( ref levelBeatenPanel );
@@ -323,8 +323,8 @@ public class InGameUI : MonoBehaviour {
 
     public void ShowWinScreen()
     {
-        // _win routes later Back presses from level select to this screen.
-        _win = true;
+        // hasWon routes later Back presses from level select to this screen.
+        hasWon = true;
         currentState = State.WIN_SCREEN;
         winScore.text = score.collectedCoins + "/" + score.coinSum;
         // Four seconds are added to TimeLeft before the time text is built, so the shown time
