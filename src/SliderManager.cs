@@ -141,25 +141,25 @@ public class SliderManager : MonoBehaviour
 		
 		if(m_UseSteps)
 		{
-			float val = m_MinX;
+			float nearestStepX = m_MinX;
 			
-			float tempx = val;
+			float stepX = nearestStepX;
 			float dist = float.PositiveInfinity;
 			
 			// Picks the nearest step position, keeping the lower one on a tie. With steps of 25
 			// from 0, x = 40 snaps to 50.
 			for(int i = 0; i <= m_NumberOfSteps; ++i)
 			{		
-				if(Mathf.Abs(tempx - temp.x) < dist)
+				if(Mathf.Abs(stepX - temp.x) < dist)
 				{
-					dist = Mathf.Abs(tempx - temp.x);
-					val = tempx;
+					dist = Mathf.Abs(stepX - temp.x);
+					nearestStepX = stepX;
 				}
 				
-				tempx += m_StepAmount;	
+				stepX += m_StepAmount;	
 			}
 			
-			temp.x = val;
+			temp.x = nearestStepX;
 		}
 		
 		transform.localPosition = temp;
