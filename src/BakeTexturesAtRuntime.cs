@@ -12,7 +12,7 @@ public class BakeTexturesAtRuntime : MonoBehaviour
         if (GUILayout.Button("Combine textures & build combined mesh"))
         {
             // Both bakers must be on target.
-            MB2_MeshBaker mom = target.GetComponent<MB2_MeshBaker>();
+            MB2_MeshBaker meshBaker = target.GetComponent<MB2_MeshBaker>();
             MB2_TextureBaker texBaker = target.GetComponent<MB2_TextureBaker>();
             // A fresh results asset is made on every click, so atlases from earlier clicks are not
             // reused.
@@ -26,12 +26,12 @@ public class BakeTexturesAtRuntime : MonoBehaviour
             elapsedTime = Time.realtimeSinceStartup - t;
             // The mesh is cleared before adding so that objects from an earlier click are not
             // combined twice.
-            mom.ClearMesh();
+            meshBaker.ClearMesh();
             // Hand over the new atlas results before adding objects, so the mesh uses the new
             // atlas.
-            mom.textureBakeResults = texBaker.textureBakeResults;
-            mom.AddDeleteGameObjects(texBaker.GetObjectsToCombine().ToArray(), null, true, false);
-            mom.Apply();
+            meshBaker.textureBakeResults = texBaker.textureBakeResults;
+            meshBaker.AddDeleteGameObjects(texBaker.GetObjectsToCombine().ToArray(), null, true, false);
+            meshBaker.Apply();
         }
     }
 }
