@@ -99,8 +99,8 @@ public class EnemyBounceAndFallOld : RaycastCharacterController, IEnemy
 
 		if (hitBox != null)
 		{
-			MonoBehaviour beh = hitBox.Hero;
-			if (beh != null)
+			MonoBehaviour hero = hitBox.Hero;
+			if (hero != null)
 			{
 				if(!hitBox.m_VehicleHitBox)
 				{
@@ -108,31 +108,31 @@ public class EnemyBounceAndFallOld : RaycastCharacterController, IEnemy
 					Vector3 myPosition = transform.position;
 					// A vertical gap over 0.5 counts as above or below, otherwise as a side hit:
 					// closest point 0.7 above centre is above, 0.3 is a side.
-					bool above = Mathf.Abs(closestPoint.y - myPosition.y) > 0.5f;
-					if(above)
+					bool hasCollidedVertically = Mathf.Abs(closestPoint.y - myPosition.y) > 0.5f;
+					if(hasCollidedVertically)
 					{
 						if(closestPoint.y > myPosition.y)
 						{
 							//above
-							if(beh is RaycastCharacterController)
+							if(hero is RaycastCharacterController)
 							{
-								CollidesFromAbove((RaycastCharacterController)beh, hitBox);
+								CollidesFromAbove((RaycastCharacterController)hero, hitBox);
 							}
 						}
 						else
 						{
 							//below
-							if(beh is RaycastCharacterController)
+							if(hero is RaycastCharacterController)
 							{
-								CollidesFromBelow((RaycastCharacterController)beh, hitBox);
+								CollidesFromBelow((RaycastCharacterController)hero, hitBox);
 							}
 						}
 					}
 					else
 					{
-						if(beh is RaycastCharacterController)
+						if(hero is RaycastCharacterController)
 						{
-							CollidesWithSides((RaycastCharacterController)beh, hitBox);
+							CollidesWithSides((RaycastCharacterController)hero, hitBox);
 						}
 					}
 				}
@@ -145,7 +145,7 @@ public class EnemyBounceAndFallOld : RaycastCharacterController, IEnemy
 					else
 					{
 						// Mathf.Sign returns 1 for zero, so equal x still gives a direction.
-						hitBox.Damage(m_DamageAmount, Mathf.Sign(transform.position.x - beh.transform.position.x));
+						hitBox.Damage(m_DamageAmount, Mathf.Sign(transform.position.x - hero.transform.position.x));
 					}
 				}
 			}
@@ -351,12 +351,12 @@ public class EnemyBounceAndFallOld : RaycastCharacterController, IEnemy
 	{
 		if (other != null)
 		{												
-			MonoBehaviour beh = other.Hero;
-			if(beh != null)
+			MonoBehaviour hero = other.Hero;
+			if(hero != null)
 			{
-				if(beh is RaycastCharacterController)
+				if(hero is RaycastCharacterController)
 				{
-					KillFromAbove((RaycastCharacterController)beh);
+					KillFromAbove((RaycastCharacterController)hero);
 				}
 			}
 		}
