@@ -138,13 +138,13 @@ namespace UnityEngine
         // How far the body's boxes can go along one axis before meeting a solid box.
         static float Sweep(List<Shape> mine, List<Shape> shapes, Rigidbody body, int axis, float d, ref Shape blocked, ref Shape blockedBy)
         {
-            int a1 = (axis + 1) % 3, a2 = (axis + 2) % 3;
+            int otherAxis1 = (axis + 1) % 3, otherAxis2 = (axis + 2) % 3;
             foreach (Shape m in mine)
                 foreach (Shape o in shapes)
                 {
                     if (!Blocks(m, o, body)) continue;
-                    if (m.max[a1] <= o.min[a1] + Slop || m.min[a1] >= o.max[a1] - Slop) continue;
-                    if (m.max[a2] <= o.min[a2] + Slop || m.min[a2] >= o.max[a2] - Slop) continue;
+                    if (m.max[otherAxis1] <= o.min[otherAxis1] + Slop || m.min[otherAxis1] >= o.max[otherAxis1] - Slop) continue;
+                    if (m.max[otherAxis2] <= o.min[otherAxis2] + Slop || m.min[otherAxis2] >= o.max[otherAxis2] - Slop) continue;
                     float gap = d > 0f ? o.min[axis] - m.max[axis] : m.min[axis] - o.max[axis];
                     if (gap < -Tolerance) continue;
                     float limit = Mathf.Max(gap, 0f);
