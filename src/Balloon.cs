@@ -98,10 +98,10 @@ public class Balloon : MonoBehaviour
 		
 		m_Renderer = GetComponent<Renderer>();
 		
-		m_Controller = (MonoBehaviour)GetComponentInParent<RaycastCharacterController>();
+		m_Controller = GetComponentInParent<RaycastCharacterController>();
 		
 		if(m_Controller == null)
-			m_Controller = (MonoBehaviour)GetComponentInParent<NewRaycastCharacterController>();
+			m_Controller = GetComponentInParent<NewRaycastCharacterController>();
 		
 		m_RaycastCollider = new RaycastCollider();
 		m_RaycastCollider.direction = RC_Direction.BALLOON;

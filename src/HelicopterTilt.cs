@@ -82,7 +82,7 @@ public class HelicopterTilt : MonoBehaviour
         }
         else
         {
-            horizontalTilt *= Mathf.Sign((float) m_Helicopter.CurrentDirection);
+            horizontalTilt *= Mathf.Sign(m_Helicopter.CurrentDirection);
         }
 
         if (m_TurnEffectTimer > 0f)
@@ -105,7 +105,7 @@ public class HelicopterTilt : MonoBehaviour
         float xWaveTilt = m_MaxWaveTilt.x * m_Helicopter.WaveVelocity.x / m_Helicopter.m_HelicopterDetails.m_WaveSpeed.x;
         float yWaveTilt = m_MaxWaveTilt.y * m_Helicopter.WaveVelocity.y / m_Helicopter.m_HelicopterDetails.m_WaveSpeed.y;
         
-        xWaveTilt *= Mathf.Sign((float) m_Helicopter.CurrentDirection);
+        xWaveTilt *= Mathf.Sign(m_Helicopter.CurrentDirection);
 
         m_TargetTilt += xWaveTilt - yWaveTilt;
     }

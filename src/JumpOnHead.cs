@@ -16,7 +16,7 @@ public class JumpOnHead : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        HitBox hero = other.gameObject.GetComponent<HitBox>() as HitBox; 
+        HitBox hero = other.gameObject.GetComponent<HitBox>(); 
         if (hero != null)
         {
             // Passes this trigger's own collider, whereas KillFromAbove below passes the hero's

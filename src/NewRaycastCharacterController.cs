@@ -606,7 +606,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		}
 		// Each trigger sits at its group's mean offset, moved half the longest ray outward. Empty
 		// head or feet arrays, or no left or right side rays, divide by zero here.
-		zero /= (float)m_FeetColliders.Length;
+		zero /= m_FeetColliders.Length;
 		zero.y -= num * 0.5f;
 		m_FeetTrigger.Offset = zero;
 		m_HeadTrigger = base.gameObject.AddComponent<RaycastColliderActivationTrigger>();
@@ -624,7 +624,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 				num = headCollider.distance;
 			}
 		}
-		zero /= (float)m_HeadColliders.Length;
+		zero /= m_HeadColliders.Length;
 		zero.y += num * 0.5f;
 		m_HeadTrigger.Offset = zero;
 		m_LeftTrigger = base.gameObject.AddComponent<RaycastColliderActivationTrigger>();
@@ -647,7 +647,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 				}
 			}
 		}
-		zero /= (float)num2;
+		zero /= num2;
 		zero.x -= num * 0.5f;
 		m_LeftTrigger.Offset = zero;
 		m_RightTrigger = base.gameObject.AddComponent<RaycastColliderActivationTrigger>();
@@ -670,7 +670,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 				}
 			}
 		}
-		zero /= (float)num2;
+		zero /= num2;
 		zero.x += num * 0.5f;
 		m_RightTrigger.Offset = zero;
 		IncludeClimbables = true;
@@ -1315,7 +1315,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		// grounded foot the normal angle is kept as is.
 		if (num3 > 0)
 		{
-			m_SlopeValue /= (float)num3;
+			m_SlopeValue /= num3;
 		}
 	}
 
@@ -1472,7 +1472,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 					if (num != 0)
 					{
 						lhs3 /= num;
-						vector = (float)(-CurrentDirection) * lhs3;
+						vector = -CurrentDirection * lhs3;
 						// On an edge or in the air, the wall being faced becomes the new floor
 						// only when the CollisionManager says that wall faces up.
 						if ((CurrentDirection == 1 && m_CollisionManager.RightWallFacesUp) || (CurrentDirection == -1 && m_CollisionManager.LeftWallFacesUp))

@@ -16,7 +16,7 @@ public class Projectile : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter(Collider other) {
-		HitBox health = other.gameObject.GetComponent<HitBox>() as HitBox;
+		HitBox health = other.gameObject.GetComponent<HitBox>();
 		
 		if (health != null) {
             // Direction is 1 when the projectile is right of the target or level with it,

@@ -90,7 +90,7 @@ public class Vehicle : MonoBehaviour
 			// and cleared when it goes.
 			if(m_HitBox != null && m_HitBox.Hero == null)
 			{
-				m_HitBox.Hero = Controller as NewRaycastCharacterController;
+				m_HitBox.Hero = Controller;
 			}
 			if(m_DriverStateManager == null)
 			{
