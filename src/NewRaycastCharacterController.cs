@@ -466,8 +466,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		m_FeetLargestOffset = float.NegativeInfinity;
 		if (m_FeetColliders != null)
 		{
-			RaycastCollider[] feetColliders = m_FeetColliders;
-			foreach (RaycastCollider feetCollider in feetColliders)
+			foreach (RaycastCollider feetCollider in m_FeetColliders)
 			{
 				if (feetCollider.transform == null)
 				{
@@ -497,8 +496,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		m_HeadLargestOffset = float.NegativeInfinity;
 		if (m_HeadColliders != null)
 		{
-			RaycastCollider[] headColliders = m_HeadColliders;
-			foreach (RaycastCollider headCollider in headColliders)
+			foreach (RaycastCollider headCollider in m_HeadColliders)
 			{
 				if (headCollider.transform == null)
 				{
@@ -531,8 +529,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		// only seeds the search.
 		float[] array = new float[2] { -9999f, -9999f };
 		m_HighestSideColliders = new RaycastCollider[2];
-		RaycastCollider[] sideColliders = m_SideColliders;
-		foreach (RaycastCollider sideCollider in sideColliders)
+		foreach (RaycastCollider sideCollider in m_SideColliders)
 		{
 			if (sideCollider.transform == null)
 			{
@@ -595,8 +592,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		m_FeetTrigger.Radius = 1f;
 		Vector3 zero = Vector3.zero;
 		float num = 0f;
-		RaycastCollider[] feetColliders = m_FeetColliders;
-		foreach (RaycastCollider feetCollider in feetColliders)
+		foreach (RaycastCollider feetCollider in m_FeetColliders)
 		{
 			zero += feetCollider.offset;
 			if (num < feetCollider.distance)
@@ -615,8 +611,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		m_HeadTrigger.Radius = 1f;
 		zero = Vector3.zero;
 		num = 0f;
-		RaycastCollider[] headColliders = m_HeadColliders;
-		foreach (RaycastCollider headCollider in headColliders)
+		foreach (RaycastCollider headCollider in m_HeadColliders)
 		{
 			zero += headCollider.offset;
 			if (num < headCollider.distance)
@@ -634,8 +629,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		zero = Vector3.zero;
 		num = 0f;
 		int num2 = 0;
-		RaycastCollider[] sideColliders = m_SideColliders;
-		foreach (RaycastCollider sideCollider in sideColliders)
+		foreach (RaycastCollider sideCollider in m_SideColliders)
 		{
 			if (sideCollider.direction == RC_Direction.LEFT)
 			{
@@ -657,8 +651,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		zero = Vector3.zero;
 		num = 0f;
 		num2 = 0;
-		RaycastCollider[] sideColliders2 = m_SideColliders;
-		foreach (RaycastCollider sideCollider in sideColliders2)
+		foreach (RaycastCollider sideCollider in m_SideColliders)
 		{
 			if (sideCollider.direction == RC_Direction.RIGHT)
 			{
@@ -712,8 +705,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 	{
 		if (m_FeetColliders != null)
 		{
-			RaycastCollider[] feetColliders = m_FeetColliders;
-			foreach (RaycastCollider feetCollider in feetColliders)
+			foreach (RaycastCollider feetCollider in m_FeetColliders)
 			{
 				if (feetCollider.transform == null)
 				{
@@ -724,8 +716,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		}
 		if (m_HeadColliders != null)
 		{
-			RaycastCollider[] headColliders = m_HeadColliders;
-			foreach (RaycastCollider headCollider in headColliders)
+			foreach (RaycastCollider headCollider in m_HeadColliders)
 			{
 				if (headCollider.transform == null)
 				{
@@ -736,8 +727,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		}
 		if (m_SideColliders != null)
 		{
-			RaycastCollider[] sideColliders = m_SideColliders;
-			foreach (RaycastCollider sideCollider in sideColliders)
+			foreach (RaycastCollider sideCollider in m_SideColliders)
 			{
 				if (sideCollider.transform == null)
 				{
@@ -1031,8 +1021,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		m_CheckFeet = false;
 		m_CheckLeft = false;
 		m_CheckRight = false;
-		RaycastHit[] array2 = array;
-		foreach (RaycastHit raycastHit in array2)
+		foreach (RaycastHit raycastHit in array)
 		{
 			if (CheckIfColliderIsChild(raycastHit.collider))
 			{
@@ -1510,16 +1499,14 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 		float maxDistance = vector.magnitude;
 		vector.Normalize();
 		RaycastHit[] array = Physics.RaycastAll(m_PreviousPosition, vector, maxDistance, m_HeroTriggerLayerMask);
-		RaycastHit[] array2 = array;
-		foreach (RaycastHit raycastHit in array2)
+		foreach (RaycastHit raycastHit in array)
 		{
 			// Every trigger on the hero trigger layer must have a HeroTrigger registered in
 			// ColliderObjectsManager.
 			ColliderObjectsManager.Instance.GetColliderComponent<HeroTrigger>(raycastHit.collider).EnterTrigger(this);
 		}
 		array = Physics.RaycastAll(m_Transform.position, -vector, maxDistance, m_HeroTriggerLayerMask);
-		array2 = array;
-		foreach (RaycastHit raycastHit2 in array2)
+		foreach (RaycastHit raycastHit2 in array)
 		{
 			ColliderObjectsManager.Instance.GetColliderComponent<HeroTrigger>(raycastHit2.collider).ExitTrigger(this);
 		}
@@ -1534,8 +1521,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 			{
 				mask |= m_SpecialColliderLayerMask;
 			}
-			RaycastCollider[] feetColliders = m_FeetColliders;
-			foreach (RaycastCollider raycastCollider in feetColliders)
+			foreach (RaycastCollider raycastCollider in m_FeetColliders)
 			{
 				if (raycastCollider.IsColliding(mask, offset))
 				{
@@ -1548,20 +1534,17 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 
 	public void SwitchColliders()
 	{
-		RaycastCollider[] headColliders = m_HeadColliders;
-		foreach (RaycastCollider raycastCollider in headColliders)
+		foreach (RaycastCollider raycastCollider in m_HeadColliders)
 		{
 			// Facing changes mirror every ray's x offset and swap left and right, so the highest
 			// side slots are swapped too.
 			raycastCollider.offset = new Vector3(raycastCollider.offset.x * -1f, raycastCollider.offset.y, raycastCollider.offset.z);
 		}
-		headColliders = m_FeetColliders;
-		foreach (RaycastCollider raycastCollider2 in headColliders)
+		foreach (RaycastCollider raycastCollider2 in m_FeetColliders)
 		{
 			raycastCollider2.offset = new Vector3(raycastCollider2.offset.x * -1f, raycastCollider2.offset.y, raycastCollider2.offset.z);
 		}
-		headColliders = m_SideColliders;
-		foreach (RaycastCollider raycastCollider3 in headColliders)
+		foreach (RaycastCollider raycastCollider3 in m_SideColliders)
 		{
 			raycastCollider3.offset = new Vector3(raycastCollider3.offset.x * -1f, raycastCollider3.offset.y, raycastCollider3.offset.z);
 			if (raycastCollider3.direction == RC_Direction.LEFT)
@@ -1584,8 +1567,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 
 	public void ChangeColliderHeights(float heightMultiplier, float ignoredHeight, bool reduceHeight)
 	{
-		RaycastCollider[] headColliders = m_HeadColliders;
-		foreach (RaycastCollider headCollider in headColliders)
+		foreach (RaycastCollider headCollider in m_HeadColliders)
 		{
 			if (reduceHeight)
 			{
@@ -1625,8 +1607,7 @@ public class NewRaycastCharacterController : ComponentCacheHandler
 
 	public bool CheckIfColliderIsChild(Collider otherCollider)
 	{
-		Collider[] colliders = m_Colliders;
-		foreach (Collider collider in colliders)
+		foreach (Collider collider in m_Colliders)
 		{
 			if (collider == otherCollider)
 			{
