@@ -68,8 +68,7 @@ public class EventCamera : MonoBehaviour {
 			}
 			else
 			{
-				float ft = FrameTimeManager.FrameTime;
-				m_Timer -= ft;
+				m_Timer -= FrameTimeManager.FrameTime;
 			}
 
 			float t = m_Timer / m_Duration;
