@@ -34,7 +34,6 @@ public class EyeBlinking : MonoBehaviour
 		m_Timer -= FrameTimeManager.FrameTime;
 		if(m_IsSleeping || m_IsBlinking || m_IsOpening)
 		{
-			float sc1 = m_IsSleeping ? m_SleepScale : 0.0f;
 			float toScale = m_IsBlinking ? 0.0f : m_OpenScale;
 			float fromScale = m_IsBlinking ? m_OpenScale : 0.0f;
 			float t = Mathf.Clamp(m_Timer, 0.0f, m_BlinkingTime);
