@@ -194,7 +194,7 @@ public class InvincibilityManager : MonoBehaviour {
                 m_AudioSource.PlayOneShot(m_InvincibilityDetails.m_InvincibleSound);
 
                 if (m_InvincibilityDetails.m_InvincibleParticlesPrefab != null) {
-                    m_InvincibilityDetails.m_InvincibleParticles = ObjectPool.Instance.Instantiate(m_InvincibilityDetails.m_InvincibleParticlesPrefab, transform.position, Quaternion.identity) as GameObject;
+                    m_InvincibilityDetails.m_InvincibleParticles = ObjectPool.Instance.Instantiate(m_InvincibilityDetails.m_InvincibleParticlesPrefab, transform.position, Quaternion.identity);
                     m_InvincibilityDetails.m_InvincibleParticles.SetActive(true);
                 }
 
@@ -209,7 +209,7 @@ public class InvincibilityManager : MonoBehaviour {
                     m_AudioSource.PlayOneShot(m_InvincibilityDetails.m_NormalSound);
 
                     if (m_InvincibilityDetails.m_NormalParticlesPrefab != null) {
-                        m_InvincibilityDetails.m_NormalParticles = ObjectPool.Instance.Instantiate(m_InvincibilityDetails.m_NormalParticlesPrefab, transform.position, Quaternion.identity) as GameObject;
+                        m_InvincibilityDetails.m_NormalParticles = ObjectPool.Instance.Instantiate(m_InvincibilityDetails.m_NormalParticlesPrefab, transform.position, Quaternion.identity);
                         m_InvincibilityDetails.m_NormalParticles.SetActive(true);
                     }
                 }
