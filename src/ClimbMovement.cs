@@ -268,7 +268,7 @@ public class ClimbMovement : BaseMovement{
 
 			//Set the player position back a bit so he is not stuck in the ladder
 			Vector3 position = m_Transform.position;
-			position -= (Vector3)(m_Transform.rotation * m_ClimbDetails.m_ClimbOffset);
+			position -= m_Transform.rotation * m_ClimbDetails.m_ClimbOffset;
 			// The move is deferred with SetPositionNextFrame, while the path below sets the
 			// position at once.
 			m_Controller.SetPositionNextFrame(position);
@@ -281,7 +281,7 @@ public class ClimbMovement : BaseMovement{
 			
 			//Set the player position back a bit so he is not stuck in the ladder
 			Vector3 position = m_Transform.position;
-			position -= (Vector3)(m_Transform.rotation * m_ClimbDetails.m_ClimbOffset);
+			position -= m_Transform.rotation * m_ClimbDetails.m_ClimbOffset;
 			m_Controller.SetPosition(position);
 		}
 		
@@ -401,7 +401,7 @@ public class ClimbMovement : BaseMovement{
 			//Set the player position up a bit to climb it
 			Vector3 position = m_Transform.position;
 			
-			position += (Vector3)(m_Transform.rotation * m_ClimbDetails.m_ClimbOffset);
+			position += m_Transform.rotation * m_ClimbDetails.m_ClimbOffset;
 
 			// The upward offset is applied only once, on the frame the up timer runs out, and IDLE
 			// stops a repeat.
