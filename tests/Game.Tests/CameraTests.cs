@@ -56,7 +56,7 @@ public class CameraTests
     }
 
     [Fact]
-    public void OverlappingTriggersHandOverToTheOneStillHeldWhenTheFirstIsLeft()
+    public void TriggersHandOverToTheOneStillHeldOrJustEnteredWhenTheFirstIsLeft()
     {
         CameraFollow4 rig;
         GameObject player = WalkingPlayer(out rig);
@@ -64,6 +64,9 @@ public class CameraTests
         Vector3 second = new Vector3(0f, 5f, -4f);
         Stage.CameraTrigger(10f, 20f, Stage.CameraProperties(first));
         Stage.CameraTrigger(14f, 28f, Stage.CameraProperties(second));
+        // 0.7 apart, the player's width: it leaves the first in the frame it enters the second.
+        Stage.CameraTrigger(40f, 44f, Stage.CameraProperties(first));
+        Stage.CameraTrigger(44.7f, 50f, Stage.CameraProperties(second));
 
         WalkPast(player, 11f);
         AssertOffset(first, rig);
@@ -73,22 +76,9 @@ public class CameraTests
         AssertOffset(second, rig);
         WalkPast(player, 29f);
         AssertOffset(s_RigOffset, rig);
-    }
-
-    [Fact]
-    public void LeavingOneTriggerInTheFrameTheNextIsEnteredTakesTheNext()
-    {
-        CameraFollow4 rig;
-        GameObject player = WalkingPlayer(out rig);
-        Vector3 first = new Vector3(0f, 3f, -6f);
-        Vector3 second = new Vector3(0f, 5f, -4f);
-        // 0.7 apart, the player's width: it leaves the first in the frame it enters the second.
-        Stage.CameraTrigger(10f, 14f, Stage.CameraProperties(first));
-        Stage.CameraTrigger(14.7f, 20f, Stage.CameraProperties(second));
-
-        WalkPast(player, 11f);
+        WalkPast(player, 41f);
         AssertOffset(first, rig);
-        WalkPast(player, 16f);
+        WalkPast(player, 46f);
         AssertOffset(second, rig);
     }
 }
