@@ -81,4 +81,22 @@ public class CameraTests
         WalkPast(player, 46f);
         AssertOffset(second, rig);
     }
+
+    [Fact]
+    public void TheAllInOnePlayerTakesTheTriggerItEntersInTheFrameItLeavesAnother()
+    {
+        EngineHost.Reset();
+        Stage.Managers();
+        Stage.Ground(-20f, 60f, 0f);
+        // 0.7 apart, the player's width, as above.
+        CameraChangeTrigger first = Stage.CameraTrigger(1f, 4f, Stage.CameraProperties(s_RigOffset));
+        CameraChangeTrigger second = Stage.CameraTrigger(4.7f, 10f, Stage.CameraProperties(s_RigOffset));
+        RaycastCharacterController controller = Stage.OldPlayer(Vector3.zero).GetComponent<RaycastCharacterController>();
+        Stage.Hold(InputConstants.RIGHT, true);
+
+        EventBusTests.RunUntil(() => controller.transform.position.x > 2f, 3f);
+        Assert.Same(first, controller.CameraTrigger);
+        EventBusTests.RunUntil(() => controller.transform.position.x > 6f, 3f);
+        Assert.Same(second, controller.CameraTrigger);
+    }
 }
