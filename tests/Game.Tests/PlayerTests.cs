@@ -134,6 +134,40 @@ public class PlayerTests
             CharacterState.JUMPING, CharacterState.AIRBORNE, CharacterState.FALLING, CharacterState.IDLE }, states);
     }
 
+    // Ledge tuning as the prefab's; the hang offset is taken facing right: 0.4 off the wall, 0.9 below the top.
+    [Fact]
+    public void AllInOnePlayerLeapsOffALedgeWhenJumpIsPressedHoldingAwayFromTheWall()
+    {
+        EngineHost.Reset();
+        GameData.Instance.ResetUnlockedAbilities();
+        Stage.Managers();
+        Stage.Ground(-20f, 40f, 0f);
+        Stage.Ground(3f, 6f, 3.5f, 3.5f);
+        GameObject player = Stage.OldPlayer(new Vector3(2.6f, 0f, 0f));
+        RaycastCharacterController controller = player.GetComponent<RaycastCharacterController>();
+        controller.ledgeHanging.edgeDetectionOffset = new Vector2(0f, 0.6f);
+        controller.ledgeHanging.autoGrab = true;
+        controller.ledgeHanging.hangOffset = new Vector3(-0.4f, -0.9f, 0f);
+        controller.ledgeHanging.transitionTime = 0.2f;
+        Func<CharacterState> state = () => controller.State;
+        List<CharacterState> states = new List<CharacterState>();
+        Play(0.2f, player.transform, state, states);
+
+        Stage.Hold(InputConstants.RIGHT, true);
+        Play(1.5f, player.transform, state, states, InputConstants.JUMP);
+        Vector3 hang = player.transform.position;
+        Stage.Hold(InputConstants.RIGHT, false);
+        Stage.Hold(InputConstants.LEFT, true);
+        float peak = Play(0.3f, player.transform, state, states, InputConstants.JUMP);
+
+        Assert.Equal(3f - 0.4f, hang.x, 2);
+        Assert.Equal(3.5f - 0.9f, hang.y, 2);
+        Assert.True(peak > hang.y + 0.5f, "leapt up");
+        Assert.True(player.transform.position.x < hang.x - 0.5f, "leapt away from the wall");
+        Assert.Equal(new[] { CharacterState.IDLE, CharacterState.JUMPING, CharacterState.AIRBORNE, CharacterState.FALLING,
+            CharacterState.LEDGE_HANGING, CharacterState.JUMPING, CharacterState.AIRBORNE }, states);
+    }
+
     [Fact]
     public void RaysStopThePlayerAtCeilingsAndWallsAndLetItWalkOffALedge()
     {
