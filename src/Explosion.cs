@@ -31,9 +31,8 @@ public class Explosion : MonoBehaviour
 	
 	private void Start()
 	{
-		bool alreadyRegistered = m_ObjectPool != null;
 		m_ObjectPool = ObjectPool.Instance;
-		if(m_ObjectPool != null && !alreadyRegistered)
+		if(m_ObjectPool != null)
 		{
 			// Pre-registers 10 instances of the effect with the pool.
 			m_ObjectPool.RegisterPrefab(m_ExplosionEffect, 10);
