@@ -75,7 +75,7 @@ public class FlyingMovement : BaseMovement
 	
 	protected override void OnEnterMovement()
 	{
-		m_ActiveBalloon = m_StateManager.IsInvincible ? m_Flying.m_InvincibleBalloon : m_Flying.m_Balloon;
+		m_ActiveBalloon = balloon;
 		balloon.BlowUp();
 		m_MinimumTimer = m_Flying.m_BallonMinimumTime;
 		
