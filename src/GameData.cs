@@ -703,13 +703,7 @@ public class GameData
 
         if (clothingType == "Head")
         {
-            foreach (GameObject face in GameObject.FindGameObjectsWithTag("Face"))
-            {
-                foreach (Renderer faceRenderer in face.GetComponentsInChildren<Renderer>(true))
-                {
-                    faceRenderer.enabled = true;
-                }
-            }
+            ShowFaces(true);
         }
 
         foreach (GameObject clothingElement in clothingElements)
@@ -742,15 +736,7 @@ public class GameData
                     {
                         // This hides every object tagged "Face" in the scene, not only those under
                         // this controller.
-                        GameObject[] faces = GameObject.FindGameObjectsWithTag("Face");
-
-                        foreach (GameObject face in faces)
-                        {
-                            foreach (Renderer faceRenderer in face.GetComponentsInChildren<Renderer>(true))
-                            {
-                                faceRenderer.enabled = false;
-                            }
-                        }
+                        ShowFaces(false);
                     }
                 }
                 //the clothing is the original so its material needs to be added and it has no number
@@ -773,13 +759,7 @@ public class GameData
 
         if (clothingType == "Head")
         {
-            foreach (GameObject face in GameObject.FindGameObjectsWithTag("Face"))
-            {
-                foreach (Renderer faceRenderer in face.GetComponentsInChildren<Renderer>(true))
-                {
-                    faceRenderer.enabled = true;
-                }
-            }
+            ShowFaces(true);
         }
 
         foreach (GameObject clothingElement in clothingElements)
@@ -805,15 +785,7 @@ public class GameData
                     //when the Happy Face is being worn the smiley face is displayed instead of the regular face
                     else if (clothingType == "Head" && m_ClothingWorn[clothingType] == "HappyFace")
                     {
-                        GameObject[] faces = GameObject.FindGameObjectsWithTag("Face");
-
-                        foreach (GameObject face in faces)
-                        {
-                            foreach (Renderer faceRenderer in face.GetComponentsInChildren<Renderer>(true))
-                            {
-                                faceRenderer.enabled = false;
-                            }
-                        }
+                        ShowFaces(false);
                     }
                 }
                 //the clothing is the original so its material needs to be added and it has no number
@@ -826,6 +798,18 @@ public class GameData
                 {
                     element.SetActive(false);
                 }
+            }
+        }
+    }
+
+    //Shows or hides the renderers of every object tagged "Face", so a face hidden for the Happy Face comes back
+    private static void ShowFaces(bool isVisible)
+    {
+        foreach (GameObject face in GameObject.FindGameObjectsWithTag("Face"))
+        {
+            foreach (Renderer faceRenderer in face.GetComponentsInChildren<Renderer>(true))
+            {
+                faceRenderer.enabled = isVisible;
             }
         }
     }
