@@ -28,25 +28,10 @@ public class CameraChangeTriggerManager : MonoBehaviour {
     private CameraChangeTrigger m_CameraTrigger; // the current camera trigger
 
     /// <summary>
-    /// Set when an enter or exit report is handled in a frame; every report is handled, and
-    /// Update clears it.
-    /// </summary>
-    private bool m_TriggerChangedThisUpdate; // if a camera trigger change was detected in the same frame
-
-    /// <summary>
     /// By default camera trigger change manager on.
     /// </summary>
 	void Start() {
         IsEnabled = true;
-    }
-
-    /// <summary>
-    /// Reset trigger changed flag in every update, so changes can be carried out in
-    /// future updates.
-    /// </summary>
-    void Update() {
-        // Relies on Update running before the trigger callbacks of the frame.
-        m_TriggerChangedThisUpdate = false;
     }
 
     /// <summary>
@@ -55,9 +40,6 @@ public class CameraChangeTriggerManager : MonoBehaviour {
     /// <param name="cameraTrigger">camera trigger potentially being changed</param>
     public void EnterPotentialCameraTrigger(CameraChangeTrigger cameraTrigger) {
         if (IsEnabled == true) {
-            // change has occurred during this frame
-            m_TriggerChangedThisUpdate = true;
-
             if (m_CameraTrigger == null) {
                 // With no current trigger the first one entered becomes current at once.
                 m_CameraTrigger = cameraTrigger;
@@ -78,9 +60,6 @@ public class CameraChangeTriggerManager : MonoBehaviour {
     /// <param name="cameraTrigger">camera trigger potentially being exited</param>
     public void ExitPotentialCameraTrigger(CameraChangeTrigger cameraTrigger) {
         if (IsEnabled == true) {
-            // change has occurred during this frame
-            m_TriggerChangedThisUpdate = true;
-
             // if what we're exiting is the current trigger
             if (m_CameraTrigger == cameraTrigger) {
                 // set current camera trigger
@@ -101,7 +80,7 @@ public class CameraChangeTriggerManager : MonoBehaviour {
     /// Set the camera trigger to null. This is used when the player enters a different camera game object (layer -?).
     /// </summary>
     public void ExitCameraTrigger() {
-        // Does not set ChangedCameraTrigger and ignores IsEnabled and the per-frame guard.
+        // Does not set ChangedCameraTrigger and ignores IsEnabled.
         m_CameraTrigger = null;
         m_PotentialCameraTrigger = null;
     }

@@ -124,7 +124,6 @@ public class RaycastCharacterController : MonoBehaviour
 	private CameraChangeTrigger m_PotentialCameraTrigger;
 	private CameraChangeTrigger m_CameraTrigger;
 	public bool ChangedCameraTrigger { get; set; }
-	private bool m_TriggerChangedThisUpdate;
 	public CameraChangeTrigger CameraTrigger { get { return m_CameraTrigger; } }
 
 	[HideInInspector]
@@ -1065,8 +1064,6 @@ public class RaycastCharacterController : MonoBehaviour
 	/// In the case of the ledge hang, this is taken care of in the UpdateAnimation function.</summary>
 	protected virtual void LateUpdate()
 	{
-		m_TriggerChangedThisUpdate = false;
-
 		if (m_LandingSoundDuration > 0)
 		{
 			m_LandingSoundDuration -= RealFrameTime;
@@ -4462,7 +4459,6 @@ public class RaycastCharacterController : MonoBehaviour
 	public void EnterPotentialCameraTrigger(CameraChangeTrigger cameraTrigger)
 	{
 		// Every enter or exit call is handled, also several in one update.
-		m_TriggerChangedThisUpdate = true;
 		if (m_CameraTrigger == null)
 		{
 			m_CameraTrigger = cameraTrigger;
@@ -4477,7 +4473,6 @@ public class RaycastCharacterController : MonoBehaviour
 
 	public void ExitPotentialCameraTrigger(CameraChangeTrigger cameraTrigger)
 	{
-		m_TriggerChangedThisUpdate = true;
 		if (m_CameraTrigger == cameraTrigger)
 		{
 			// Leaving the active trigger hands over to the one queued while inside it, or to
