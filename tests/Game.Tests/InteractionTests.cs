@@ -215,20 +215,7 @@ public class InteractionTests
     [Fact]
     public void SwitchSceneAfterDialogueHoldsThePlayerThenLoadsItsSceneOnceTheDelayAfterTheDialoguePasses()
     {
-        EngineHost.Reset();
-        EngineHost.RegisterScene("Ending", () => new GameObject("Credits"));
-        GameObject player = Level();
-        UILabel label;
-        UISprite speaker;
-        DialoguePopup(out label, out speaker);
-        InteractiveObject zone = Zone("Elder", 0f, true);
-        zone.gameObject.AddComponent<InteractiveDialogue>().m_Dialogue = DialoguerDialogues.Temp;
-        SwitchSceneAfterDialogue switchScene = zone.gameObject.AddComponent<SwitchSceneAfterDialogue>();
-        switchScene.m_SceneToSwitchTo = "Ending";
-        switchScene.m_DelayAfterDialogue = 1f;
-        EngineHost.Run(5, Frame);
-
-        Press(InputConstants.INTERACT);
+        GameObject player = TalkThenSwitchScene(1f);
         EventBusTests.RunUntil(() => Object.FindObjectOfType<DialogueManager>().ConversationIsFinished, 10f);
         Stage.Hold(InputConstants.RIGHT, true);
         EngineHost.RunSeconds(0.9f);
@@ -241,19 +228,28 @@ public class InteractionTests
     [Fact]
     public void SwitchSceneAfterDialogueWithNoDelayLoadsItsSceneAsTheDialogueEnds()
     {
+        TalkThenSwitchScene(0f);
+        EventBusTests.RunUntil(() => Application.loadedLevelName == "Ending", 10f);
+    }
+
+    // A level whose Elder talks and then switches to the scene "Ending" the delay after the talk;
+    // the player has just started the talk.
+    static GameObject TalkThenSwitchScene(float delay)
+    {
         EngineHost.Reset();
         EngineHost.RegisterScene("Ending", () => new GameObject("Credits"));
-        Level();
+        GameObject player = Level();
         UILabel label;
         UISprite speaker;
         DialoguePopup(out label, out speaker);
         InteractiveObject zone = Zone("Elder", 0f, true);
         zone.gameObject.AddComponent<InteractiveDialogue>().m_Dialogue = DialoguerDialogues.Temp;
-        zone.gameObject.AddComponent<SwitchSceneAfterDialogue>().m_SceneToSwitchTo = "Ending";
+        SwitchSceneAfterDialogue switchScene = zone.gameObject.AddComponent<SwitchSceneAfterDialogue>();
+        switchScene.m_SceneToSwitchTo = "Ending";
+        switchScene.m_DelayAfterDialogue = delay;
         EngineHost.Run(5, Frame);
-
         Press(InputConstants.INTERACT);
-        EventBusTests.RunUntil(() => Application.loadedLevelName == "Ending", 10f);
+        return player;
     }
 
     [Fact]
