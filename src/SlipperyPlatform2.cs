@@ -87,41 +87,30 @@ public class SlipperyPlatform2 : Platform
 	{
 		character.onSlipperyPlatform = true;
 
-		// While jumpingOutOfSlipperyPlatform is set, the character is only flagged and its current
-		// values are buffered; nothing is overridden.
+		// The current values are always buffered. While jumpingOutOfSlipperyPlatform is set, the
+		// character is only flagged; nothing is overridden.
+		m_PlayerJumpDragBuffers.Add(character.m_Jump.drag);
+		m_PlayerInvincibleJumpDragBuffers.Add(character.m_InvincibleJump.drag);
+		m_PlayerDragBuffers.Add(character.m_Movement.drag);
+		m_PlayerInvincibleDragBuffers.Add(character.m_InvincibleMovement.drag);
+		m_PlayerAccelerationBuffers.Add(character.m_Movement.acceleration);
+		m_PlayerInvincibleAccelerationBuffers.Add(character.m_InvincibleMovement.acceleration);
+		m_PlayerAnimateSpeedBuffers.Add(character.maxSpeedForIdle);
+
 		if(!character.jumpingOutOfSlipperyPlatform)
 		{
 			character.jumpHeight = m_PlayerJumpHeight;
-
-			m_PlayerJumpDragBuffers.Add(character.m_Jump.drag);
-			m_PlayerInvincibleJumpDragBuffers.Add(character.m_InvincibleJump.drag);
-			m_PlayerDragBuffers.Add(character.m_Movement.drag);
-			m_PlayerInvincibleDragBuffers.Add(character.m_InvincibleMovement.drag);
 
 			character.m_Jump.drag = drag;
 			character.m_InvincibleJump.drag = drag;
 						
 			character.jumpingOutOfSlipperyPlatform = false;
 			
-			m_PlayerAccelerationBuffers.Add(character.m_Movement.acceleration);
-			m_PlayerInvincibleAccelerationBuffers.Add(character.m_InvincibleMovement.acceleration);
-			
 			character.m_Movement.acceleration = acceleration;
 			character.m_InvincibleMovement.acceleration = acceleration;
 
 			//Change the speed for idle so that it always transitions to the walking state
-			m_PlayerAnimateSpeedBuffers.Add(character.maxSpeedForIdle);
 			character.maxSpeedForIdle = 0.1f;
-		}
-		else
-		{
-			m_PlayerJumpDragBuffers.Add(character.m_Jump.drag);
-			m_PlayerInvincibleJumpDragBuffers.Add(character.m_InvincibleJump.drag);
-			m_PlayerDragBuffers.Add(character.m_Movement.drag);
-			m_PlayerInvincibleDragBuffers.Add(character.m_InvincibleMovement.drag);
-			m_PlayerAccelerationBuffers.Add(character.m_Movement.acceleration);
-			m_PlayerInvincibleAccelerationBuffers.Add(character.m_InvincibleMovement.acceleration);
-			m_PlayerAnimateSpeedBuffers.Add(character.maxSpeedForIdle);
 		}
 	}
 
