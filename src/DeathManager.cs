@@ -189,13 +189,11 @@ public class DeathManager : MonoBehaviour
             m_PlayerCollisionManager.IsEnabled = false;
         }
 
-        // Audio: play the destroy sound.
+        // Audio: stop all sounds, then play the destroy sound.
         if (m_AudioSource != null)
         {
-            m_AudioSource.PlayOneShot(m_DeathSound);
-
-            // Audio: stop all sounds
             m_AudioSource.StopAllSounds();
+            m_AudioSource.PlayOneShot(m_DeathSound);
         }
 
         // Play the particle effect, but don't burn the universe if we lose our reference to it (probably because we're not in the game scene).

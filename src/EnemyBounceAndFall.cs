@@ -335,11 +335,9 @@ public class EnemyBounceAndFall : MonoBehaviour, IEnemy
             m_EventManager.SendEvent(m_EnemyDeathEvent);
         }
 
-        // Audio: play the destroy sound.
-        m_AudioSource.PlayOneShot(destroy);
-
-        // Audio: stop all sounds
+        // Audio: stop all sounds, then play the destroy sound.
         m_AudioSource.StopAllSounds();
+        m_AudioSource.PlayOneShot(destroy);
 
         // Play the particle effect, but don't burn the universe if we lose our reference to it (probably because we're not in the game scene).
         if (enemyDieParticle && instanciateFrom)

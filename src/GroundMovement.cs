@@ -452,8 +452,8 @@ public class GroundMovement : BaseMovement
 	{
 		if(m_Controller.HasHitSides)
 		{
-			// Counts as a wall hit unless both sides are tagged NoWallCollision.
-			m_StateManager.WallCollision = ((m_CollisionManager.LeftCollider == null || !m_CollisionManager.LeftCollider.CompareTag("NoWallCollision")) || (m_CollisionManager.RightCollider == null || !m_CollisionManager.RightCollider.CompareTag("NoWallCollision")));
+			// Counts as a wall hit when a side that was hit is not tagged NoWallCollision.
+			m_StateManager.WallCollision = ((m_CollisionManager.LeftCollider != null && !m_CollisionManager.LeftCollider.CompareTag("NoWallCollision")) || (m_CollisionManager.RightCollider != null && !m_CollisionManager.RightCollider.CompareTag("NoWallCollision")));
 		}
 		else
 		{

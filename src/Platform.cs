@@ -370,9 +370,8 @@ public class Platform : MonoBehaviour
 	// Update the platform's position after velocity.
 	protected virtual void Move()
 	{
-		// Movement by velocity is skipped whenever m_ResetOnInactive is set. Collision checks run
-		// first and may zero an axis of velocity before it is applied.
-		if(velocity != Vector3.zero && !m_ResetOnInactive)
+		// Collision checks run first and may zero an axis of velocity before it is applied.
+		if(velocity != Vector3.zero)
 		{
 			GetCollisionSpeed(velocity);
 			myTransform.position += velocity*FrameTimeManager.FrameTime;

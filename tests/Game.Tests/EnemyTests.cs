@@ -83,7 +83,14 @@ public class EnemyTests
         GameObject player = Stage.Player(new Vector3(0f, 2.5f, 0f), p => p.AddComponent<EnemyManager>());
         PlayerHealth health = player.GetComponent<PlayerHealth>();
         GameObject coin = Coin();
-        GameObject standing = Enemy("Standing", Vector3.zero, e => e.AddComponent<EnemyBounceAndFallInput>().m_HorizontalDirection = 0f, coin);
+        AudioClip pop = AudioClip.Create("Pop", 4410, 1, 44100, false, false);
+        GameObject standing = Enemy("Standing", Vector3.zero, e =>
+        {
+            e.AddComponent<EnemyBounceAndFallInput>().m_HorizontalDirection = 0f;
+            e.GetComponent<DeathManager>().m_DeathSound = pop;
+        }, coin);
+        bool killed = false, popHeard = false;
+        EventManager.Instance.RegisterListener(GameEventType.e_PlayerKilledEnemy, data => killed = true);
         GameObject walker = Enemy("Walker", new Vector3(16f, 0f, 0f), e =>
         {
             e.AddComponent<EnemyBounceAndFallInput>();
@@ -94,6 +101,10 @@ public class EnemyTests
         for (int i = 0; i < 2.5f / Frame; i++)
         {
             EngineHost.Step(Frame);
+            if (killed && standing.activeSelf)
+            {
+                popHeard |= standing.GetComponent<CustomAudioSource>().IsPlaying(pop);
+            }
             if (!standing.activeSelf)
             {
                 peak = Mathf.Max(peak, player.transform.position.y);
@@ -107,6 +118,7 @@ public class EnemyTests
         }
 
         Assert.False(standing.activeSelf, "the enemy landed on died");
+        Assert.True(popHeard, "its death sound plays while it vanishes");
         Assert.True(peak > 2.5f + Stage.HalfHeight, "the player bounced");
         Assert.Equal(new[] { 1, 3 }, new[] { coins, unhurt });
         Assert.Equal(1, health.Health);

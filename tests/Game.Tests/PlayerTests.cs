@@ -175,7 +175,7 @@ public class PlayerTests
         Stage.Managers();
         Stage.Ground(-3f, 20f, 0f);
         Stage.Ground(-2f, 2f, 3f, 0.4f);
-        Stage.Ground(6f, 7f, 4f, 4f);
+        Stage.Ground(6f, 7f, 4f, 4f).tag = "NoWallCollision";
         GameObject player = Stage.Player(Vector3.zero);
         Func<CharacterState> state = () => Stage.States(player).State;
         List<CharacterState> states = new List<CharacterState>();
@@ -186,6 +186,7 @@ public class PlayerTests
         Stage.Hold(InputConstants.RIGHT, true);
         Play(4f, player.transform, state, states);
         float stoppedX = player.transform.position.x;
+        bool wallCollision = Stage.States(player).WallCollision;
         Stage.Hold(InputConstants.RIGHT, false);
         Stage.Hold(InputConstants.LEFT, true);
         Play(4.5f, player.transform, state, states);
@@ -193,6 +194,7 @@ public class PlayerTests
         Assert.InRange(peak, Stage.HalfHeight + 0.5f, 2.6f - Stage.HalfHeight + 0.05f);
         Assert.Equal(Stage.HalfHeight, landedY, 3);
         Assert.Equal(6f - Stage.SideReach, stoppedX, 1);
+        Assert.False(wallCollision, "a wall tagged NoWallCollision is no wall hit");
         Assert.Equal(CharacterState.FALLING, states[states.Count - 1]);
         Assert.True(player.transform.position.y < -1f, "fell past the ledge");
     }
