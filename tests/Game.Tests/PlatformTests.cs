@@ -15,24 +15,18 @@ public class PlatformTests
         shuttle.leftBound = -3f;
         shuttle.rightBound = 3f;
         shuttle.speed = 2f;
+        // Resetting when inactive changes nothing while the platform is active.
+        shuttle.m_ResetOnInactive = true;
         shuttle.gameObject.SetActive(true);
-        BackAndForthPlatform resetting = Box<BackAndForthPlatform>("Resetting", 0f, 10f, 4f);
-        resetting.leftBound = -3f;
-        resetting.rightBound = 3f;
-        resetting.speed = 2f;
-        resetting.m_ResetOnInactive = true;
-        resetting.gameObject.SetActive(true);
         PluginJobTests.BuildTweenPlatform("Lift", new Vector3(20f, -0.25f, 0f), new[] { new Vector3(20f, 2.75f, 0f) }, iTween.LoopType.none);
         GameObject shuttleRider = Rider(Vector3.zero);
         GameObject liftRider = Rider(new Vector3(20f, 0f, 0f));
 
         EngineHost.RunSeconds(1f);
         float outward = shuttleRider.transform.position.x;
-        float resettingOutward = resetting.transform.position.x;
         EngineHost.RunSeconds(2f);
 
         Assert.Equal(2f, outward, 1);
-        Assert.Equal(2f, resettingOutward, 1);
         Assert.Equal(0f, shuttleRider.transform.position.x, 1);
         Assert.Equal(0f, shuttle.transform.position.x, 1);
         Assert.Equal(Stage.HalfHeight, shuttleRider.transform.position.y, 3);

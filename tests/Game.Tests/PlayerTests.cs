@@ -175,7 +175,7 @@ public class PlayerTests
         Stage.Managers();
         Stage.Ground(-3f, 20f, 0f);
         Stage.Ground(-2f, 2f, 3f, 0.4f);
-        Stage.Ground(6f, 7f, 4f, 4f).tag = "NoWallCollision";
+        Stage.Ground(6f, 7f, 4f, 4f).tag = TagConstants.NO_WALL_COLLISION;
         GameObject player = Stage.Player(Vector3.zero);
         Func<CharacterState> state = () => Stage.States(player).State;
         List<CharacterState> states = new List<CharacterState>();
